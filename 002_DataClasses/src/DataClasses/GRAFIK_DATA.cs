@@ -1,0 +1,12 @@
+using CreatechFramework.EntityBase;
+using System;
+
+
+namespace NorveTor.SiparisYonetimi.DataClasses
+{
+    public class GRAFIK_DATA
+    {
+        public String[] CATEGORIES{ get; set; }
+        public GRAFIK_DATA_SERIES[] SERIES { get; set; }
+    }
+}

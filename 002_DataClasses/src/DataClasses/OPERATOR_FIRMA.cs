@@ -1,0 +1,26 @@
+using CreatechFramework.EntityBase;
+using System;
+
+
+namespace NorveTor.SiparisYonetimi.DataClasses
+{
+    [CreaEntity("OPERATOR_FIRMA", CreaEntity.TableTypes.Entity, "PO_DB", CreaEntity.DataSourceSelection.OnlineDb)]
+    public class OPERATOR_FIRMA
+    {
+        [CreaColumn("ID", "int", false, 0, 1)]
+        public int ID { get; set; }
+
+        [CreaColumn("UNVAN", "string", true, 500, 2)]
+        public string UNVAN { get; set; }
+
+
+        [CreaColumn("LS_FIRMA_ID", "int?", true, 0, 3)]
+        public Nullable<int> LS_FIRMA_ID { get; set; }
+
+
+        [CreaColumn("IPTAL_TARIHI", "DateTime?", true, 0, 4)]
+        public Nullable<DateTime> IPTAL_TARIHI { get; set; }
+
+		public string VALIDATION_MESSAGE { get; set; }
+	}
+}

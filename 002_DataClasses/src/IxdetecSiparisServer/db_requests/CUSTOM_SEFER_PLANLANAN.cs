@@ -1,0 +1,53 @@
+using NorveTor.SiparisYonetimi.DataClasses;
+using MirolorFramework.EntityBase;
+using System;
+using NorveTor.DataClasses;
+namespace NorveTor.SiparisYonetimi.DataClasses
+{
+    [CreaEntity("CUSTOM_SEFER_PLANLANAN", "CUSTOM_ENTITY", @"
+SELECT
+SP.ID,
+SP.TARIH,
+(SELECT K.ADI + ' ' + K.SOYADI FROM IXDETEC.DBO.LS_KULLANICI AS K WHERE K.KULLANICI_ID = SP.KULLANICI_ID) AS 'KULLANICI',
+SP.BOLGE_ADI,
+(SELECT COUNT(1) FROM SEFER_PLANLANAN_SIPARISLER AS SPS WHERE SPS.SEFER_PLANLANAN_ID = SP.ID AND SPS.IPTAL_TARIHI IS NULL) AS 'TOPLAM_SIPARIS_SAYISI',
+(SELECT COUNT(1) FROM SEFER_PLANLANAN_SIPARISLER AS SPS WHERE SPS.SEFER_PLANLANAN_ID = SP.ID AND SPS.IPTAL_TARIHI IS NULL AND SPS.SEFER_SIPARIS_ID <> 0 AND SPS.IPTAL=0) AS 'TOPLAM_SEFERE_DONUSEN',
+(SELECT COUNT(1) FROM SEFER_PLANLANAN_SIPARISLER AS SPS WHERE SPS.SEFER_PLANLANAN_ID = SP.ID AND SPS.IPTAL_TARIHI IS NULL AND SPS.SEFER_SIPARIS_ID = 0 AND SPS.IPTAL=1) AS 'TOPLAM_IPTAL_EDILEN'
+FROM SEFER_PLANLANAN AS SP
+WHERE SP.IPTAL_TARIHI IS NULL AND SP.LS_FIRMA_ID = @LS_FIRMA_ID 
+AND EXISTS(SELECT 1 FROM SEFER_PLANLANAN_SIPARISLER AS SPS WHERE SPS.SEFER_PLANLANAN_ID = SP.ID AND SPS.IPTAL_TARIHI IS NULL AND (SPS.EKLEME = 0 OR SPS.EKLEME IS NULL))
+ORDER BY SP.TARIH DESC
+")]
+	public class CUSTOM_SEFER_PLANLANAN
+	{
+		public CUSTOM_SEFER_PLANLANAN()
+		{
+		}
+
+        [CreaColumn("ID", "int?", true, 0, 1)]
+        public Int32? ID { get; set; }
+
+        [CreaColumn("TARIH", "DateTime?", true, 0, 2)]
+        public DateTime? TARIH { get; set; }
+
+        [CreaColumn("KULLANICI", "string", true, 0, 3)]
+        public String KULLANICI { get; set; }
+
+        [CreaColumn("BOLGE_ADI", "string", true, 0, 4)]
+        public String BOLGE_ADI { get; set; }
+
+        [CreaColumn("TOPLAM_SIPARIS_SAYISI", "int?", true, 0, 5)]
+        public Int32? TOPLAM_SIPARIS_SAYISI { get; set; }
+
+        [CreaColumn("TOPLAM_SEFERE_DONUSEN", "int?", true, 0, 6)]
+        public Int32? TOPLAM_SEFERE_DONUSEN { get; set; }
+
+        [CreaColumn("TOPLAM_IPTAL_EDILEN", "int?", true, 0, 7)]
+        public Int32? TOPLAM_IPTAL_EDILEN { get; set; }
+
+		public SEFER_PLANLANAN_SIPARISLER[] PLANLANAN_SIPARISLER { get; set; }
+
+		public string VALIDATION_MESSAGE { get; set; }
+
+	}
+}

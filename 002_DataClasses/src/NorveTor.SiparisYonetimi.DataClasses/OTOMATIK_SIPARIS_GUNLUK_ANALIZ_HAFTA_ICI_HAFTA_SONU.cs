@@ -1,0 +1,51 @@
+using CreatechFramework.EntityBase;
+
+namespace NorveTor.SiparisYonetimi.DataClasses
+{
+    [CreaEntity("OTOMATIK_SIPARIS_GUNLUK_ANALIZ_HAFTA_ICI_HAFTA_SONU", DataClassesType.CUSTOM_ENTITY , @"
+SET language turkish
+select
+w.TOPLAM_SATIS_LT / w.GUN_ADET GUNLUK_SATIS_LT,
+w.GUN_ADET,
+w.TOPLAM_SATIS_LT,
+w.PARAMETRE,
+w.YIL,
+'HAFTA_ICI_HAFTA_SONU' AS TURU
+from
+(
+select
+sum(m.TOPLAM_SATIS) TOPLAM_SATIS_LT,
+count(1) GUN_ADET,
+DATEPART(year,m.TARIH) YIL,
+(case when datepart(weekday,m.TARIH) in(1,2,3,4,5) then 'HAFTA_ICI' else 'HAFTA_SONU' end) PARAMETRE
+from MUSTERI_GUNLUK_SATISLAR as m
+where m.BAYI_KODU = @BAYI_KODU and DATEPART(year,m.TARIH) >= 2018
+group by (case when datepart(weekday,m.TARIH) in(1,2,3,4,5) then 'HAFTA_ICI' else 'HAFTA_SONU' end), DATEPART(year,m.TARIH)
+) as w order by w.YIL
+
+")]
+    public class OTOMATIK_SIPARIS_GUNLUK_ANALIZ_HAFTA_ICI_HAFTA_SONU
+    {   
+        public OTOMATIK_SIPARIS_GUNLUK_ANALIZ_HAFTA_ICI_HAFTA_SONU(){}
+
+        [CreaColumn(FieldName : "GUNLUK_SATIS_LT", FieldType : "int?" , CanNull : true, Order : 1)]
+        public int? GUNLUK_SATIS_LT {get;set;}
+ 
+        [CreaColumn(FieldName : "GUN_ADET", FieldType : "int?" , CanNull : true, Order : 2)]
+        public int? GUN_ADET {get;set;}
+ 
+        [CreaColumn(FieldName : "TOPLAM_SATIS_LT", FieldType : "int?" , CanNull : true, Order : 3)]
+        public int? TOPLAM_SATIS_LT {get;set;}
+ 
+        [CreaColumn(FieldName : "PARAMETRE", FieldType : "string" , CanNull : true, Order : 4)]
+        public string PARAMETRE {get;set;}
+ 
+        [CreaColumn(FieldName : "YIL", FieldType : "int?" , CanNull : true, Order : 5)]
+        public int? YIL {get;set;}
+ 
+        [CreaColumn(FieldName : "TURU", FieldType : "string" , CanNull : true, Order : 6)]
+        public string TURU {get;set;}
+ 
+        public string VALIDATION_MESSAGE{get;set;}
+    }
+}

@@ -1,0 +1,8 @@
+using System.Data.SqlTypes;
+
+namespace NorveTor.SiparisYonetimi.DataClasses
+{
+    class CUSTOM_SIPARIS_ODEME_KOSULLARI
+    {
+    }
+}
