@@ -12,7 +12,7 @@ using NorveTor.SiparisYonetimi.IBusinessLayer;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer
 {
-    public class SiparisBL : BusinessLayerBase, ISiparisBL
+    public partial class SiparisBL : BusinessLayerBase, ISiparisBL
     {
         #region BSiparis_Plaka
         public COMPLEX_SEFER_PLAN_ARAC_BAYILER InsertSeferPlanAracBayi(int seferPlanAracId, int planId, int BayiKodu, int yedek, double miktar, int sira, int seferId, int gazCekimi)

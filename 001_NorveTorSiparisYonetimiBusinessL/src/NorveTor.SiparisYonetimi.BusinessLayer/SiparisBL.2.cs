@@ -9,7 +9,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Linq.Expressions;
 using MessagingToolkit.QRCode;
-using NorveTor.SiparisYonetimi.BusinessLayer.OsrmClient;
 using Newtonsoft.Json;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer

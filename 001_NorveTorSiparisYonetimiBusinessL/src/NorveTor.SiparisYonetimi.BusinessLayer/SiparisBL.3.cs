@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorveTor.SiparisYonetimi.IBusinessLayer.SqlQueries;
-using MirolorFramework.BusinessLayer.SqlQueries;
 using NorveTor.SiparisYonetimi.DataClasses;
 using MirolorFramework.CommonClasses;
 using MirolorFramework.IDatabase;
-using MirolorFramework.BusinessLayer.SqlQueries.CommonResources;
 using MirolorFramework.BLBase;
 using NorveTor.SiparisYonetimi.IBusinessLayer;
 using MirolorFramework.CacheManager;
-using MirolorFramework.Common.Log;
-using MirolorFramework.CommonClasses.CommonResources;
 using Newtonsoft.Json;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer {

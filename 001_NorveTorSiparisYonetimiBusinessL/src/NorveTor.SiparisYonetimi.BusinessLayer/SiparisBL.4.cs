@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data.Common;
-using CreatechFramework.CommonClasses;
+using MirolorFramework.CommonClasses;
 using NorveTor.SiparisYonetimi.IBusinessLayer;
 using NorveTor.SiparisYonetimi.DataClasses;
 using MessagingToolkit.QRCode.Codec;
@@ -15,7 +15,7 @@ using System.ServiceModel.Description;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer
 {
-    public partial class SiparisBL : CreatechFramework.BLBase.BusinessLayerBase, ISiparisBL
+    public partial class SiparisBL : MirolorFramework.BLBase.BusinessLayerBase, ISiparisBL
     {
         public CUSTOM_TERMINAL_PORTAL GetTerminalPortalData()
         {

@@ -1,4 +1,4 @@
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 using System;
 
 

@@ -20,7 +20,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
     /// <summary>
     /// Sipariş Business Layer
     /// </summary>
-    public class SiparisBL : BusinessLayerBase, ISiparisBL
+    public partial class SiparisBL : BusinessLayerBase, ISiparisBL
     {
         #region PRIVATE METHODS
         private int GetKarsilastir(CUSTOM_OPTIMIZASYON_SEFER baslangicData, int baslangicTur, CUSTOM_OPTIMIZASYON_SEFER bitisData, int bitisTur)

@@ -1,6 +1,6 @@
-using CreatechFramework.BLBase;
-using CreatechFramework.CacheManager;
-using CreatechFramework.CommonClasses;
+using MirolorFramework.BLBase;
+using MirolorFramework.CacheManager;
+using MirolorFramework.CommonClasses;
 using NorveTor.SiparisYonetimi.DataClasses;
 using NorveTor.SiparisYonetimi.IBusinessLayer;
 using System;

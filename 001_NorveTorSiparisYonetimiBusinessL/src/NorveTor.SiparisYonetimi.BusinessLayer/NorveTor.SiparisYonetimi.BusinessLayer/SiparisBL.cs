@@ -60,7 +60,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         if (mukerrerTespit)
                             siparisler.Add(new COMPLEX_DAT_HASILAT_IMPORT_SONUC { SEFER_NO = item.SEFER_NO, HATA = "Mükerrer Sefer", HATA_TURU = "MUKERRER" });
 
-                        var _suruculer = suruculer.Find(x => x.TC_KIMLIK_NO == item.SURUCUKODU);
+                        var _suruculer = suruculer.Find(x => x.TC_KIMLIK_NO == item.SURUCU);
                         if (_suruculer != null)
                         {
                             sefer.SURUCU_ID = _suruculer.ID;
@@ -127,7 +127,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         {
                             sefer.YUKLEME_TARIHI = _Siparisler[s].Miktarlar[0].YUKLEME_TARIHI;
 
-                            var _musteriler = musteriler.Find(x => x.KODU == _Siparisler[s].BayiKodu);
+                            var _musteriler = musteriler.Find(x => x.BAYI_KODU == _Siparisler[s].BayiKodu);
                             if (_musteriler != null)
                             {
                                 var sipDetay = new SEFER_SIPARISLER();

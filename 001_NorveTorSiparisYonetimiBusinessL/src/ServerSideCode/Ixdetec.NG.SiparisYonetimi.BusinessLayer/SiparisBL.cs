@@ -14,7 +14,7 @@ using MessagingToolkit.QRCode.Codec;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer 
 {
-    public class SiparisBL : BusinessLayerBase, ISiparisBL 
+    public partial class SiparisBL : BusinessLayerBase, ISiparisBL 
     {
         #region SEFER_PLANLAMA 
 

@@ -13,7 +13,6 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
     public partial class SiparisBL : BusinessLayerBase, ISiparisBL
     {
         // DESC: Tablet otomasyonda sefer uc noktaları için eklendi
-        private static List<COMPLEX_YENI_TABLET_GUNCELLE_KONTROL> _siparisIslemListesi;
 
         public CUSTOM_OTOMASYON_SEFER SaveOtomasyonSefer(int yenile, string vs, int seferId, string cihazId, DateTime guncellemeTarihi, string data)
         {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {

@@ -1,4 +1,4 @@
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
@@ -82,6 +82,7 @@ ELSE 1 END
 
         [CreaColumn("SEVK_YERI_KODU", "string", true, 0, 8)]
         public string SEVK_YERI_KODU { get; set; }
+        public int? KODU => int.TryParse(SEVK_YERI_KODU, out int kodu) ? kodu : (int?)null;
 
 
         [CreaColumn("ULKE_ID", "int?", true, 0, 9)]

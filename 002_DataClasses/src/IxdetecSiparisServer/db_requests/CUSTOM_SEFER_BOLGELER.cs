@@ -1,7 +1,6 @@
 using NorveTor.SiparisYonetimi.DataClasses;
 using MirolorFramework.EntityBase;
 using System;
-using NorveTor.DataClasses;
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
     [CreaEntity("CUSTOM_SEFER_BOLGELER", "CUSTOM_ENTITY", @"

@@ -1,6 +1,5 @@
 using NorveTor.SiparisYonetimi.DataClasses;
 using MirolorFramework.EntityBase;
-using NorveTor.DataClasses;
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
 	public class CUSTOM_SEFER_PLAN_BAYI_ANALIZ

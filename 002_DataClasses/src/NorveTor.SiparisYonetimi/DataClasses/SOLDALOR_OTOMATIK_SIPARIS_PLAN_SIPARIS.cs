@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {

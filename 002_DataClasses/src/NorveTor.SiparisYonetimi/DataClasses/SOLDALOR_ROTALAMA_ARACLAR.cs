@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {

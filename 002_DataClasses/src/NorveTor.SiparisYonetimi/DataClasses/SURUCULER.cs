@@ -1,5 +1,5 @@
 using System;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
     [CreaEntity("SURUCULER", "ENTITY", "PO_DB")]
@@ -22,6 +22,9 @@ namespace NorveTor.SiparisYonetimi.DataClasses
 
         [CreaColumn("IPTAL_TARIHI", "DateTime?", true, 0, 6)]
         public DateTime? IPTAL_TARIHI { get; set; }
+
+        [CreaColumn("TCKN", "string", true, 11, 7)]
+        public string TC_KIMLIK_NO { get; set; }
 
         public string VALIDATION_MESSAGE { get; set; }
     }

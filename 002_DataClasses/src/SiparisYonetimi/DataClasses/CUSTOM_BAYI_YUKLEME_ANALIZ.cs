@@ -1,5 +1,5 @@
 using System;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {

@@ -1,5 +1,5 @@
 using System;
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
@@ -71,6 +71,7 @@ WHERE B.IPTAL_TARIHI IS NULL AND B.LS_FIRMA_ID = @LS_FIRMA_ID AND B.TESIS_KODU =
 
         [CreaColumn("SEVK_YERI_KODU", "string", true, 0, 8)]
         public string SEVK_YERI_KODU { get; set; }
+        public int? KODU => int.TryParse(SEVK_YERI_KODU, out int kodu) ? kodu : (int?)null;
 
         [CreaColumn("ULKE_ID", "int?", true, 0, 9)]
         public Int32? ULKE_ID { get; set; }

@@ -1,4 +1,4 @@
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
     [CreaEntity("DAT_SEFER_OLUSTUR_LINE", "CUSTOM_ENTITY", @"

@@ -1,4 +1,4 @@
-using CreatechFramework.EntityBase;
+using MirolorFramework.EntityBase;
 
 
 namespace NorveTor.SiparisYonetimi.DataClasses
@@ -246,6 +246,8 @@ namespace NorveTor.SiparisYonetimi.DataClasses
             public string DOKUZUNCU_GOZ_SEVK_YERI_KODU { get; set; }
 
             [CreaColumn("ONUNCU_GOZ_SEVK_YERI_KODU", "string", true, 0, 45)]
+            public string ONUNCU_GOZ_SEVK_YERI_KODU { get; set; }
+
             public double ISTIHAP_HADDI_LT { get; set; }
 
             public double TOPLAM_YUKLEME_LT { get; set; }

@@ -1,5 +1,5 @@
-using CreatechFramework.BLBase;
-using CreatechFramework.CommonClasses;
+using MirolorFramework.BLBase;
+using MirolorFramework.CommonClasses;
 using NorveTor.SiparisYonetimi.DataClasses;
 using NorveTor.SiparisYonetimi.IBusinessLayer;
 using System;

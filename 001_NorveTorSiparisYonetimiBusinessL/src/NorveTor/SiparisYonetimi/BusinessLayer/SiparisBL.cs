@@ -13,7 +13,7 @@ using System.ServiceModel;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer
 {
-    public class SiparisBL : BusinessLayerBase, ISiparisBL
+    public partial class SiparisBL : BusinessLayerBase, ISiparisBL
     {
         public bool SaveDatTalepler(string data)
         {

@@ -14,7 +14,7 @@ using NorveTor.SiparisYonetimi.IBusinessLayer;
 
 namespace NorveTor.SiparisYonetimi.BusinessLayer
 {
-    public class SiparisBL : BusinessLayerBase, ISiparisBL
+    public partial class SiparisBL : BusinessLayerBase, ISiparisBL
     {
         public CUSTOM_BAYI_YUKLEME_ANALIZ_TERMINALLER[] GetBayiYuklemeAnalizTerminaller()
         {

@@ -1,0 +1,2 @@
+// ServerToolkit.Araclar is written unqualified in files that import only MirolorFramework.BLBase.
+global using ServerToolkit = MirolorFramework.BLBase.ServerToolkit;
