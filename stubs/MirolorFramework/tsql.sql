@@ -1,0 +1,2 @@
+-- placeholder
+CREATE SCHEMA po_db;
