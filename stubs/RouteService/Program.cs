@@ -84,7 +84,7 @@ namespace RouteService
                     status = 404;
                     body = "{\"error\":\"not found\"}";
                     Uri uri;
-                    if (parts.Length == 3 && parts[0] == "GET" && (Uri.TryCreate(parts[1], UriKind.Absolute, out uri) || Uri.TryCreate("http://" + host + parts[1], UriKind.Absolute, out uri))
+                    if (parts.Length == 3 && parts[0] == "GET" && Uri.TryCreate(parts[1].StartsWith("/") ? "http://" + host + parts[1] : parts[1], UriKind.Absolute, out uri)
                         && uri.Scheme == "http" && uri.Host.Equals("dev.virtualearth.net", StringComparison.OrdinalIgnoreCase)
                         && uri.AbsolutePath.TrimEnd('/').Equals("/REST/V1/Routes/Driving", StringComparison.OrdinalIgnoreCase))
                     {
