@@ -1423,3 +1423,52 @@ CREATE TABLE LIKID_SOFT_DB.dbo.[MAP_BOLGE] (
     [SEVK_YERI_KODU] nvarchar(250) NULL
 )
 GO
+
+-- User functions of the code's SQL (not in the source; written here in their plainest T-SQL).
+
+USE TRACING_DB
+GO
+
+-- The centre of region @ID's shape as WKT 'POINT (lon lat)', as SQL Server's STAsText writes it: the mean of the vertices
+-- of MAP_BOLGE.DATA (WKT, a POLYGON or a POINT). DISTINCT counts a ring's closing vertex, which repeats the first, once.
+CREATE FUNCTION dbo.fn_BolgeMerkezKoordinat(@ID int)
+RETURNS nvarchar(100)
+AS
+BEGIN
+    RETURN (
+        SELECT 'POINT (' + LTRIM(STR(AVG(CONVERT(float, LEFT(V.XY, CHARINDEX(' ', V.XY) - 1))), 25, 7)) + ' '
+            + LTRIM(STR(AVG(CONVERT(float, SUBSTRING(V.XY, CHARINDEX(' ', V.XY) + 1, 50))), 25, 7)) + ')'
+        FROM (
+            SELECT DISTINCT LTRIM(RTRIM(P.value)) AS XY
+            FROM FENBERIO_SOFT_DB.dbo.MAP_BOLGE AS B
+            CROSS APPLY STRING_SPLIT(REPLACE(REPLACE(REPLACE(REPLACE(UPPER(B.DATA), 'POLYGON', ''), 'POINT', ''), '(', ''), ')', ''), ',') AS P
+            WHERE B.ID = @ID
+        ) AS V
+        WHERE V.XY <> ''
+    )
+END
+GO
+
+USE PO_DB
+GO
+
+-- A route's coordinates (BAYILER_ARASI.ROUTE_KOORDINATLAR, a JSON array of "lat,lon" strings) without the brackets and
+-- white space: "lat,lon","lat,lon",... (the callers turn "," into ";" between the points).
+CREATE FUNCTION dbo.fn_rotaKarekterTemizle(@ROTA nvarchar(max))
+RETURNS nvarchar(max)
+AS
+BEGIN
+    RETURN REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(@ROTA, '[', ''), ']', ''), ' ', ''), CHAR(9), ''), CHAR(13), ''), CHAR(10), '')
+END
+GO
+
+-- The comma-separated values of @stringToSplit, one row (Name) each.
+CREATE FUNCTION dbo.splitstring(@stringToSplit nvarchar(max))
+RETURNS @returnList TABLE ([Name] nvarchar(500))
+AS
+BEGIN
+    INSERT INTO @returnList ([Name])
+    SELECT value FROM STRING_SPLIT(@stringToSplit, ',')
+    RETURN
+END
+GO

@@ -1,6 +1,8 @@
 // Stand-in for the maker's SQL Server database layer: runs the T-SQL that the code sends on PostgreSQL,
-// through TSqlTranslator. One connection, one transaction at a time, as the callers use them.
+// through TSqlTranslator. One connection, one transaction at a time, as the callers use them. A batch of plain
+// statements runs as one command; one with T-SQL variables or IF runs statement by statement (Batch).
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
@@ -12,6 +14,7 @@ namespace MirolorFramework.IDatabase
 {
     public class MirolorDatabase : IMirolorDatabase
     {
+        private const string Savepoint = "mirolor_statement";
         private readonly string connectionString;
         private NpgsqlConnection connection;
         private NpgsqlTransaction transaction;
@@ -34,47 +37,113 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        private NpgsqlCommand CreateCommand(string sql, CreaParameter[] parameters)
+        /// <summary>A command with the caller's parameters and the batch's T-SQL variables, which take precedence. Strings go
+        /// untyped, so that PostgreSQL converts them to the column's type as SQL Server would, or as text if asked.</summary>
+        private NpgsqlCommand CreateCommand(string sql, CreaParameter[] parameters, IEnumerable<NpgsqlParameter> variables, bool textStrings)
         {
-            NpgsqlCommand command = new NpgsqlCommand(TSqlTranslator.Translate(sql), Connection, transaction);
+            NpgsqlCommand command = new NpgsqlCommand(sql, Connection, transaction);
+            foreach (NpgsqlParameter variable in variables ?? new NpgsqlParameter[0])
+                command.Parameters.Add(new NpgsqlParameter(variable.ParameterName, variable.NpgsqlDbType) { Value = variable.Value });
             foreach (CreaParameter parameter in parameters ?? new CreaParameter[0])
             {
                 if (parameter == null || parameter.Direction == ParameterDirection.Output) continue;
                 string name = parameter.Name.TrimStart('@');
                 if (command.Parameters.Contains(name)) continue;
-                object value = parameter.Value ?? DBNull.Value;
-                NpgsqlParameter p = value is string
-                    ? new NpgsqlParameter(name, NpgsqlDbType.Unknown) { Value = value }
-                    : value is DateTime
-                        ? new NpgsqlParameter(name, NpgsqlDbType.Timestamp) { Value = value }
-                        : new NpgsqlParameter(name, value);
-                command.Parameters.Add(p);
+                command.Parameters.Add(Parameter(name, parameter.Value, textStrings && parameter.Value is string ? NpgsqlDbType.Text : (NpgsqlDbType?)null));
             }
             return command;
         }
 
-        /// <summary>Runs the command and reads all of its rows, so that the connection is free for the next one.
-        /// Output parameters get the first row's column of their name.</summary>
+        private static NpgsqlParameter Parameter(string name, object value, NpgsqlDbType? type = null)
+        {
+            value = value ?? DBNull.Value;
+            if (type != null) return new NpgsqlParameter(name, type.Value) { Value = value };
+            return value is string
+                ? new NpgsqlParameter(name, NpgsqlDbType.Unknown) { Value = value }
+                : value is DateTime
+                    ? new NpgsqlParameter(name, NpgsqlDbType.Timestamp) { Value = value }
+                    : new NpgsqlParameter(name, value);
+        }
+
+        /// <summary>Runs one command and hands its reader to read. Where PostgreSQL can't type an untyped string parameter
+        /// (one first met in IS NULL, or used both as text and as a column's value), it runs again with strings typed as text.
+        /// In a transaction a failed command is undone to a savepoint, so that the transaction goes on as in SQL Server.</summary>
+        private void Execute(string sql, CreaParameter[] parameters, IEnumerable<NpgsqlParameter> variables, Action<NpgsqlDataReader> read)
+        {
+            NpgsqlTransaction savepoint = transaction;
+            savepoint?.Save(Savepoint);
+            try
+            {
+                try
+                {
+                    Read(false);
+                }
+                catch (PostgresException e) when (e.SqlState == PostgresErrorCodes.IndeterminateDatatype || e.SqlState == PostgresErrorCodes.AmbiguousParameter)
+                {
+                    savepoint?.Rollback(Savepoint);
+                    Read(true);
+                }
+            }
+            catch (PostgresException) when (savepoint != null)
+            {
+                savepoint.Rollback(Savepoint);
+                savepoint.Release(Savepoint);
+                throw;
+            }
+            savepoint?.Release(Savepoint);
+
+            void Read(bool textStrings)
+            {
+                using (NpgsqlCommand command = CreateCommand(sql, parameters, variables, textStrings))
+                using (NpgsqlDataReader reader = command.ExecuteReader())
+                    read(reader);
+            }
+        }
+
+        /// <summary>Runs the batch and reads all of its rows, so that the connection is free for the next one. The result is
+        /// its first result set with columns. Output parameters get the first row's column of their name, or the batch's
+        /// variable of their name.</summary>
         private DataTable Run(string sql, CreaParameter[] parameters, out int affected)
         {
-            using (NpgsqlCommand command = CreateCommand(sql, parameters))
-            using (NpgsqlDataReader reader = command.ExecuteReader())
+            TSqlScript script = TSqlTranslator.Compile(sql);
+            if (script.Steps.Count == 0 && !string.IsNullOrWhiteSpace(sql))
             {
-                DataTable table = new DataTable();
+                // only comments or session options without a counterpart here (SET NOCOUNT ON): nothing to run
+                affected = -1;
+                return new DataTable();
+            }
+            if (!script.IsPlain)
+            {
+                Batch batch = new Batch(this, parameters);
+                batch.Run(script.Steps);
+                affected = batch.Affected;
+                foreach (CreaParameter output in Outputs(parameters))
+                    if (batch.Variables.TryGetValue(output.Name.TrimStart('@'), out NpgsqlParameter variable)) output.Value = variable.Value;
+                return batch.Result ?? new DataTable();
+            }
+            DataTable table = new DataTable();
+            int count = -1;
+            Execute(script.Render(), parameters, null, reader =>
+            {
+                table = new DataTable();
                 do
                 {
                     if (reader.FieldCount > 0 && table.Columns.Count == 0)
                         Fill(table, reader);
                 } while (reader.NextResult());
-                affected = reader.RecordsAffected;
-                foreach (CreaParameter output in (parameters ?? new CreaParameter[0]).Where(p => p != null && p.Direction == ParameterDirection.Output))
-                {
-                    string name = output.Name.TrimStart('@');
-                    if (table.Rows.Count > 0 && table.Columns.Contains(name)) output.Value = table.Rows[0][name];
-                }
-                return table;
+                count = reader.RecordsAffected;
+            });
+            affected = count;
+            foreach (CreaParameter output in Outputs(parameters))
+            {
+                string name = output.Name.TrimStart('@');
+                if (table.Rows.Count > 0 && table.Columns.Contains(name)) output.Value = table.Rows[0][name];
             }
+            return table;
         }
+
+        private static IEnumerable<CreaParameter> Outputs(CreaParameter[] parameters) =>
+            (parameters ?? new CreaParameter[0]).Where(p => p != null && p.Direction == ParameterDirection.Output);
 
         private static void Fill(DataTable table, NpgsqlDataReader reader)
         {
@@ -89,6 +158,98 @@ namespace MirolorFramework.IDatabase
             {
                 reader.GetValues(values);
                 table.Rows.Add(values);
+            }
+        }
+
+        /// <summary>A batch with variables or IF, run statement by statement: T-SQL variables are kept here and passed
+        /// to each statement as parameters; SET @v = SCOPE_IDENTITY() takes the ID that the INSERT before it returned.</summary>
+        private sealed class Batch
+        {
+            private readonly MirolorDatabase db;
+            private readonly CreaParameter[] parameters;
+            private object identity;
+            public readonly Dictionary<string, NpgsqlParameter> Variables = new Dictionary<string, NpgsqlParameter>(StringComparer.OrdinalIgnoreCase);
+            public DataTable Result;
+            public int Affected = -1;
+
+            public Batch(MirolorDatabase db, CreaParameter[] parameters)
+            {
+                this.db = db;
+                this.parameters = parameters;
+            }
+
+            public void Run(List<TSqlStep> steps)
+            {
+                foreach (TSqlStep step in steps)
+                {
+                    if (step is SqlStep statement) Execute(statement);
+                    else if (step is IfStep branch) Run(Convert.ToInt32(Scalar(branch.Condition)) == 1 ? branch.Then : branch.Else);
+                    else if (step is VariableStep variable)
+                    {
+                        object value = variable.ScopeIdentity ? identity : variable.Value == null ? null : Scalar(variable.Value);
+                        if (value is DBNull) value = null;
+                        NpgsqlDbType? type = TypeOf(variable.Type);
+                        if (variable.ScopeIdentity && value != null && type != null) value = ToType(value, type.Value);
+                        Variables[variable.Name] = Parameter(variable.Name, value, value == null ? type ?? NpgsqlDbType.Unknown : type);
+                    }
+                }
+            }
+
+            private object Scalar(string sql)
+            {
+                object value = null;
+                db.Execute(sql, parameters, Variables.Values, reader => value = reader.Read() ? reader.GetValue(0) : null);
+                return value;
+            }
+
+            private void Execute(SqlStep statement)
+            {
+                db.Execute(statement.ReturnsIdentity ? statement.Sql + " RETURNING ID" : statement.Sql, parameters, Variables.Values, reader =>
+                {
+                    DataTable result = null;
+                    do
+                    {
+                        if (statement.ReturnsIdentity)
+                            while (reader.Read()) identity = reader.GetValue(0);
+                        else if (reader.FieldCount > 0 && Result == null && result == null)
+                            Fill(result = new DataTable(), reader);
+                        else
+                            while (reader.Read()) { }
+                    } while (reader.NextResult());
+                    Result = Result ?? result;
+                    if (reader.RecordsAffected >= 0) Affected = Math.Max(Affected, 0) + reader.RecordsAffected;
+                });
+            }
+
+            private static NpgsqlDbType? TypeOf(TSqlType type)
+            {
+                switch (type?.Name)
+                {
+                    case null: return null;
+                    case "INT": case "INTEGER": case "BIT": return NpgsqlDbType.Integer;
+                    case "BIGINT": return NpgsqlDbType.Bigint;
+                    case "SMALLINT": case "TINYINT": return NpgsqlDbType.Smallint;
+                    case "FLOAT": return NpgsqlDbType.Double;
+                    case "REAL": return NpgsqlDbType.Real;
+                    case "DECIMAL": case "NUMERIC": case "MONEY": return NpgsqlDbType.Numeric;
+                    case "DATETIME": case "DATETIME2": case "SMALLDATETIME": return NpgsqlDbType.Timestamp;
+                    case "DATE": return NpgsqlDbType.Date;
+                    case "UNIQUEIDENTIFIER": return NpgsqlDbType.Uuid;
+                }
+                return NpgsqlDbType.Unknown;
+            }
+
+            private static object ToType(object value, NpgsqlDbType type)
+            {
+                switch (type)
+                {
+                    case NpgsqlDbType.Integer: return Convert.ToInt32(value);
+                    case NpgsqlDbType.Bigint: return Convert.ToInt64(value);
+                    case NpgsqlDbType.Smallint: return Convert.ToInt16(value);
+                    case NpgsqlDbType.Double: return Convert.ToDouble(value);
+                    case NpgsqlDbType.Numeric: return Convert.ToDecimal(value);
+                }
+                return value;
             }
         }
 

@@ -423,3 +423,16 @@ CREATE OR REPLACE FUNCTION tsql.wkt_long(text) RETURNS float8 LANGUAGE sql IMMUT
 $$ SELECT (regexp_match($1, '^\s*POINT\s*\(\s*([-+0-9.eE]+)\s+([-+0-9.eE]+)', 'i'))[1]::float8 $$;
 CREATE OR REPLACE FUNCTION tsql.wkt_lat(text) RETURNS float8 LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT (regexp_match($1, '^\s*POINT\s*\(\s*([-+0-9.eE]+)\s+([-+0-9.eE]+)', 'i'))[2]::float8 $$;
+
+-- Added by the translator (TSqlTranslator): a CASE result '' beside results of another type. SQL Server converts the ''
+-- to that type (0, 1900-01-01); the translator writes tsql.empty(CASE WHEN false THEN <other result> END) in its place,
+-- which takes the other result's type without evaluating it.
+CREATE OR REPLACE FUNCTION tsql.empty(x anyelement) RETURNS anyelement LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE r x%TYPE;
+BEGIN
+  IF pg_typeof(x) IN ('timestamp'::regtype, 'timestamptz'::regtype, 'date'::regtype) THEN r := '1900-01-01';
+  ELSIF pg_typeof(x) IN ('text'::regtype, 'varchar'::regtype, 'bpchar'::regtype) THEN r := '';
+  ELSE r := 0;
+  END IF;
+  RETURN r;
+END $$;
