@@ -15,6 +15,7 @@ namespace MirolorFramework.IDatabase
         private readonly string connectionString;
         private NpgsqlConnection connection;
         private NpgsqlTransaction transaction;
+        private int transactionDepth; // nested BEGIN TRAN: only the outermost COMMIT commits, as @@TRANCOUNT
 
         public MirolorDatabase(string connectionString)
         {
@@ -111,11 +112,13 @@ namespace MirolorFramework.IDatabase
 
         public void BeginTransaction()
         {
-            transaction = Connection.BeginTransaction();
+            if (transaction == null) transaction = Connection.BeginTransaction();
+            transactionDepth++;
         }
 
         public void CommitTransaction()
         {
+            if (transactionDepth > 0 && --transactionDepth > 0) return;
             transaction?.Commit();
             transaction = null;
         }
@@ -124,6 +127,7 @@ namespace MirolorFramework.IDatabase
         {
             transaction?.Rollback();
             transaction = null;
+            transactionDepth = 0;
         }
 
         public void CloseConnection()
