@@ -65,11 +65,12 @@ namespace MirolorFramework.BLBase
             return Read<T>(typeof(T).GetCustomAttribute<CreaEntity>().Script, parameters);
         }
 
-        /// <summary>Inserts an entity whose ID is 0 and sets its new ID; else updates its row by ID.</summary>
+        /// <summary>Inserts an entity whose ID is 0 and returns a copy with its new ID (the argument keeps ID 0, as the
+        /// callers expect: SaveSeferSiparis tests seferSiparis.ID == 0 after the save); else updates its row by ID.</summary>
         public T SaveEntity<T>(T entity)
         {
             PropertyInfo id = typeof(T).GetProperty("ID");
-            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID").ToList();
+            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID" && p.GetCustomAttribute<CreaColumn>()?.RefTable == null).ToList();
             List<CreaParameter> parameters = columns.Select(p => new CreaParameter(ColumnOf(p), p.GetValue(entity))).ToList();
             object idValue = id.GetValue(entity);
             if (idValue == null || Convert.ToInt64(idValue) == 0)
@@ -78,6 +79,7 @@ namespace MirolorFramework.BLBase
                 parameters.Add(newId);
                 Db.ExecuteNonQuery("INSERT INTO " + TableOf<T>() + " (" + string.Join(", ", columns.Select(ColumnOf)) +
                     ") VALUES (" + string.Join(", ", columns.Select(p => "@" + ColumnOf(p))) + ") SET @O_ID = SCOPE_IDENTITY()", parameters.ToArray());
+                entity = (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(entity, null);
                 id.SetValue(entity, ConvertTo(newId.Value, id.PropertyType));
             }
             else
