@@ -46,6 +46,11 @@ CREATE OR REPLACE FUNCTION tsql.bool_eq_int(boolean, int) RETURNS boolean LANGUA
 $$ SELECT $1::int = $2 $$;
 CREATE OR REPLACE FUNCTION tsql.int_eq_bool(int, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT $1 = $2::int $$;
+-- nvarchar = int: SQL Server converts the string to int (int ranks higher)
+CREATE OR REPLACE FUNCTION tsql.text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
+$$ SELECT $1::int = $2 $$;
+CREATE OR REPLACE FUNCTION tsql.int_eq_text(int, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
+$$ SELECT $1 = $2::int $$;
 DO $$ BEGIN
   IF to_regoperator('tsql.+(text,text)') IS NULL THEN
     CREATE OPERATOR tsql.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql.text_plus);
@@ -60,6 +65,12 @@ DO $$ BEGIN
     CREATE OPERATOR tsql.= (LEFTARG = boolean, RIGHTARG = int, FUNCTION = tsql.bool_eq_int,
                             COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
     CREATE OPERATOR tsql.= (LEFTARG = int, RIGHTARG = boolean, FUNCTION = tsql.int_eq_bool,
+                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
+  END IF;
+  IF to_regoperator('tsql.=(text,integer)') IS NULL THEN
+    CREATE OPERATOR tsql.= (LEFTARG = text, RIGHTARG = int, FUNCTION = tsql.text_eq_int,
+                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
+    CREATE OPERATOR tsql.= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql.int_eq_text,
                             COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
   END IF;
 END $$;
