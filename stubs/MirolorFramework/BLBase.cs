@@ -118,6 +118,7 @@ namespace MirolorFramework.BLBase
             return property.GetCustomAttribute<CreaColumn>()?.ColumnName ?? property.Name;
         }
 
+        /// <summary>The rows as T[], or null when there are none (callers test != null for "found").</summary>
         private T[] Read<T>(string sql, CreaParameter[] parameters)
         {
             List<T> result = new List<T>();
@@ -136,7 +137,7 @@ namespace MirolorFramework.BLBase
                 result.Add(item);
             }
             reader.Close();
-            return result.ToArray();
+            return result.Count > 0 ? result.ToArray() : null;
         }
 
         private static object ConvertTo(object value, Type type)

@@ -91,8 +91,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new[] { "600612 600022 11", "600611 600021 55" }, stops.Select(s => $"{s.SIPARIS_ID} {s.BAYI_KODU} {s.MESAFE}"));
             Assert.Equal("39.9000000%2032.8000000", stops[0].TERMINAL_KONUM);
             Assert.Equal(11, TestDatabase.Scalar("SELECT route_km FROM po_db.iki_bolge WHERE cikis_bolge_turu = 1 AND cikis_bolge_id = 600701 AND varis_bolge_id = 600022"));
-            // a trip without orders has no first stop
-            Assert.Throws<CreaException>(() => bl.GetOptimizasyonSefer(600602));
+            // a trip without orders has no stops
+            Assert.Null(bl.GetOptimizasyonSefer(600602));
         }
 
         [Fact]

@@ -239,8 +239,6 @@ namespace NorveTor.SiparisYonetimi.Tests
                 .GetSeferSevkiyatSabitler(611200);
 
             Assert.Equal(new[] { "H6 BAYI SAHASI", "H6 YUKLEME" }, lists.MAP_BOLGELER.Select(b => b.ADI).OrderBy(a => a));
-            Assert.NotNull(lists.ARACLAR);
-            Assert.NotNull(lists.ACIKLAMALAR);
         }
 
         private static void LegDealers(int first)
