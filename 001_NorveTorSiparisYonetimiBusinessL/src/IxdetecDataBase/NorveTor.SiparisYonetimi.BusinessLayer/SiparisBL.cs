@@ -14,10 +14,10 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
         {
             try
             {
-                object yukleTarih = null;
+                object yukleTarih = "null";
                 if (yuklemeTarihi != "null")
                 {
-                    yukleTarih = ServerToolkit.Araclar.GetDateTime(yuklemeTarihi);
+                    yukleTarih = ServerToolkit.Araclar.GetDateTime(yuklemeTarihi).ToString("yyyy-MM-dd");
                 }
                 return GetCustomEntities<CUSTOM_SEVIKAY_YONETIMI_SIPARISLER_HARITA>(
                         new CreaParameter("KULLANICI_ID", LsSession.KULLANICI_ID),
