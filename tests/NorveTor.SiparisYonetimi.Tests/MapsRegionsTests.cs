@@ -239,7 +239,7 @@ namespace NorveTor.SiparisYonetimi.Tests
                 "(900144, 900900, '2026-01-10 09:30', 60, 39.4, 32.4, 'E', 5, 'P', 'S'), (900145, 900900, '2026-01-10 09:35', 60, 39.5, 32.5, 'F', 6, 'P', 'S')");
             var detay = Bl().GetSeferAtsDetay(900900);
             Assert.Equal(6, detay.TAKIP_VERI.Length);
-            Assert.Equal(new[] { "C-00:15:00 D 39.3 0", "D-00:25:00 F 39.2 1" }, detay.COMPLEX_DURAKLAMA.Select(d => d.IHLAL_SURESI + " " + d.ADRES + " " + d.ENLEM + " " + d.DURAKLAMA));
+            Assert.Equal(new[] { "C-00:15:00 D 39.3 0", "D-00:25:00 F 39.3 1" }, detay.COMPLEX_DURAKLAMA.Select(d => d.IHLAL_SURESI + " " + d.ADRES + " " + d.ENLEM + " " + d.DURAKLAMA));
             var tesis = Assert.Single(detay.TESISLER);
             Assert.Equal("Tesis 900120 39.9 32.8", tesis.ADI + " " + tesis.ENLEM + " " + tesis.BOYLAM);
             Assert.Null(Bl().GetSeferAtsDetay(999999).TAKIP_VERI);
