@@ -222,7 +222,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Trip(900820, "now() - interval '1 day'", extra: ", bolge_id|, 900003");
             var trips = Bl().GetHaritaSevkiyatlar(900003);
             Assert.Equal(new long?[] { 900800, 900820 }, trips.Select(t => t.ID));
-            Assert.Equal(new[] { "DNS", "OND" }, trips.Select(t => t.STA));
+            Assert.Equal(new[] { "DVM", "OND" }, trips.Select(t => t.STA));
             Assert.Equal(new double?[] { 16000 - 5000 - 4000, 0 }, trips.Select(t => t.DGAZ));
             Assert.Equal(new[] { "1 900110 Harita Bir", "2 900111 Harita İki" }, trips[0].SIPARISLER.Select(s => s.SIR + " " + s.BAYI));
             Assert.Empty(Bl().GetHaritaSevkiyatlar(999999));
@@ -284,7 +284,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Order(901200, 901211, 900151, "Leg İki", 2, "'2026-02-10 12:00'", 100, 1250);
             Order(901200, 901212, 900152, "Leg Üç", 3, "'2026-02-10 14:00'", 100, 1300);
             Sql("UPDATE po_db.musteriler_sevk_yerleri SET enlem = 41, boylam = 34 WHERE bayi_kodu = 900151",
-                "INSERT INTO po_db.bayiler_arasi (id, cikis_bayi_kodu, varis_bayi_kodu, route_koordinatlar, mesafe) VALUES (901220, 900150, 900151, '[\"40.1 33.2\",\"41 34\"]', 148600)",
+                "INSERT INTO po_db.bayiler_arasi (id, cikis_bayi_kodu, varis_bayi_kodu, route_koordinatlar, mesafe) VALUES (901220, 900150, 900151, '[\"40.1 33.2\",\"41 34\"]', 148600), (901221, 901201, 900150, NULL, 99600)",
                 "INSERT INTO tracing_db.arac_takip_gelen_mesajlar_90 (imei, tarih, enlem, boylam, hiz, yon, mesafe) VALUES " +
                 "('IMEI901200', '2026-02-10 09:59', 1, 1, 50, 1, 5000), ('IMEI901200', '2026-02-10 10:10', 40.2, 33.3, 40, 1, 5010), " +
                 "('IMEI901200', '2026-02-10 10:20', 40.3, 33.4, 0, 1, 5020), ('IMEI901200', '2026-02-10 10:30', 40.3, 33.4, 0, 1, 5020), " +
