@@ -81,7 +81,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             var rows = Bl().GetYolKapamaBayiler(900002).OrderBy(r => r.ADI).ToArray();
             Assert.Equal(new[] { "900010 Bayi On", "Bölge 900002" }, rows.Select(r => r.ADI));
             Assert.Equal(new double?[] { 40.1, 39.9 }, rows.Select(r => r.ENLEM));
-            Assert.Empty(Bl().GetYolKapamaBayiler(999999));
+            Assert.Null(Bl().GetYolKapamaBayiler(999999));
         }
 
         // ---- P1 dealer locations
@@ -109,7 +109,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("06 PL 900100", point.PLAKA);
             Assert.Equal("10.01.2026 10:30", point.TAHLIYE_TARIHI);
             Assert.Equal(new double?[] { 40.11, 33.21, 40.1, 33.2 }, new[] { point.ISLEM_ENLEM, point.ISLEM_BOYLAM, point.BAYI_ENLEM, point.BAYI_BOYLAM });
-            Assert.Empty(Bl().GetBayiKonumGuncelle("999999"));
+            Assert.Null(Bl().GetBayiKonumGuncelle("999999"));
         }
 
         [Fact]
@@ -146,7 +146,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             var row = Assert.Single(Bl().GetCagriMerkeziBayiGecmis(900060));
             Assert.Equal(new[] { "06 PL 900300", "Ali Veli", "10.01.2026 08:00:00", "10.01.2026 11:05:30", "Çağrı Merkezi Uzun ...", "POINT(33.2 40.1)" },
                 new[] { row.PLAKA, row.SURUCU1, row.YUKLEME_TARIHI, row.TAHLIYE_TARIHI, row.MUSTERI_UNVAN, row.KOORDINAT });
-            Assert.Empty(Bl().GetCagriMerkeziBayiGecmis(999999));
+            Assert.Null(Bl().GetCagriMerkeziBayiGecmis(999999));
         }
 
         [Fact]
@@ -159,7 +159,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new[] { " Durak Bir", " Durak İki" }, stops.Select(s => s.MUSTERI_UNVAN));
             Assert.Equal(new[] { "Tamamlandı", "0" }, stops.Select(s => s.KALAN_KM));
             Assert.Equal("POINT(40.10000000 33.20000000)", stops[0].KOORDINAT);
-            Assert.Empty(Bl().GetCagriMerkeziBayiGecmisArac(999999));
+            Assert.Null(Bl().GetCagriMerkeziBayiGecmisArac(999999));
         }
 
         [Fact]
@@ -208,8 +208,8 @@ namespace NorveTor.SiparisYonetimi.Tests
                 new object[] { row.BAYI, row.ENLEM, row.BOYLAM, row.TANK1, row.TANK2, row.IKMAL_SIRA });
             Assert.Single(Bl().GetSevkiyatYonetimiSiparislerHarita(0, 0, "2026-01-10").Where(r => r.BAYI == "900100 Sevkiyat Bayi"));
             // another day, another user's regions
-            Assert.Empty(Bl().GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-11"));
-            Assert.Empty(Bl(900902).GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-10"));
+            Assert.Null(Bl().GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-11"));
+            Assert.Null(Bl(900902).GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-10"));
         }
 
         [Fact]
@@ -225,7 +225,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new[] { "DVM", "OND" }, trips.Select(t => t.STA));
             Assert.Equal(new double?[] { 16000 - 5000 - 4000, 0 }, trips.Select(t => t.DGAZ));
             Assert.Equal(new[] { "1 900110 Harita Bir", "2 900111 Harita İki" }, trips[0].SIPARISLER.Select(s => s.SIR + " " + s.BAYI));
-            Assert.Empty(Bl().GetHaritaSevkiyatlar(999999));
+            Assert.Null(Bl().GetHaritaSevkiyatlar(999999));
         }
 
         [Fact]
@@ -260,8 +260,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new object[] { 901000L, "Nakliyeci 901", "06 PL 901000", "Kırıkkale Terminali Dolum", "10-02-2026 08:00", "Dönüş Yeri", "10-02-2026 20:00", 1, 350 },
                 new object[] { sefer.ID, sefer.NAKLIYECI, sefer.PLAKA, sefer.YUKLEME_TERMINALI, sefer.YUKLEME_TARIHI, sefer.DONUS_YERI, sefer.DONUS_TARIHI, sefer.DROP_SAYISI, sefer.SEFER_KM });
             // a user whose regions don't hold the trip, and a period without it
-            Assert.Empty(Bl(900903).GetSeferRotaAliziSeferler(new DateTime(2026, 2, 10), new DateTime(2026, 2, 11)));
-            Assert.Empty(Bl(900904).GetSeferRotaAliziSeferler(new DateTime(2026, 2, 11), new DateTime(2026, 2, 12)));
+            Assert.Null(Bl(900903).GetSeferRotaAliziSeferler(new DateTime(2026, 2, 10), new DateTime(2026, 2, 11)));
+            Assert.Null(Bl(900904).GetSeferRotaAliziSeferler(new DateTime(2026, 2, 11), new DateTime(2026, 2, 12)));
         }
 
         [Fact]
