@@ -286,16 +286,16 @@ ORDER BY W.PLAKA
                     _DATSIPARISARAC.DOKUZUNCU_GOZ_MUSTERI_NO = (reader["DOKUZUNCU_GOZ_MUSTERI_NO"] == DBNull.Value ? 0 : Convert.ToInt32(reader["DOKUZUNCU_GOZ_MUSTERI_NO"]));
                     _DATSIPARISARAC.ONUNCU_GOZ_MUSTERI_NO = (reader["ONUNCU_GOZ_MUSTERI_NO"] == DBNull.Value ? 0 : Convert.ToInt32(reader["ONUNCU_GOZ_MUSTERI_NO"]));
 
-                    _DATSIPARISARAC.BIRINCI_GOZ_URUN_KESAFET = (reader["BIRINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["BIRINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.IKINCI_GOZ_URUN_KESAFET = (reader["IKINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["IKINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.UCUNCU_GOZ_URUN_KESAFET = (reader["UCUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["UCUNCU_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.DORDUNCU_GOZ_URUN_KESAFET = (reader["DORDUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["DORDUNCU_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.BESINCI_GOZ_URUN_KESAFET = (reader["BESINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["BESINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.ALTINCI_GOZ_URUN_KESAFET = (reader["ALTINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["ALTINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.YEDINCI_GOZ_URUN_KESAFET = (reader["YEDINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["YEDINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.SEKIZINCI_GOZ_URUN_KESAFET = (reader["SEKIZINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["SEKIZINCI_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.DOKUZUNCU_GOZ_URUN_KESAFET = (reader["DOKUZUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["DOKUZUNCU_GOZ_URUN_KESAFET"]));
-                    _DATSIPARISARAC.ONUNCU_GOZ_URUN_KESAFET = (reader["ONUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToInt32(reader["ONUNCU_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.BIRINCI_GOZ_URUN_KESAFET = (reader["BIRINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["BIRINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.IKINCI_GOZ_URUN_KESAFET = (reader["IKINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["IKINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.UCUNCU_GOZ_URUN_KESAFET = (reader["UCUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["UCUNCU_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.DORDUNCU_GOZ_URUN_KESAFET = (reader["DORDUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["DORDUNCU_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.BESINCI_GOZ_URUN_KESAFET = (reader["BESINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["BESINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.ALTINCI_GOZ_URUN_KESAFET = (reader["ALTINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["ALTINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.YEDINCI_GOZ_URUN_KESAFET = (reader["YEDINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["YEDINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.SEKIZINCI_GOZ_URUN_KESAFET = (reader["SEKIZINCI_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["SEKIZINCI_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.DOKUZUNCU_GOZ_URUN_KESAFET = (reader["DOKUZUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["DOKUZUNCU_GOZ_URUN_KESAFET"]));
+                    _DATSIPARISARAC.ONUNCU_GOZ_URUN_KESAFET = (reader["ONUNCU_GOZ_URUN_KESAFET"] == DBNull.Value ? 0 : Convert.ToDouble(reader["ONUNCU_GOZ_URUN_KESAFET"]));
 
                     _DATSIPARISARAC.BIRINCI_GOZ_SEVK_YERI_KODU = (reader["BIRINCI_GOZ_SEVK_YERI_KODU"] == DBNull.Value ? "" : Convert.ToString(reader["BIRINCI_GOZ_SEVK_YERI_KODU"]));
                     _DATSIPARISARAC.IKINCI_GOZ_SEVK_YERI_KODU = (reader["IKINCI_GOZ_SEVK_YERI_KODU"] == DBNull.Value ? "" : Convert.ToString(reader["IKINCI_GOZ_SEVK_YERI_KODU"]));
