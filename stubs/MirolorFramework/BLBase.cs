@@ -134,7 +134,8 @@ namespace MirolorFramework.BLBase
                 result.Add(item);
             }
             reader.Close();
-            return result.ToArray();
+            // no rows: null, as the code expects (`if (x != null)` on GetEntities in GetCozumSil, GetMasterRotaKopyala, GetRotalamaDataUser)
+            return result.Count == 0 ? null : result.ToArray();
         }
 
         private static object ConvertTo(object value, Type type)
