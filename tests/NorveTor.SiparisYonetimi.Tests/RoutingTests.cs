@@ -81,7 +81,7 @@ INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, miktar, yukleme_t
             Assert.Equal(new int?[] { Bayi1, Bayi2, null }, arac.ROTALAMA_ARACLAR_SIPARISLER.Select(s => s.BAYI_KODU));
             Assert.Equal(50, arac.ROTALAMA_ARACLAR_SIPARISLER[0].BAYI_SEVIYE);
             Assert.Equal("DÖNÜŞ", arac.ROTALAMA_ARACLAR_SIPARISLER[2].BAYI_UNVAN);
-            Assert.Equal("39.9,32.8;39.92,32.85", arac.ROTALAMA_ARACLAR_SIPARISLER[0].ROTA);
+            Assert.Equal("39.9,32.8,39.92,32.85", arac.ROTALAMA_ARACLAR_SIPARISLER[0].ROTA);
         }
 
         [Fact]
