@@ -65,11 +65,12 @@ namespace MirolorFramework.BLBase
             return Read<T>(typeof(T).GetCustomAttribute<CreaEntity>().Script, parameters);
         }
 
-        /// <summary>Inserts an entity whose ID is 0 and sets its new ID; else updates its row by ID.</summary>
+        /// <summary>Inserts an entity whose ID is 0 and returns a copy with its new ID (the argument keeps ID 0, as the
+        /// callers expect: SaveSeferSiparis tests seferSiparis.ID == 0 after the save); else updates its row by ID.</summary>
         public T SaveEntity<T>(T entity)
         {
             PropertyInfo id = typeof(T).GetProperty("ID");
-            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID").ToList();
+            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID" && p.GetCustomAttribute<CreaColumn>()?.RefTable == null).ToList();
             List<CreaParameter> parameters = columns.Select(p => new CreaParameter(ColumnOf(p), p.GetValue(entity))).ToList();
             object idValue = id.GetValue(entity);
             if (idValue == null || Convert.ToInt64(idValue) == 0)
@@ -78,6 +79,7 @@ namespace MirolorFramework.BLBase
                 parameters.Add(newId);
                 Db.ExecuteNonQuery("INSERT INTO " + TableOf<T>() + " (" + string.Join(", ", columns.Select(ColumnOf)) +
                     ") VALUES (" + string.Join(", ", columns.Select(p => "@" + ColumnOf(p))) + ") SET @O_ID = SCOPE_IDENTITY()", parameters.ToArray());
+                entity = (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(entity, null);
                 id.SetValue(entity, ConvertTo(newId.Value, id.PropertyType));
             }
             else
@@ -116,6 +118,7 @@ namespace MirolorFramework.BLBase
             return property.GetCustomAttribute<CreaColumn>()?.ColumnName ?? property.Name;
         }
 
+        /// <summary>The rows as T[], or null when there are none (callers test != null for "found").</summary>
         private T[] Read<T>(string sql, CreaParameter[] parameters)
         {
             List<T> result = new List<T>();
@@ -134,8 +137,7 @@ namespace MirolorFramework.BLBase
                 result.Add(item);
             }
             reader.Close();
-            // no rows: null, as the code expects (`if (x != null)` on GetEntities in GetCozumSil, GetMasterRotaKopyala, GetRotalamaDataUser)
-            return result.Count == 0 ? null : result.ToArray();
+            return result.Count > 0 ? result.ToArray() : null;
         }
 
         private static object ConvertTo(object value, Type type)

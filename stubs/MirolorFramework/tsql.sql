@@ -46,6 +46,11 @@ CREATE OR REPLACE FUNCTION tsql.bool_eq_int(boolean, int) RETURNS boolean LANGUA
 $$ SELECT $1::int = $2 $$;
 CREATE OR REPLACE FUNCTION tsql.int_eq_bool(int, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT $1 = $2::int $$;
+-- nvarchar = int: SQL Server converts the string to int (int ranks higher)
+CREATE OR REPLACE FUNCTION tsql.text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
+$$ SELECT $1::int = $2 $$;
+CREATE OR REPLACE FUNCTION tsql.int_eq_text(int, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
+$$ SELECT $1 = $2::int $$;
 DO $$ BEGIN
   IF to_regoperator('tsql.+(text,text)') IS NULL THEN
     CREATE OPERATOR tsql.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql.text_plus);
@@ -60,6 +65,12 @@ DO $$ BEGIN
     CREATE OPERATOR tsql.= (LEFTARG = boolean, RIGHTARG = int, FUNCTION = tsql.bool_eq_int,
                             COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
     CREATE OPERATOR tsql.= (LEFTARG = int, RIGHTARG = boolean, FUNCTION = tsql.int_eq_bool,
+                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
+  END IF;
+  IF to_regoperator('tsql.=(text,integer)') IS NULL THEN
+    CREATE OPERATOR tsql.= (LEFTARG = text, RIGHTARG = int, FUNCTION = tsql.text_eq_int,
+                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
+    CREATE OPERATOR tsql.= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql.int_eq_text,
                             COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
   END IF;
 END $$;
@@ -423,3 +434,16 @@ CREATE OR REPLACE FUNCTION tsql.wkt_long(text) RETURNS float8 LANGUAGE sql IMMUT
 $$ SELECT (regexp_match($1, '^\s*POINT\s*\(\s*([-+0-9.eE]+)\s+([-+0-9.eE]+)', 'i'))[1]::float8 $$;
 CREATE OR REPLACE FUNCTION tsql.wkt_lat(text) RETURNS float8 LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT (regexp_match($1, '^\s*POINT\s*\(\s*([-+0-9.eE]+)\s+([-+0-9.eE]+)', 'i'))[2]::float8 $$;
+
+-- Added by the translator (TSqlTranslator): a CASE result '' beside results of another type. SQL Server converts the ''
+-- to that type (0, 1900-01-01); the translator writes tsql.empty(CASE WHEN false THEN <other result> END) in its place,
+-- which takes the other result's type without evaluating it.
+CREATE OR REPLACE FUNCTION tsql.empty(x anyelement) RETURNS anyelement LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE r x%TYPE;
+BEGIN
+  IF pg_typeof(x) IN ('timestamp'::regtype, 'timestamptz'::regtype, 'date'::regtype) THEN r := '1900-01-01';
+  ELSIF pg_typeof(x) IN ('text'::regtype, 'varchar'::regtype, 'bpchar'::regtype) THEN r := '';
+  ELSE r := 0;
+  END IF;
+  RETURN r;
+END $$;
