@@ -73,7 +73,7 @@ INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, miktar, yukleme_t
         public void GetRotalamaAraclarDataGivesTheVehiclesWithTheirStopsInOrder()
         {
             Cozum(500531, 1, 0, 500531, (500531, Bayi2, 2, 3000), (500532, Bayi1, 1, 5000), (500533, null, 3, 0));
-            TestDatabase.Execute("UPDATE po_db.rotalama_araclar_siparisler SET rota_id = 500501 WHERE id = 500532");
+            TestDatabase.Execute("UPDATE po_db.rotalama_araclar_siparisler SET rota_id = 500501 WHERE id IN (500531, 500532, 500533)");
             CUSTOM_SOLDALOR_ROTALAMA_ARACLAR arac = Bl().GetRotalamaAraclarData(500531, 1, 0).Single();
             Assert.Equal("8000", arac.MIKTAR);
             Assert.Equal(30, arac.ROTA_KM);
@@ -92,7 +92,7 @@ INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, miktar, yukleme_t
             Assert.Equal("USER", kopya.SISTEM);
             Assert.Equal(1, kopya.SIPARIS_SAYISI);
             Assert.Equal(5000d, kopya.TOPLAM_MIKTAR);
-            Assert.Equal(0L, Scalar("SELECT count(*) FROM po_db.rotalama_araclar_siparisler s JOIN po_db.rotalama_araclar a ON a.id = s.rotalama_araclar_id WHERE a.rotalama_id = " + kopya.ID + " AND s.bayi_kodu IS NULL"));
+            Assert.Equal(0, Scalar("SELECT count(*) FROM po_db.rotalama_araclar_siparisler s JOIN po_db.rotalama_araclar a ON a.id = s.rotalama_araclar_id WHERE a.rotalama_id = " + kopya.ID + " AND s.bayi_kodu IS NULL"));
             Assert.Equal("Daha önce user çözüm oluşturulmuş !", Bl().GetMasterRotaKopyala(500541).VALIDATION_MESSAGE);
         }
 

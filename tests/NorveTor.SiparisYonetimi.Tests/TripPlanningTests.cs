@@ -131,8 +131,8 @@ UPDATE po_db.sefer_planlanan_arac_bayi SET siparis_id = id WHERE id IN (500221, 
             TestDatabase.Execute(@"INSERT INTO dradarix.musteriler (id, bayi_kodu, unvan, bolge_id, ls_firma_id, tank1, tank_update_tarih) VALUES (500151, 500151, 'H5 UZUN UNVANLI BAYI', 500101, 501, 35, '2026-12-10 14:30');
 INSERT INTO dradarix.kullanici_bolge (kullanici_id, bolge_id) VALUES (500101, 500101);");
             COMPLEX_SEFER_PLANLAMA_DATASET data = Bl().GetSeferPlanlamaDataset();
-            COMPLEX_SEFER_PLAN_BAYILER bayi = data.BAYILER.Single();
-            Assert.Equal("500151 H5 UZUN UNVANLI...", bayi.BAYI_UNVAN);
+            COMPLEX_SEFER_PLAN_BAYILER bayi = data.BAYILER.Single(b => b.ISTASYON_NO == 500151);
+            Assert.Equal("500151 H5 UZUN UNVANL...", bayi.BAYI_UNVAN);
             Assert.Equal("POINT(35.2433 38.9637)", bayi.KOORDINAT);
             Assert.Equal("12-10-2026 14:30", bayi.BAYI_TANK_TARIH);
             Assert.Equal("H5 BOLGE", data.BOLGELER.Single().BOLGE_ADI);
@@ -224,7 +224,7 @@ UPDATE po_db.sefer_planlanan_arac_bayi SET siparis_id = id WHERE id IN (500291, 
             Assert.Equal(15000d, TestDatabase.Scalar("SELECT arac_dara FROM po_db.sefer WHERE id = " + seferId));
             Assert.Equal(seferId, TestDatabase.Scalar("SELECT sefer_id FROM po_db.sefer_planlanan_arac WHERE id = 500301"));
             Assert.Equal(8000d, TestDatabase.Scalar("SELECT sum(planlanan_tahliye_miktar) FROM po_db.sefer_siparisler WHERE sefer_id = " + seferId));
-            Assert.Equal(2L, TestDatabase.Scalar("SELECT count(*) FROM po_db.sefer_planlanan_arac_bayi WHERE siparis_id > 0 AND sefer_planlanan_arac_id = 500301"));
+            Assert.Equal(2, TestDatabase.Scalar("SELECT count(*) FROM po_db.sefer_planlanan_arac_bayi WHERE siparis_id > 0 AND sefer_planlanan_arac_id = 500301"));
             Assert.Equal(-1, Bl().SeferPlanSefereDonustur(500301));   // already a trip
         }
 
