@@ -231,17 +231,18 @@ UPDATE po_db.sefer_planlanan_arac_bayi SET siparis_id = id WHERE id IN (500291, 
         [Fact]
         public void GetOptimizasyonSeferOrdersTheStopsNearestFirstAndSavesTheOrder()
         {
-            // the road distances are known (IKI_BOLGE): terminal -> far 300 km, terminal -> near 20 km, near -> far 280 km
+            // known road distances (IKI_BOLGE): terminal -> far 300 km, terminal -> near 20 km; near -> far is asked of the route service and kept
             TestDatabase.Execute(@"INSERT INTO po_db.sefer (id, ls_firma_id, terminal_id, donus_bolge) VALUES (500311, 501, 500101, 500101);
 INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, ls_firma_id) VALUES (500311, 500311, 500112, 501), (500312, 500311, 500111, 501);
 INSERT INTO po_db.iki_bolge (cikis_bolge_turu, cikis_bolge_id, varis_bolge_turu, varis_bolge_id, route_km, ls_firma_id) VALUES
- (1, 500101, 2, 500112, 300, 501), (1, 500101, 2, 500111, 20, 501), (2, 500111, 2, 500112, 280, 501), (2, 500111, 2, 500111, 0, 501)");
+ (1, 500101, 2, 500112, 300, 501), (1, 500101, 2, 500111, 20, 501)");
             CUSTOM_OPTIMIZASYON_SEFER[] sira = Bl().GetOptimizasyonSefer(500311);
             Assert.Equal(new[] { Bayi1, Bayi2 }, sira.Select(s => s.BAYI_KODU ?? 0));
             Assert.Equal("H5 YUKLEME", sira[0].TERMINAL_ADI);
             Assert.Equal(39.9, sira[0].TERMINAL_ENLEM.Value, 6);
             Assert.Equal(1, TestDatabase.Scalar("SELECT oncelik FROM po_db.sefer_siparisler WHERE id = 500312"));
             Assert.Equal(2, TestDatabase.Scalar("SELECT oncelik_bolge FROM po_db.sefer_siparisler WHERE id = 500311"));
+            Assert.Equal(233, TestDatabase.Scalar("SELECT route_km FROM po_db.iki_bolge WHERE cikis_bolge_id = 500111 AND varis_bolge_id = 500112"));
         }
     }
 }
