@@ -69,7 +69,7 @@ namespace MirolorFramework.BLBase
         public T SaveEntity<T>(T entity)
         {
             PropertyInfo id = typeof(T).GetProperty("ID");
-            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID").ToList();
+            List<PropertyInfo> columns = Columns<T>().Where(p => p.Name != "ID" && p.GetCustomAttribute<CreaColumn>()?.RefTable == null).ToList();
             List<CreaParameter> parameters = columns.Select(p => new CreaParameter(ColumnOf(p), p.GetValue(entity))).ToList();
             object idValue = id.GetValue(entity);
             if (idValue == null || Convert.ToInt64(idValue) == 0)

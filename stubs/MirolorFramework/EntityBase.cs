@@ -39,12 +39,14 @@ namespace MirolorFramework.EntityBase
     public class CreaColumn : Attribute
     {
         public string ColumnName { get; }
+        /// <summary>A column read from another table (refTable.refColumn by foreignKeyColumn): not one of this table's own.</summary>
+        public string RefTable { get; }
 
         public CreaColumn(string columnName, string type, bool readOnly, int rowNumber) { ColumnName = columnName; }
         public CreaColumn(string FieldName, string FieldType, bool CanNull, int MaxLength = 0, int Order = 0) { ColumnName = FieldName; }
         public CreaColumn(string FieldName, string FieldType, bool CanNull, ValiationTypes validation, int Order) { ColumnName = FieldName; }
         public CreaColumn(string FieldName, bool CanNull, int MaxLength, int Order, string FieldType, bool readOnly) { ColumnName = FieldName; }
         public CreaColumn(string FieldName, string FieldType, bool CanNull, int MaxLength, int Order, bool readOnly,
-            string refTable, string refColumn, string foreignKeyColumn, string refKey) { ColumnName = FieldName; }
+            string refTable, string refColumn, string foreignKeyColumn, string refKey) { ColumnName = FieldName; RefTable = refTable; }
     }
 }
