@@ -38,8 +38,12 @@ namespace MirolorFramework.BLBase
         public IMirolorDatabase Db { get; }
 
         protected BusinessLayerBase(LsSession session)
-            : this(session, new MirolorDatabase(ConfigurationManager.AppSettings[DatabaseSetting]))
         {
+            LsSession = session;
+            // "MIROLOR_DATABASE.<class>": the database of a class whose unprefixed table names are not PO_DB's
+            string database = ConfigurationManager.AppSettings[DatabaseSetting + "." + GetType().Name];
+            Db = new MirolorDatabase(ConfigurationManager.AppSettings[DatabaseSetting] + (string.IsNullOrEmpty(database) ? ""
+                : ";Search Path=" + database.ToLowerInvariant() + ",po_db,tsql,pg_catalog,public"));
         }
 
         protected BusinessLayerBase(LsSession session, IMirolorDatabase db)
