@@ -69,7 +69,8 @@ namespace MirolorFramework.BLBase
             return Read<T>(typeof(T).GetCustomAttribute<CreaEntity>().Script, parameters);
         }
 
-        /// <summary>Inserts an entity whose ID is 0 and sets its new ID; else updates its row by ID.</summary>
+        /// <summary>Inserts an entity whose ID is 0 and returns a copy with its new ID (the argument keeps ID 0, as the
+        /// callers expect: SaveSeferSiparis tests seferSiparis.ID == 0 after the save); else updates its row by ID.</summary>
         public T SaveEntity<T>(T entity)
         {
             PropertyInfo id = typeof(T).GetProperty("ID");
@@ -82,6 +83,7 @@ namespace MirolorFramework.BLBase
                 parameters.Add(newId);
                 Db.ExecuteNonQuery("INSERT INTO " + TableOf<T>() + " (" + string.Join(", ", columns.Select(ColumnOf)) +
                     ") VALUES (" + string.Join(", ", columns.Select(p => "@" + ColumnOf(p))) + ") SET @O_ID = SCOPE_IDENTITY()", parameters.ToArray());
+                entity = (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(entity, null);
                 id.SetValue(entity, ConvertTo(newId.Value, id.PropertyType));
             }
             else
@@ -120,6 +122,7 @@ namespace MirolorFramework.BLBase
             return property.GetCustomAttribute<CreaColumn>()?.ColumnName ?? property.Name;
         }
 
+        /// <summary>The rows as T[], or null when there are none (callers test != null for "found").</summary>
         private T[] Read<T>(string sql, CreaParameter[] parameters)
         {
             List<T> result = new List<T>();
@@ -138,7 +141,7 @@ namespace MirolorFramework.BLBase
                 result.Add(item);
             }
             reader.Close();
-            return result.ToArray();
+            return result.Count > 0 ? result.ToArray() : null;
         }
 
         private static object ConvertTo(object value, Type type)
