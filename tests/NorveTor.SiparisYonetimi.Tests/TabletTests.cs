@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using MirolorFramework.CommonClasses;
+using NorveTor.SiparisYonetimi.BusinessLayer;
+using NorveTor.SiparisYonetimi.DataClasses;
+using NorveTor.SiparisYonetimi.Host;
+using Xunit;
+
+namespace NorveTor.SiparisYonetimi.Tests
+{
+    /// <summary>The driver tablet: its trip, its loading, delivery and return reports, its logs and positions.</summary>
+    public class TabletTests
+    {
+        private static SiparisBL Siparis(int kullanici = 700001) => (SiparisBL)Program.CreateClass("SiparisBL", new LsSession { LS_FIRMA_ID = 701, KULLANICI_ID = kullanici });
+        private static eOrderBL EOrder(int firma = 96) => (eOrderBL)Program.CreateClass("eOrderBL", new LsSession { LS_FIRMA_ID = firma, KULLANICI_ID = 700001 });
+
+        [Fact]
+        public void SaveCihazSeferLogWritesTheMessageWithTheDevicesPlate()
+        {
+            TestDatabase.Execute("INSERT INTO ixdetec.ls_cihazlar (id, cihaz_id, plaka) VALUES (700001, 'H7-LOG-1', '06 H7 001')");
+            Assert.True(Siparis().SaveCihazSeferLog("H7-LOG-1", "yola cikti"));
+            Assert.Equal("06 H7 001", TestDatabase.Scalar("SELECT plaka FROM po_db.cihaz_sefer_log WHERE cihaz_id = 'H7-LOG-1' AND msj = 'yola cikti' AND ls_firma_id = 701 AND tarih > now() - interval '1 minute'"));
+            // an unknown device is logged without a plate
+            Assert.True(Siparis().SaveCihazSeferLog("H7-LOG-X", "?"));
+            Assert.Equal(1L, Convert.ToInt64(TestDatabase.Scalar("SELECT count(*) FROM po_db.cihaz_sefer_log WHERE cihaz_id = 'H7-LOG-X' AND plaka IS NULL")));
+        }
+
+        [Fact]
+        public void SaveOtomasyonSeferLogKeepsEveryPointAndTheUsersLatestPosition()
+        {
+            OTOMASYON_SEFER_LOG Nokta(double enlem, int dakika) => new OTOMASYON_SEFER_LOG { SEFER_ID = 700010, ENLEM = enlem, BOYLAM = 32.5, HIZ = 60, TARIH = new DateTime(2026, 12, 11, 10, dakika, 0) };
+            Assert.True(Siparis(700011).SaveOtomasyonSeferLog(new[] { Nokta(39.1, 0), Nokta(39.2, 1) }));
+            Assert.True(Siparis(700011).SaveOtomasyonSeferLog(new[] { Nokta(39.3, 2) }));
+            Assert.Equal(3L, Convert.ToInt64(TestDatabase.Scalar("SELECT count(*) FROM po_db.otomasyon_sefer_log WHERE sefer_id = 700010 AND ls_firma_id = 701")));
+            Assert.Equal(39.3, TestDatabase.Scalar("SELECT enlem FROM po_db.otomasyon_guncel WHERE kullanici_id = 700011"));
+        }
+
+        [Fact]
+        public void GetOtomasyonGuncelListsTheLatestPositions()
+        {
+            TestDatabase.Execute("INSERT INTO po_db.otomasyon_guncel (kullanici_id, sefer_id, enlem, boylam, ls_firma_id) VALUES (700012, 700012, 40.5, 30.5, 701)");
+            var konum = Assert.Single(Siparis().GetOtomasyonGuncel(), k => k.KULLANICI_ID == 700012);
+            Assert.Equal((700012, 40.5, 30.5), (konum.SEFER_ID.Value, konum.ENLEM.Value, konum.BOYLAM.Value));
+        }
+            /// <summary>A loaded trip of company 96 (the tablet's company) on the truck that device cihaz is in, with one order.</summary>
+        private static void Trip(int id, string cihaz)
+        {
+            TestDatabase.Execute($@"INSERT INTO ixdetec.ls_cihazlar (id, cihaz_id, arac_id) VALUES ({id}, '{cihaz}', {id});
+                INSERT INTO po_db.araclar (id, plaka) VALUES ({id}, '06 ŞÇ {id}');
+                INSERT INTO po_db.suruculer (id, adi, soyadi, tckn) VALUES ({id}, 'Ali', 'Çelik', '12345678901');
+                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ilce, sevk_yeri_kodu) VALUES ({id}, {id}, 'Bayi Şen', 'Çankaya', 'SY{id}');
+                INSERT INTO po_db.sefer (id, ls_firma_id, kamyon_cekici_id, surucu_id, yukleme_tarihi, sefere_cikis_tarihi, terminal_irsaliye_no, kantar_dolu_kg, kantar_bos_kg, arac_dara)
+                    VALUES ({id}, 96, {id}, {id}, '2026-12-11 08:00', '2026-12-11 09:00', 'IRS-{id}', 30000, 15000, 14000);
+                INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, planlanan_tahliye_miktar, operator_irsaliye_no, oncelik) VALUES ({id}, {id}, {id}, 5000, 'OPR-{id}', 1);
+                INSERT INTO po_db.sefer_planlanan_siparisler (id, sefer_siparis_id, istasyon_no, order_number, ls_firma_id) VALUES ({id}, {id}, {id}, 'ORD-{id}', 96);
+                INSERT INTO po_db.tablo_aciklama (id, aciklama, tablo, ls_firma_id) VALUES ({id}, 'Bayi kapali {id}', 'LPG_SIPARIS_IPTAL_NEDENLERI', 96)");
+        }
+
+        private static string QrText(string base64)
+        {
+            using (var bitmap = new System.Drawing.Bitmap(new System.IO.MemoryStream(Convert.FromBase64String(base64))))
+                return new ZXing.BarcodeReader().Decode(bitmap)?.Text;
+        }
+
+        [Fact]
+        public void GetOtomasyonSeferReturnsTheDevicesTripOrdersAndQrCodes()
+        {
+            Trip(700201, "H7-TAB-1");
+            var sefer = EOrder().GetOtomasyonSefer("H7-TAB-1");
+            Assert.Equal((700201L, "06 SC 700201", 15000.0), (sefer.ID, sefer.PLAKA, sefer.TOPLAM_YUKLEME_MIKTARI));
+            Assert.Equal("IRS-700201", QrText(sefer.BARKOD));
+            var siparis = Assert.Single(sefer.SIPARISLER);
+            Assert.Equal((700201L, "CANKAYA | BAYI SEN", 5000.0), (siparis.ID, siparis.BAYI_UNVANI, siparis.PLANLANAN_TAHLIYE_MIKTAR));
+            Assert.Equal("OPR-700201", QrText(siparis.BARKOD));
+            Assert.Contains(sefer.ACIKLAMALAR, a => a.ACIKLAMA == "Bayi kapali 700201");
+            // an unknown device has no trip; the tablet job is company 96's only
+            Assert.Equal(0L, EOrder().GetOtomasyonSefer("H7-TAB-X").ID);
+            Assert.Null(EOrder(701).GetOtomasyonSefer("H7-TAB-1"));
+        }
+
+        [Fact]
+        public void SaveOtomasyonSeferDolumRecordsTheLoadingOfTheDevicesTrip()
+        {
+            Trip(700202, "H7-TAB-2");
+            var sefer = EOrder().SaveOtomasyonSeferDolum("H7-TAB-2", 700202, new DateTime(2026, 12, 11, 8, 30, 0), 31000, 15500, 40.1, 32.1, 1200);
+            Assert.Equal((15500.0, 1200, "11.12.2026 08:30", "40.1"), (sefer.TOPLAM_YUKLEME_MIKTARI, sefer.YUKLEME_KM, sefer.YUKLEME_TARIHI, sefer.TERMINAL_CIKIS_ISLEM_ENLEM));
+            // another trip than the device's is not touched
+            Assert.Null(EOrder().SaveOtomasyonSeferDolum("H7-TAB-2", 700201, DateTime.Now, 1, 1, 0, 0, 1));
+            Assert.Equal(30000.0, TestDatabase.Scalar("SELECT kantar_dolu_kg FROM po_db.sefer WHERE id = 700201"));
+        }
+
+        [Fact]
+        public void SaveOtomasyonSeferDonusClosesTheDevicesTrip()
+        {
+            Trip(700203, "H7-TAB-3");
+            Assert.Null(EOrder().SaveOtomasyonSeferDonus("H7-TAB-3", 700299, 39.9, 32.8, DateTime.Now, 1500));
+            var sonra = EOrder().SaveOtomasyonSeferDonus("H7-TAB-3", 700203, 39.9, 32.8, new DateTime(2026, 12, 11, 18, 0, 0), 1500);
+            Assert.Equal(0L, sonra.ID);
+            Assert.Equal(1500, TestDatabase.Scalar("SELECT donus_km FROM po_db.sefer WHERE id = 700203 AND donus_tarihi = '2026-12-11 18:00' AND terminal_varis_islem_enlem = 39.9"));
+        }
+
+        [Fact]
+        public void SaveOtomasyonSeferSiparisRecordsTheDeliveryAndQueuesItForTheErpOnce()
+        {
+            Trip(700204, "H7-TAB-4");
+            var sefer = EOrder().SaveOtomasyonSeferSiparis("H7-TAB-4", 700204, 700204, 39.9, 32.8, new DateTime(2026, 12, 11, 11, 0, 0), 4800, 1234, 15.5, 0.51, 7.2, 1100);
+            var siparis = Assert.Single(sefer.SIPARISLER);
+            Assert.Equal((4800.0, "11.12.2026 11:00", "700204"), (siparis.TAHLIYE_MIKTAR, siparis.TAHLIYE_TARIHI, siparis.TESLIM_FIS_NO));
+            Assert.Equal(1, TestDatabase.Scalar("SELECT e_irsaliye_statu FROM po_db.sefer_planlanan_siparisler WHERE id = 700204"));
+            Assert.Equal("ORD-700204|700204|SY700204|06 SC 700204|4800|Ali Çelik|12345678901|1", TestDatabase.Scalar(@"SELECT concat_ws('|', order_number, bayi_kodu, sevk_yeri_kodu,
+                replace(replace(plaka, 'Ş', 'S'), 'Ç', 'C'), miktar, surucu, surucu_tckn, teslimat) FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700204 AND sefer_id = 700204 AND ls_firma_id = 96"));
+            // a second report of the same delivery is not queued again
+            EOrder().SaveOtomasyonSeferSiparis("H7-TAB-4", 700204, 700204, 39.9, 32.8, new DateTime(2026, 12, 11, 11, 5, 0), 4800, 1234, 15.5, 0.51, 7.2, 1100);
+            Assert.Equal(1L, Convert.ToInt64(TestDatabase.Scalar("SELECT count(*) FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700204")));
+        }
+    }
+}
