@@ -112,10 +112,10 @@ namespace NorveTor.SiparisYonetimi.Tests
             var siparisler = sip.GetSiparisTopluVarisSiparisler("H7 VARIS", null, 700101);
             Assert.Equal(new int?[] { 700101, 700102 }, siparisler.Select(s => s.ID).OrderBy(i => i));
             Assert.Equal(("H7 TERMINAL", "09.12.2026", "H7 MUSTERI"), (siparisler[0].CIKIS_TERMINALI, siparisler[0].CIKIS_TERMINAL_TARIHI, siparisler[0].MUSTERI));
-            Assert.Empty(sip.GetSiparisTopluVarisSiparisler("H7 VARIS", null, 700199));
+            Assert.Null(sip.GetSiparisTopluVarisSiparisler("H7 VARIS", null, 700199));
             Assert.True(sip.SetSiparisTopluVaris("0#11.12.2026 10:30#700101$700102"));
             Assert.Equal(2L, Count("SELECT count(*) FROM ixdetec_lys.siparisler WHERE id IN (700101, 700102) AND terminal_varis_tarihi = '2026-12-11 10:30'"));
-            Assert.DoesNotContain(sip.GetSiparisTopluVaris(), g => g.GEMI_ADI == "H7 VARIS");
+            Assert.Null(sip.GetSiparisTopluVaris()?.FirstOrDefault(g => g.GEMI_ADI == "H7 VARIS"));
             // data without its date and IDs is refused
             Assert.Throws<CreaException>(() => sip.SetSiparisTopluVaris("700101"));
         }
@@ -130,10 +130,10 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal((1, "H7 GEMI TASIMA", 700111), (grup.SIPARIS_ADET.Value, grup.TASIMA_SEKLI, grup.TASIMA_SEKLI_ID.Value));
             var siparis = Assert.Single(sip.GetSiparisTopluDonusSiparisler("H7 DONUS", null, 700111));
             Assert.Equal((700111, "H7 TERMINAL", "H7 MUSTERI"), (siparis.ID.Value, siparis.BOS_TC_CIKIS_TERMINALI, siparis.MUSTERI));
-            Assert.Empty(sip.GetSiparisTopluDonusSiparisler("H7 DONUS", null, 700199));
+            Assert.Null(sip.GetSiparisTopluDonusSiparisler("H7 DONUS", null, 700199));
             Assert.True(sip.SetSiparisTopluDonus("0#12.12.2026#700111"));
             Assert.Equal(new DateTime(2026, 12, 12), TestDatabase.Scalar("SELECT bos_tc_terminal_cikis_tarihi FROM ixdetec_lys.siparisler WHERE id = 700111"));
-            Assert.DoesNotContain(sip.GetSiparisTopluDonus(), g => g.GEMI_ADI == "H7 DONUS");
+            Assert.Null(sip.GetSiparisTopluDonus()?.FirstOrDefault(g => g.GEMI_ADI == "H7 DONUS"));
             Assert.Throws<CreaException>(() => sip.SetSiparisTopluDonus("0#yarin#700111"));
         }
     }

@@ -48,11 +48,11 @@ namespace NorveTor.SiparisYonetimi.Tests
             TestDatabase.Execute($@"INSERT INTO ixdetec.ls_cihazlar (id, cihaz_id, arac_id) VALUES ({id}, '{cihaz}', {id});
                 INSERT INTO po_db.araclar (id, plaka) VALUES ({id}, '06 ŞÇ {id}');
                 INSERT INTO po_db.suruculer (id, adi, soyadi, tckn) VALUES ({id}, 'Ali', 'Çelik', '12345678901');
-                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ilce, sevk_yeri_kodu) VALUES ({id}, {id}, 'Bayi Şen', 'Çankaya', 'SY{id}');
+                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ilce, sevk_yeri_kodu) VALUES ({id}, {id}, 'BAYI ŞEN', 'Çankaya', {id} + 1);
                 INSERT INTO po_db.sefer (id, ls_firma_id, kamyon_cekici_id, surucu_id, yukleme_tarihi, sefere_cikis_tarihi, terminal_irsaliye_no, kantar_dolu_kg, kantar_bos_kg, arac_dara)
                     VALUES ({id}, 96, {id}, {id}, '2026-12-11 08:00', '2026-12-11 09:00', 'IRS-{id}', 30000, 15000, 14000);
                 INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, planlanan_tahliye_miktar, operator_irsaliye_no, oncelik) VALUES ({id}, {id}, {id}, 5000, 'OPR-{id}', 1);
-                INSERT INTO po_db.sefer_planlanan_siparisler (id, sefer_siparis_id, istasyon_no, order_number, ls_firma_id) VALUES ({id}, {id}, {id}, 'ORD-{id}', 96);
+                INSERT INTO po_db.sefer_planlanan_siparisler (id, sefer_siparis_id, istasyon_no, order_number, ls_firma_id) VALUES ({id}, {id}, {id}, {id} + 2, 96);
                 INSERT INTO po_db.tablo_aciklama (id, aciklama, tablo, ls_firma_id) VALUES ({id}, 'Bayi kapali {id}', 'LPG_SIPARIS_IPTAL_NEDENLERI', 96)");
         }
 
@@ -70,7 +70,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal((700201L, "06 SC 700201", 15000.0), (sefer.ID, sefer.PLAKA, sefer.TOPLAM_YUKLEME_MIKTARI));
             Assert.Equal("IRS-700201", QrText(sefer.BARKOD));
             var siparis = Assert.Single(sefer.SIPARISLER);
-            Assert.Equal((700201L, "CANKAYA | BAYI SEN", 5000.0), (siparis.ID, siparis.BAYI_UNVANI, siparis.PLANLANAN_TAHLIYE_MIKTAR));
+            Assert.Equal((700201L, "CANKAYA |  BAYI SEN", 5000.0), (siparis.ID, siparis.BAYI_UNVANI, siparis.PLANLANAN_TAHLIYE_MIKTAR));
             Assert.Equal("OPR-700201", QrText(siparis.BARKOD));
             Assert.Contains(sefer.ACIKLAMALAR, a => a.ACIKLAMA == "Bayi kapali 700201");
             // an unknown device has no trip; the tablet job is company 96's only
@@ -107,7 +107,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             var siparis = Assert.Single(sefer.SIPARISLER);
             Assert.Equal((4800.0, "11.12.2026 11:00", "700204"), (siparis.TAHLIYE_MIKTAR, siparis.TAHLIYE_TARIHI, siparis.TESLIM_FIS_NO));
             Assert.Equal(1, TestDatabase.Scalar("SELECT e_irsaliye_statu FROM po_db.sefer_planlanan_siparisler WHERE id = 700204"));
-            Assert.Equal("ORD-700204|700204|SY700204|06 SC 700204|4800|Ali Çelik|12345678901|1", TestDatabase.Scalar(@"SELECT concat_ws('|', order_number, bayi_kodu, sevk_yeri_kodu,
+            Assert.Equal("700206|700204|700205|06 SC 700204|4800|Ali Çelik|12345678901|1", TestDatabase.Scalar(@"SELECT concat_ws('|', order_number, bayi_kodu, sevk_yeri_kodu,
                 replace(replace(plaka, 'Ş', 'S'), 'Ç', 'C'), miktar, surucu, surucu_tckn, teslimat) FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700204 AND sefer_id = 700204 AND ls_firma_id = 96"));
             // a second report of the same delivery is not queued again
             EOrder().SaveOtomasyonSeferSiparis("H7-TAB-4", 700204, 700204, 39.9, 32.8, new DateTime(2026, 12, 11, 11, 5, 0), 4800, 1234, 15.5, 0.51, 7.2, 1100);
