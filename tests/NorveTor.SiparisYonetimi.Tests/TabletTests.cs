@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using MirolorFramework.BLBase;
 using MirolorFramework.CommonClasses;
 using NorveTor.SiparisYonetimi.BusinessLayer;
 using NorveTor.SiparisYonetimi.DataClasses;
@@ -112,6 +113,55 @@ namespace NorveTor.SiparisYonetimi.Tests
             // a second report of the same delivery is not queued again
             EOrder().SaveOtomasyonSeferSiparis("H7-TAB-4", 700204, 700204, 39.9, 32.8, new DateTime(2026, 12, 11, 11, 5, 0), 4800, 1234, 15.5, 0.51, 7.2, 1100);
             Assert.Equal(1L, Convert.ToInt64(TestDatabase.Scalar("SELECT count(*) FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700204")));
+        }
+        [Fact]
+        public void GetOtomasyonSeferlerGivesTheTrucksOpenTripAndSaveOtomasyonSeferlerWritesItBack()
+        {
+            TestDatabase.Execute(@"INSERT INTO likid_soft_db.map_bolge (id, cinsi, data) VALUES (700301, 1, NULL);
+                INSERT INTO fenberio_soft_db.map_bolge (id, data) VALUES (700301, 'POLYGON ((32 39, 33 39, 33 40, 32 40, 32 39))');
+                INSERT INTO po_db.sefer (id, ls_firma_id, terminal_id, terminal_irsaliye_no, kantar_bos_kg, kantar_dolu_kg, arac_dara, yukleme_tarihi)
+                    VALUES (700301, 701, 700301, 'IRS-1', 15000, 30000, 14000, '2026-12-11 08:00');
+                INSERT INTO po_db.sefer_sevkiyatlar (id, sefer_id, kamyon_cekici_id, cikis_tesis_id, cikis_km) VALUES (700301, 700301, 700301, 700301, 100);
+                INSERT INTO po_db.musteriler (id, bayi_kodu, adres) VALUES (700301, 700301, 'Kızılay');
+                INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, musteri_unvan, ls_firma_id, oncelik) VALUES (700301, 700301, 700301, 'ŞEN GAZ', 701, 1);
+                INSERT INTO tracing_db.arac_takip_gelen_mesajlar_guncel (araclar_id, ls_firma_id, enlem, boylam, can_km, can_yakit_depo_seviye) VALUES (700301, 701, 39.5, 32.5, 1234, 55)");
+            var sonuc = Siparis().GetOtomasyonSeferler(new COMLEX_OTOMASYON_SEFERLER_SONUC { ARAC_ID = 700301 });
+            var sefer = Assert.Single(sonuc.SEFERLER);
+            Assert.Equal((39.5, 1234, 55, false), (sonuc.ENLEM, sonuc.KILOMETRE, sonuc.DEPO_SEVIYE, sonuc.BOS));
+            Assert.Equal(("IRS-1@15000@30000@55", 100, "2026-12-11 08:00", "39.500000%2032.5000000"), (sefer.TERMINAL_IRSALIYE_NO, sefer.CIKIS_KM.Value, sefer.CIKIS_TARIHI, sefer.MERKEZI));
+            Assert.Equal(("SEN GAZ", "KıZıLAY"), (sefer.SIPARISLER.Single().MUSTERI_UNVAN, sefer.SIPARISLER.Single().ADRES));
+            // a trip the tablet already holds is left out
+            Assert.True(Siparis().GetOtomasyonSeferler(new COMLEX_OTOMASYON_SEFERLER_SONUC { ARAC_ID = 700301, COMPLEX_OTOMASYON_SEFER = new[] { sefer } }).SEFERLER.Length == 0);
+
+            sefer.TERMINAL_IRSALIYE_NO = "IRS-2@15500@31000@60";
+            sefer.CIKIS_KM = 150;
+            sefer.SIPARISLER[0].TAHLIYE_MIKTAR = 4000;
+            sefer.SIPARISLER[0].TAHLIYE_TARIHI = "2026-12-11 10:00";
+            Assert.True(Siparis().SaveOtomasyonSeferler(new COMLEX_OTOMASYON_SEFERLER_SONUC { COMPLEX_OTOMASYON_SEFER = new[] { sefer } }));
+            Assert.Equal("IRS-2|15500|31000|15500|17000|150", TestDatabase.Scalar("SELECT concat_ws('|', terminal_irsaliye_no, kantar_bos_kg, kantar_dolu_kg, toplam_yukleme_miktari, irsaliye_miktar, yukleme_km) FROM po_db.sefer WHERE id = 700301"));
+            Assert.Equal(150, TestDatabase.Scalar("SELECT cikis_km FROM po_db.sefer_sevkiyatlar WHERE id = 700301"));
+            Assert.Equal(4000.0, TestDatabase.Scalar("SELECT tahliye_miktar FROM po_db.sefer_siparisler WHERE id = 700301 AND tahliye_tarihi = '2026-12-11 10:00'"));
+            // a waybill field without its weights is refused and nothing is written
+            sefer.TERMINAL_IRSALIYE_NO = "IRS-3";
+            Assert.Throws<CreaException>(() => Siparis().SaveOtomasyonSeferler(new COMLEX_OTOMASYON_SEFERLER_SONUC { COMPLEX_OTOMASYON_SEFER = new[] { sefer } }));
+            Assert.Equal("IRS-2", TestDatabase.Scalar("SELECT terminal_irsaliye_no FROM po_db.sefer WHERE id = 700301"));
+        }
+
+        [Fact]
+        public void SaveOtomasyonSeferRecordsTheTabletsLoadingAndReturnsItsTrip()
+        {
+            Trip(700302, "H7-TAB-5");
+            var sip = (SiparisBL)Program.CreateClass("SiparisBL", new LsSession { LS_FIRMA_ID = 96, KULLANICI_ID = 700001 });
+            string Veri(double bos) => "{\"ID\":700302,\"YUKLEME\":1,\"E_IRSALIYE\":0,\"TERMINAL_IRSALIYE_NO\":\"IRS-N\",\"KANTAR_DOLU_KG\":32000,\"KANTAR_BOS_KG\":" + bos + ",\"YUKLEME_TARIHI\":\"11.12.2026 08:45\",\"YUKLEME_KM\":1300,\"TERMINAL_CIKIS_ISLEM_ENLEM\":\"40.2\",\"TERMINAL_CIKIS_ISLEM_BOYLAM\":\"32.2\"}";
+            var sefer = sip.SaveOtomasyonSefer(0, "2.1", 700302, "H7-TAB-5", DateTime.Now, Veri(15000));
+            Assert.Equal((1, "HATA_YOK", 700302L, 17000.0, "11.12.2026 08:45", "IRS-N"), (sefer.TABLET, sefer.HATA, sefer.ID, sefer.TOPLAM_YUKLEME_MIKTARI, sefer.YUKLEME_TARIHI, sefer.TERMINAL_IRSALIYE_NO));
+            Assert.Equal("2.1", TestDatabase.Scalar("SELECT versiyon_tablet FROM ixdetec.ls_cihazlar WHERE cihaz_id = 'H7-TAB-5'"));
+            // without the empty weight the loading is refused with a message, and the trip keeps its weights
+            sefer = sip.SaveOtomasyonSefer(0, "2.2", 700302, "H7-TAB-5", DateTime.Now, Veri(0));
+            Assert.Equal((2, "Kantar bilgilerinde eksiklik var, lütfen tekrar deneyin.", 15000.0), (sefer.MSJ_TIPI, sefer.MSJ, sefer.KANTAR_BOS_KG));
+            // "null" only reads the trip; a device without one gets TABLET -1
+            Assert.Equal(700302L, sip.SaveOtomasyonSefer(0, "2.1", 700302, "H7-TAB-5", DateTime.Now, "null").ID);
+            Assert.Equal(-1, sip.SaveOtomasyonSefer(0, "2.1", 700399, "H7-TAB-X", DateTime.Now, "null").TABLET);
         }
     }
 }
