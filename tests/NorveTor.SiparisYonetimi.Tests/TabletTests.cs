@@ -163,5 +163,26 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(700302L, sip.SaveOtomasyonSefer(0, "2.1", 700302, "H7-TAB-5", DateTime.Now, "null").ID);
             Assert.Equal(-1, sip.SaveOtomasyonSefer(0, "2.1", 700399, "H7-TAB-X", DateTime.Now, "null").TABLET);
         }
+        [Fact]
+        public void SaveOtomasyonSeferlerGuncelRecordsTheLoadingOnceAndCachesTheTrip()
+        {
+            TestDatabase.Execute(@"INSERT INTO ixdetec.ls_cihazlar (id, cihaz_id, arac_id) VALUES (700401, 'H7-GNC-1', 700401);
+                INSERT INTO po_db.araclar (id, plaka) VALUES (700401, '06 ÇŞ 401');
+                INSERT INTO po_db.sefer (id, ls_firma_id, kamyon_cekici_id, sefere_cikis_tarihi, kantar_bos_kg, arac_dara) VALUES (700401, 701, 700401, '2026-12-11 07:00', 15000, 14000);
+                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan) VALUES (700401, 700401, 'GAZ');
+                INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, musteri_unvan, oncelik, planlanan_tahliye_miktar) VALUES (700401, 700401, 700401, 'ŞEN', 1, 5000);
+                INSERT INTO po_db.tablo_aciklama (id, aciklama, tablo, ls_firma_id) VALUES (700401, 'Kapali', 'TAHLIYE_IPTAL', 701)");
+            var yukleme = new SEFER { ID = 700401, CIHAZ_ID = "H7-GNC-1", YUKLEME = 1, TERMINAL_IRSALIYE_NO = "IRS\u001f9", YUKLEME_KM = 1300, YUKLEME_TARIHI = new DateTime(2026, 12, 11, 8, 0, 0), KANTAR_BOS_KG = 15500, KANTAR_DOLU_KG = 31000, TERMINAL_CIKIS_ISLEM_ENLEM = 40.1 };
+            var sefer = Siparis().SaveOtomasyonSeferlerGuncel(yukleme, "{}");
+            Assert.Equal((700401L, "06 CS 401", 31000.0, 15000.0, "IRS9", "SEN"), (sefer.ID, sefer.PLAKA, sefer.KANTAR_DOLU_KG.Value, sefer.KANTAR_BOS_KG.Value, sefer.TERMINAL_IRSALIYE_NO, Assert.Single(sefer.SIPARISLER).MUSTERI_UNVAN));
+            Assert.Equal("Kapali", Assert.Single(sefer.ACIKLAMALAR).ACIKLAMA);
+            Assert.Equal("1|1300|2026-12-11 08:00:00", TestDatabase.Scalar("SELECT concat_ws('|', yukleme, yukleme_km, yukleme_tarihi) FROM po_db.sefer WHERE id = 700401"));
+            // a plain poll is answered from the cache; a device-less call gives null
+            TestDatabase.Execute("UPDATE po_db.sefer SET kantar_dolu_kg = 1 WHERE id = 700401");
+            Assert.Equal(31000.0, Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { CIHAZ_ID = "H7-GNC-1" }, "{}").KANTAR_DOLU_KG);
+            Assert.Null(Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { ID = 700401, YUKLEME = 1 }, "{}"));
+            // a delivery (IKMAL) reads its trip through the code's own SqlConnection to SQL Server, which is not here
+            Assert.Throws<CreaException>(() => Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { ID = 700401, CIHAZ_ID = "H7-GNC-1", SIPARISLER = new[] { new SEFER_SIPARISLER { ID = 700401, IKMAL = 1 } } }, "{}"));
+        }
     }
 }
