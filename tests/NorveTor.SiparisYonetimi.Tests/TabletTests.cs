@@ -184,5 +184,31 @@ namespace NorveTor.SiparisYonetimi.Tests
             // a delivery (IKMAL) reads its trip through the code's own SqlConnection to SQL Server, which is not here
             Assert.Throws<CreaException>(() => Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { ID = 700401, CIHAZ_ID = "H7-GNC-1", SIPARISLER = new[] { new SEFER_SIPARISLER { ID = 700401, IKMAL = 1 } } }, "{}"));
         }
+        [Fact]
+        public void SaveOtomasyonSeferDeliveryQueuesItForTheErpOfItsCompany()
+        {
+            string Teslim(long id, double miktar, int iptal = 0) => "{\"ID\":" + id + ",\"SIPARISLER\":[{\"ID\":" + id + ",\"IKMAL\":1,\"TAHLIYE_MIKTAR\":" + miktar + ",\"TAHLIYE_TARIHI\":\"11.12.2026 11:00\",\"OPERATOR_IRSALIYE_NO\":\"OPR-" + id + "\",\"TAHLIYE_IPTAL\":" + iptal + ",\"TAHLIYE_IPTAL_ACIKLAMA\":\"Bayi kapali " + id + "\",\"VARIS_KM\":1400}]}";
+            SiparisBL Firma(int firma) => (SiparisBL)Program.CreateClass("SiparisBL", new LsSession { LS_FIRMA_ID = firma, KULLANICI_ID = 700001 });
+            Trip(700501, "H7-ERP-1");
+            Assert.Equal(1, Firma(96).SaveOtomasyonSefer(0, "2", 700501, "H7-ERP-1", DateTime.Now, Teslim(700501, 4800)).TABLET);
+            Assert.Equal("2|700503|700501|OPR-700501|4800|1;4|700503|700501|OPR-700501|4800|2", TestDatabase.Scalar(@"SELECT string_agg(concat_ws('|', crea_statu, order_number, bayi_kodu, bayi_irsaliye_no, miktar, teslimat), ';' ORDER BY crea_statu)
+                FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700501 AND sefer_id = 700501 AND ls_firma_id = 96"));
+            Assert.Equal(4800.0, TestDatabase.Scalar("SELECT tahliye_miktar FROM po_db.sefer_siparisler WHERE id = 700501 AND otomasyon = 1 AND tahliye_tarihi = '2026-12-11 11:00'"));
+            // a cancelled delivery is queued as a cancellation with its reason's code
+            Trip(700502, "H7-ERP-2");
+            TestDatabase.Execute("UPDATE po_db.tablo_aciklama SET kodu = 'BK' WHERE id = 700502");
+            Firma(96).SaveOtomasyonSefer(0, "2", 700502, "H7-ERP-2", DateTime.Now, Teslim(700502, 0, 1));
+            Assert.Equal("3|1|BK|IXDETEC_IPTALETTI", TestDatabase.Scalar("SELECT concat_ws('|', crea_statu, iptal, iptal_kodu, iptal_aciklama) FROM po_db.soldalor_entegrasyon_siparis WHERE siparis_id = 700502"));
+            // company 3817 sends its sale to the TELDETIX transfer table once
+            Trip(700503, "H7-ERP-3");
+            TestDatabase.Execute(@"UPDATE po_db.sefer SET ls_firma_id = 3817 WHERE id = 700503; UPDATE po_db.musteriler SET muhasebe_hesap_kodu = 'C700503' WHERE id = 700503;
+                INSERT INTO po_db.musteriler_birim_fiyat (musteri_cari_kodu, fiyat, kdv, tarih) VALUES ('C700503', 10.5, 20, '2026-01-01'), ('C700503', 9, 18, '2025-01-01')");
+            Firma(3817).SaveOtomasyonSefer(0, "2", 700503, "H7-ERP-3", DateTime.Now, Teslim(700503, 4700));
+            Firma(3817).SaveOtomasyonSefer(0, "2", 700503, "H7-ERP-3", DateTime.Now, Teslim(700503, 4700));
+            Assert.Equal("700503|OPR-700503|C700503|4700|10.5|20|Ali|12345678901|06 ŞÇ 700503", TestDatabase.Scalar(@"SELECT string_agg(concat_ws('|', crorderid, irsaliyeno, customercode, amount, price, vat, surucuadi, surucutckno, plakano), ';')
+                FROM po_db.teldetix_md_dispatch_transfer_020 WHERE crseferid = 700503"));
+            // more than a tanker holds is refused
+            Assert.Equal("Tahliye miktarı geçerli değil !!!", Firma(96).SaveOtomasyonSefer(0, "2", 700501, "H7-ERP-1", DateTime.Now, Teslim(700501, 24501)).MSJ);
+        }
     }
 }
