@@ -92,7 +92,6 @@ namespace MirolorFramework.BLBase
                 Db.ExecuteNonQuery("UPDATE " + TableOf<T>() + " SET " + string.Join(", ", columns.Select(p => ColumnOf(p) + " = @" + ColumnOf(p))) +
                     " WHERE ID = @ID", parameters.ToArray());
             }
-            Db.CloseConnection();
             return entity;
         }
 
@@ -142,7 +141,6 @@ namespace MirolorFramework.BLBase
                 result.Add(item);
             }
             reader.Close();
-            Db.CloseConnection();
             return result.Count > 0 ? result.ToArray() : null;
         }
 

@@ -131,6 +131,13 @@ namespace MirolorFramework.IDatabase
         /// variable of their name.</summary>
         private DataTable Run(string sql, CreaParameter[] parameters, out int affected)
         {
+            // outside a transaction the connection goes back to the pool after each command, so no instance holds one
+            try { return RunBatch(sql, parameters, out affected); }
+            finally { if (transaction == null) CloseConnection(); }
+        }
+
+        private DataTable RunBatch(string sql, CreaParameter[] parameters, out int affected)
+        {
             TSqlScript script = TSqlTranslator.Compile(sql);
             if (script.Steps.Count == 0 && !string.IsNullOrWhiteSpace(sql))
             {

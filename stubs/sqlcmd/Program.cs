@@ -19,6 +19,7 @@ namespace Sqlcmd
                 return 1;
             }
             MirolorDatabase db = new MirolorDatabase(ConfigurationManager.AppSettings["MIROLOR_DATABASE"]);
+            db.BeginTransaction(); // one session for the whole script, as sqlcmd's: USE holds for the batches after it
             foreach (string batch in Regex.Split(File.ReadAllText(args[i + 1]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
             {
                 if (batch.Trim().Length == 0) continue;
@@ -32,6 +33,7 @@ namespace Sqlcmd
                     return 1;
                 }
             }
+            db.CommitTransaction();
             db.CloseConnection();
             return 0;
         }
