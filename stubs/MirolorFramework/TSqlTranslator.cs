@@ -13,10 +13,6 @@ namespace MirolorFramework.IDatabase
     {
         private static readonly ConcurrentDictionary<string, TSqlScript> cache = new ConcurrentDictionary<string, TSqlScript>();
 
-        /// <summary>The PostgreSQL text of a batch that runs as one command (statements separated by ';').
-        /// A batch with variables or IF throws NotSupportedException: it runs through Compile's steps.</summary>
-        public static string Translate(string sql) => Compile(sql).Render();
-
         /// <summary>The batch's steps, kept for the next call (SQL assembled with string.Format varies, so the cache is bounded).</summary>
         public static TSqlScript Compile(string sql)
         {
