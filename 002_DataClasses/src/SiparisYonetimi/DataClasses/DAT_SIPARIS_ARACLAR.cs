@@ -3,9 +3,12 @@ using MirolorFramework.EntityBase;
 
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
-    // The query of GetDatSiparisAracListesi (SiparisBL.2.cs), with @TARIH, @LS_FIRMA_ID, @ID and @PLAN_ID as parameters:
-    // UpdateDatSiparisAracGoz, SeveDatSiparisAracGoz and DeleteDatAracGozTalepler read this entity by GetCustomEntities.
-    [CreaEntity("DAT_SIPARIS_ARACLAR", "CUSTOM_ENTITY", @"
+    // GetDatSiparisAracListesi (SiparisBL.2.cs) runs this query after declaring @TARIH, @LS_FIRMA_ID, @ID and @PLAN_ID;
+    // UpdateDatSiparisAracGoz, SeveDatSiparisAracGoz and DeleteDatAracGozTalepler read the entity by GetCustomEntities.
+    [CreaEntity("DAT_SIPARIS_ARACLAR", "CUSTOM_ENTITY", SORGU)]
+    public class DAT_SIPARIS_ARACLAR
+    {
+        public const string SORGU = @"
 
 SELECT
 W.*
@@ -184,9 +187,8 @@ W.DOKUZUNCU_GOZ_KAPASITE = -1 AND
 W.ONUNCU_GOZ_KAPASITE = -1
 THEN 0 ELSE 1 END = 1
 ORDER BY W.PLAKA
-")]
-    public class DAT_SIPARIS_ARACLAR
-    {
+";
+
         [CreaColumn("ID", "int?", true, 0, 1)]
         public int? ID { get; set; }
 
