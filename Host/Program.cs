@@ -10,6 +10,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using MirolorFramework.BLBase;
 using MirolorFramework.CommonClasses;
 using Newtonsoft.Json;
@@ -31,6 +32,7 @@ namespace NorveTor.SiparisYonetimi.Host
 
         public static int Main(string[] args)
         {
+            UseServerCulture();
             return Run(args, Console.Out, Console.Error);
         }
 
@@ -57,6 +59,13 @@ namespace NorveTor.SiparisYonetimi.Host
                 error.WriteLine(ex.Message);
                 return 2;
             }
+        }
+
+        /// <summary>The code is written for servers that run in the Turkish culture (numbers with ',', 'i' upper-cased to 'İ').</summary>
+        public static void UseServerCulture()
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("tr-TR");
+            Thread.CurrentThread.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture;
         }
 
         /// <summary>The session of the user in App.config.</summary>
@@ -108,8 +117,8 @@ namespace NorveTor.SiparisYonetimi.Host
             Type target = Nullable.GetUnderlyingType(type) ?? type;
             try
             {
-                if (text == "null" && (!type.IsValueType || target != type)) return null;
                 if (target == typeof(string)) return text;
+                if (text == "null" && (!type.IsValueType || target != type)) return null;
                 if (target == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture);
                 if (target.IsPrimitive || target == typeof(decimal)) return System.Convert.ChangeType(text, target, CultureInfo.InvariantCulture);
                 return JsonConvert.DeserializeObject(text, type);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MirolorFramework.CommonClasses;
@@ -180,6 +181,7 @@ namespace MirolorFramework.IDatabase
 
         private static void Fill(DataTable table, NpgsqlDataReader reader)
         {
+            table.Locale = CultureInfo.InvariantCulture; // PostgreSQL's lower-case names found by the code's upper-case ones in any culture
             for (int i = 0; i < reader.FieldCount; i++)
             {
                 string name = reader.GetName(i);

@@ -340,7 +340,9 @@ namespace NorveTor.SiparisYonetimi.Tests
             PlanSiparis(800922, 800921, 800921, 800922, 2, 4000);
             PlanSiparis(800923, 800922, 800929, 800923, 1, 2000);
 
-            Assert.True(Bl().SaveDatSeferOlustur("800921"));
+            // from the host, as a user of its company (96, whose tankers the DAT lists hold)
+            Assert.True((bool)Program.Call("SiparisBL", "SaveDatSeferOlustur", new[] { "800921" }));
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM po_db.soldalor_entegrasyon_siparis WHERE plan_id = 800921 AND ls_firma_id = 96")));
 
             Assert.Equal("870921:2:0:80 K 800921:800921:10000:0:1/LPG/6000/800921,870922:1:1:80 K 800921:800921:10000:0:2/LPG/4000/800922", Scalar(@"SELECT string_agg(concat_ws(':', s.order_number,
                 s.crea_statu, s.eorder_kontrol, s.plaka, s.sefer_id, s.kesafet, s.gonderildi, (SELECT string_agg(concat_ws('/', u.goz_no, u.urun_kodu, u.miktar, u.bayi_talepleri_id), ',')

@@ -18,7 +18,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         [Fact]
         public void RunsAJobByNameAndPrintsItsResultAsJson()
         {
-            TestDatabase.Execute("INSERT INTO po_db.bolgeler (bolge_adi, ls_firma_id) VALUES ('HOST BOLGE', 1)");
+            TestDatabase.Execute("INSERT INTO po_db.bolgeler (bolge_adi, ls_firma_id) VALUES ('HOST BOLGE', 96)");
             Assert.Equal(0, Run(out string output, out _, "SiparisBL", "GetBolgeler"));
             Assert.Contains("\"BOLGE_ADI\": \"HOST BOLGE\"", output);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MirolorFramework.BLBase;
 using MirolorFramework.CommonClasses;
+using NorveTor.SiparisYonetimi.DataClasses;
 using NorveTor.SiparisYonetimi.BusinessLayer;
 using NorveTor.SiparisYonetimi.Host;
 using Xunit;
@@ -87,13 +88,14 @@ namespace NorveTor.SiparisYonetimi.Tests
         [Fact]
         public void GetSiparisHavuzuFiltersByDateAndAction()
         {
-            TestDatabase.Execute(@"INSERT INTO ixdetec_lys.siparis (id, ls_firma_id, siparis_tarihi) VALUES (700030, 705, '2026-03-10'), (700031, 705, '2026-03-11'), (700032, 705, '2026-05-01');
-                INSERT INTO ixdetec_lys.siparis_eylemler (id, siparis_id, eylem_id, sira, ls_firma_id) VALUES (700030, 700030, 700007, 1, 705), (700031, 700031, 700008, 1, 705)");
-            var hepsi = Lys(705).GetSiparisHavuzu(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), "null");
+            TestDatabase.Execute(@"INSERT INTO ixdetec_lys.siparis (id, ls_firma_id, siparis_tarihi) VALUES (700030, 96, '2026-03-10'), (700031, 96, '2026-03-11'), (700032, 96, '2026-05-01');
+                INSERT INTO ixdetec_lys.siparis_eylemler (id, siparis_id, eylem_id, sira, ls_firma_id) VALUES (700030, 700030, 700007, 1, 96), (700031, 700031, 700008, 1, 96)");
+            // from the host, as its users call it: "null" for the actions lists every order of the dates
+            var hepsi = (SIPARIS[])Program.Call("LysBL", "GetSiparisHavuzu", new[] { "2026-03-01", "2026-03-31", "null" });
             Assert.Equal(new long[] { 700030, 700031 }, hepsi.Select(s => s.ID).OrderBy(i => i));
             Assert.Equal(700007, hepsi.First(s => s.ID == 700030).EYLEMLER.Single().EYLEM_ID);
-            Assert.Equal(700031, Assert.Single(Lys(705).GetSiparisHavuzu(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), "700008")).ID);
-            Assert.Equal("Sipariş Bulunamadı !", Assert.Single(Lys(705).GetSiparisHavuzu(new DateTime(2026, 4, 1), new DateTime(2026, 4, 30), "null")).VALIDATION_MESSAGE);
+            Assert.Equal(700031, Assert.Single(Lys(96).GetSiparisHavuzu(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), "700008")).ID);
+            Assert.Equal("Sipariş Bulunamadı !", Assert.Single(Lys(96).GetSiparisHavuzu(new DateTime(2026, 4, 1), new DateTime(2026, 4, 30), "null")).VALIDATION_MESSAGE);
         }
 
         // The bulk terminal scripts read company 3 and order type 25 (fixed in their SQL): these rows are told apart by their IDs and ship names.

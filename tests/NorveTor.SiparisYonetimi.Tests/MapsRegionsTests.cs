@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using MirolorFramework.BLBase;
 using MirolorFramework.CommonClasses;
+using NorveTor.SiparisYonetimi.DataClasses;
 using NorveTor.SiparisYonetimi.BusinessLayer;
 using NorveTor.SiparisYonetimi.Host;
 using Xunit;
@@ -38,7 +40,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Sql($"INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, adres, vergi_kodu, ls_firma_id, bolge_id) VALUES ({id}, {id}, '{unvan}', 'Adres {id}', 'VK{id}', 901, 900001)",
                 $"INSERT INTO po_db.musteriler_sevk_yerleri (id, bayi_kodu, enlem, boylam, koordinat) VALUES ({id}, {id}, 40.1, 33.2, 'POINT(33.2 40.1)')",
                 $"INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, musteri_unvan, oncelik, tahliye_tarihi, tahliye_miktar, varis_km, operator_irsaliye_no, tahliye_iptal, gaz_cekimi, ls_firma_id) " +
-                $"VALUES ({siparisId}, {seferId}, {id}, '{unvan}', {oncelik}, {tahliye}, {miktar}, {varisKm}, 'IRS{siparisId}', 0, 0, 901)");
+                $"VALUES ({siparisId}, {seferId}, {id}, '{unvan}', {oncelik}, {tahliye}, {miktar.ToString(CultureInfo.InvariantCulture)}, {varisKm}, 'IRS{siparisId}', 0, 0, 901)");
         }
 
         // ---- O1 regions and road closures
@@ -130,7 +132,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Order(900200, 900210, 900050, "Irsaliye Bayi", 1, "'2026-01-10 11:00'", 4250.5);
             Sql("UPDATE po_db.musteriler SET lpg_lisans_no = 'LPG/1', vergi_dairesi = 'Çankaya' WHERE id = 900050");
             var irsaliye = Bl().GetSiparis(900210);
-            Assert.Equal(new[] { "10.01.2026 08:00", "10.01.2026 09:15", "Irsaliye Bayi", "Adres 900050", "900050", "IRS900210", "LPG/1", "Çankaya", "VK900050", "4250.5" },
+            Assert.Equal(new[] { "10.01.2026 08:00", "10.01.2026 09:15", "Irsaliye Bayi", "Adres 900050", "900050", "IRS900210", "LPG/1", "Çankaya", "VK900050", "4250,5" },
                 new[] { irsaliye.DUZENLEME_TARIHI, irsaliye.SEVK_TARIHI, irsaliye.BAYI_UNVAN, irsaliye.BAYI_ADRES, irsaliye.BAYI_KODU, irsaliye.IRSALIYE_NO,
                         irsaliye.LPG_LISANS_NO, irsaliye.BAYI_VERGI_DAIRESI, irsaliye.BAYI_VERGI_NUMARASI, irsaliye.VERILEN_MIKTAR });
             Assert.Null(Bl().GetSiparis(999999).BAYI_KODU);
@@ -207,6 +209,9 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new object[] { "900100 Sevkiyat Bayi", "40.100000", "33.200000", 45.5, 0d, 2 },
                 new object[] { row.BAYI, row.ENLEM, row.BOYLAM, row.TANK1, row.TANK2, row.IKMAL_SIRA });
             Assert.Single(Bl().GetSevkiyatYonetimiSiparislerHarita(0, 0, "2026-01-10").Where(r => r.BAYI == "900100 Sevkiyat Bayi"));
+            // from the host, as its users call it, "null" gives every loading date's orders of its user's regions
+            Sql("INSERT INTO po_db.kullanici_bolge (kullanici_id, bolge_id) VALUES (1, 900001)");
+            Assert.Single((CUSTOM_SEVIKAY_YONETIMI_SIPARISLER_HARITA[])Program.Call("SiparisBL", "GetSevkiyatYonetimiSiparislerHarita", new[] { "900700", "900001", "null" }));
             // another day, another user's regions
             Assert.Null(Bl().GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-11"));
             Assert.Null(Bl(900902).GetSevkiyatYonetimiSiparislerHarita(900700, 900001, "2026-01-10"));
@@ -239,9 +244,9 @@ namespace NorveTor.SiparisYonetimi.Tests
                 "(900144, 900900, '2026-01-10 09:30', 60, 39.4, 32.4, 'E', 5, 'P', 'S'), (900145, 900900, '2026-01-10 09:35', 60, 39.5, 32.5, 'F', 6, 'P', 'S')");
             var detay = Bl().GetSeferAtsDetay(900900);
             Assert.Equal(6, detay.TAKIP_VERI.Length);
-            Assert.Equal(new[] { "C-00:15:00 D 39.3 0", "D-00:25:00 F 39.3 1" }, detay.COMPLEX_DURAKLAMA.Select(d => d.IHLAL_SURESI + " " + d.ADRES + " " + d.ENLEM + " " + d.DURAKLAMA));
+            Assert.Equal(new[] { "C-00:15:00 D 39.3 0", "D-00:25:00 F 39.3 1" }, detay.COMPLEX_DURAKLAMA.Select(d => d.IHLAL_SURESI + " " + d.ADRES + " " + d.ENLEM.ToString(CultureInfo.InvariantCulture) + " " + d.DURAKLAMA));
             var tesis = Assert.Single(detay.TESISLER);
-            Assert.Equal("Tesis 900120 39.9 32.8", tesis.ADI + " " + tesis.ENLEM + " " + tesis.BOYLAM);
+            Assert.Equal(("Tesis 900120", 39.9, 32.8), (tesis.ADI, tesis.ENLEM, tesis.BOYLAM));
             Assert.Null(Bl().GetSeferAtsDetay(999999).TAKIP_VERI);
         }
 

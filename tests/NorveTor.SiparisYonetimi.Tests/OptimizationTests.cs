@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using MirolorFramework.BLBase;
 using MirolorFramework.CommonClasses;
@@ -19,7 +20,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         // a dealer: its ship-to point (lat, lon) and its customer row
         private static void Dealer(int bayiKodu, double enlem, string unvan)
         {
-            TestDatabase.Execute($"INSERT INTO po_db.musteriler_sevk_yerleri (bayi_kodu, sevk_yeri_kodu, enlem, boylam) VALUES ({bayiKodu}, {bayiKodu + 50000}, {enlem}, 32.8)");
+            TestDatabase.Execute($"INSERT INTO po_db.musteriler_sevk_yerleri (bayi_kodu, sevk_yeri_kodu, enlem, boylam) VALUES ({bayiKodu}, {bayiKodu + 50000}, {enlem.ToString(CultureInfo.InvariantCulture)}, 32.8)");
             TestDatabase.Execute($"INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ls_firma_id) OVERRIDING SYSTEM VALUE VALUES ({bayiKodu}, {bayiKodu}, '{unvan}', 600)");
         }
 

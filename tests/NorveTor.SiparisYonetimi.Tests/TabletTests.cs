@@ -49,7 +49,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             TestDatabase.Execute($@"INSERT INTO ixdetec.ls_cihazlar (id, cihaz_id, arac_id) VALUES ({id}, '{cihaz}', {id});
                 INSERT INTO po_db.araclar (id, plaka) VALUES ({id}, '06 ŞÇ {id}');
                 INSERT INTO po_db.suruculer (id, adi, soyadi, tckn) VALUES ({id}, 'Ali', 'Çelik', '12345678901');
-                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ilce, sevk_yeri_kodu) VALUES ({id}, {id}, 'BAYI ŞEN', 'Çankaya', {id} + 1);
+                INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ilce, sevk_yeri_kodu) VALUES ({id}, {id}, 'BAYI ŞEN', 'Keçiören', {id} + 1);
                 INSERT INTO po_db.sefer (id, ls_firma_id, kamyon_cekici_id, surucu_id, yukleme_tarihi, sefere_cikis_tarihi, terminal_irsaliye_no, kantar_dolu_kg, kantar_bos_kg, arac_dara)
                     VALUES ({id}, 96, {id}, {id}, '2026-12-11 08:00', '2026-12-11 09:00', 'IRS-{id}', 30000, 15000, 14000);
                 INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, planlanan_tahliye_miktar, operator_irsaliye_no, oncelik) VALUES ({id}, {id}, {id}, 5000, 'OPR-{id}', 1);
@@ -71,7 +71,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal((700201L, "06 SC 700201", 15000.0), (sefer.ID, sefer.PLAKA, sefer.TOPLAM_YUKLEME_MIKTARI));
             Assert.Equal("IRS-700201", QrText(sefer.BARKOD));
             var siparis = Assert.Single(sefer.SIPARISLER);
-            Assert.Equal((700201L, "CANKAYA |  BAYI SEN", 5000.0), (siparis.ID, siparis.BAYI_UNVANI, siparis.PLANLANAN_TAHLIYE_MIKTAR));
+            Assert.Equal((700201L, "KECIOREN |  BAYI SEN", 5000.0), (siparis.ID, siparis.BAYI_UNVANI, siparis.PLANLANAN_TAHLIYE_MIKTAR));
             Assert.Equal("OPR-700201", QrText(siparis.BARKOD));
             Assert.Contains(sefer.ACIKLAMALAR, a => a.ACIKLAMA == "Bayi kapali 700201");
             // an unknown device has no trip; the tablet job is company 96's only
@@ -129,7 +129,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             var sefer = Assert.Single(sonuc.SEFERLER);
             Assert.Equal((39.5, 1234, 55, false), (sonuc.ENLEM, sonuc.KILOMETRE, sonuc.DEPO_SEVIYE, sonuc.BOS));
             Assert.Equal(("IRS-1@15000@30000@55", 100, "2026-12-11 08:00", "39.500000%2032.5000000"), (sefer.TERMINAL_IRSALIYE_NO, sefer.CIKIS_KM.Value, sefer.CIKIS_TARIHI, sefer.MERKEZI));
-            Assert.Equal(("SEN GAZ", "KıZıLAY"), (sefer.SIPARISLER.Single().MUSTERI_UNVAN, sefer.SIPARISLER.Single().ADRES));
+            Assert.Equal(("SEN GAZ", "KIZILAY"), (sefer.SIPARISLER.Single().MUSTERI_UNVAN, sefer.SIPARISLER.Single().ADRES));
             // a trip the tablet already holds is left out
             Assert.True(Siparis().GetOtomasyonSeferler(new COMLEX_OTOMASYON_SEFERLER_SONUC { ARAC_ID = 700301, COMPLEX_OTOMASYON_SEFER = new[] { sefer } }).SEFERLER.Length == 0);
 
@@ -159,8 +159,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             // without the empty weight the loading is refused with a message, and the trip keeps its weights
             sefer = sip.SaveOtomasyonSefer(0, "2.2", 700302, "H7-TAB-5", DateTime.Now, Veri(0));
             Assert.Equal((2, "Kantar bilgilerinde eksiklik var, lütfen tekrar deneyin.", 15000.0), (sefer.MSJ_TIPI, sefer.MSJ, sefer.KANTAR_BOS_KG));
-            // "null" only reads the trip; a device without one gets TABLET -1
-            Assert.Equal(700302L, sip.SaveOtomasyonSefer(0, "2.1", 700302, "H7-TAB-5", DateTime.Now, "null").ID);
+            // "null" only reads the trip (from the host, as the tablet sends it); a device without one gets TABLET -1
+            Assert.Equal(700302L, ((CUSTOM_OTOMASYON_SEFER)Program.Call("SiparisBL", "SaveOtomasyonSefer", new[] { "0", "2.1", "700302", "H7-TAB-5", "2026-12-11", "null" })).ID);
             Assert.Equal(-1, sip.SaveOtomasyonSefer(0, "2.1", 700399, "H7-TAB-X", DateTime.Now, "null").TABLET);
         }
         [Fact]

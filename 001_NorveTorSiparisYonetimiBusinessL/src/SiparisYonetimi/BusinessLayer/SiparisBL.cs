@@ -48,8 +48,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         if (tesisBilgisi != null)
                         {
                             tesis.ADI = tesisBilgisi.ADI;
-                            tesis.ENLEM = Convert.ToDouble(tesisBilgisi.ENLEM.Replace(".", ","), System.Globalization.CultureInfo.GetCultureInfo("tr-TR"));
-                            tesis.BOYLAM = Convert.ToDouble(tesisBilgisi.BOYLAM.Replace(".", ","), System.Globalization.CultureInfo.GetCultureInfo("tr-TR"));
+                            tesis.ENLEM = Convert.ToDouble(tesisBilgisi.ENLEM.Replace(".", ","));
+                            tesis.BOYLAM = Convert.ToDouble(tesisBilgisi.BOYLAM.Replace(".", ","));
                             tesisList.Add(tesis);
                         }
                     }

@@ -64,8 +64,8 @@ WHERE M.IPTAL_TARIHI IS NULL AND M.LS_FIRMA_ID = @LS_FIRMA_ID
 
                     record.ADI = dr["TERMINAL_ADI"] == DBNull.Value ? "" : (string)dr["TERMINAL_ADI"];
                     record.KODU = dr["TERMINAL_KODU"] == DBNull.Value ? "" : (string)dr["TERMINAL_KODU"];
-                    record.ENLEM = dr["ENLEM"] == DBNull.Value ? "" : dr["ENLEM"].ToString();
-                    record.BOYLAM = dr["BOYLAM"] == DBNull.Value ? "" : dr["BOYLAM"].ToString();
+                    record.ENLEM = dr["ENLEM"] == DBNull.Value ? "" : dr["ENLEM"].ToString().Replace(",", ".");
+                    record.BOYLAM = dr["BOYLAM"] == DBNull.Value ? "" : dr["BOYLAM"].ToString().Replace(",", ".");
                     record.RENK = dr["RENK"] == DBNull.Value ? "" : (string)dr["RENK"];
 
                     records.Add(record);
