@@ -29,11 +29,12 @@ namespace NorveTor.SiparisYonetimi.Tests
                 'H8 DOLUM', 'H8 ISTASYON', 'LPG-{id}', 0, 0.55{values})");
         }
 
-        /// <summary>A DAT plan of tanker <paramref name="arac"/> on 2026-06-01 with one order in its compartment <paramref name="goz"/>.</summary>
+        /// <summary>A DAT plan of tanker <paramref name="arac"/> on 2026-06-01 with one order in its compartment <paramref name="goz"/>
+        /// (E_ORDER_TALEP_ID is the demand's e-order number).</summary>
         private static void PlanSiparis(int id, int plan, int arac, int talep, int goz, double miktar)
         {
             TestDatabase.Execute($@"INSERT INTO po_db.sefer_planlanan_siparisler (id, sefer_planlanan_id, arac_id, talep_id, e_order_talep_id, arac_goz_no, miktar, yukleme_tarihi,
-                ls_firma_id, istasyon_no, istasyonun_adi, urun_cinsi, urun_kesafet, operasyon_id) VALUES ({id}, {plan}, {arac}, {talep}, {talep}, {goz}, {miktar}, '2026-06-01',
+                ls_firma_id, istasyon_no, istasyonun_adi, urun_cinsi, urun_kesafet, operasyon_id) VALUES ({id}, {plan}, {arac}, {talep}, (SELECT e_order_siparis_no::int FROM po_db.sefer_bayi_talepleri WHERE id = {talep}), {goz}, {miktar}, '2026-06-01',
                 800, {talep}, 'H8 ISTASYON {talep}', 'LPG', 0.55, 2)");
         }
 
@@ -47,8 +48,8 @@ namespace NorveTor.SiparisYonetimi.Tests
         public void GetDatSiparisTalapleriMusteriGroupsTheDemandsOfAnEOrderWithTheirLinesAndPlates()
         {
             TestDatabase.Execute("INSERT INTO po_db.musteriler (id, bayi_kodu, sehir) VALUES (800701, 800701, 'ANKARA'); INSERT INTO po_db.araclar (id, plaka) VALUES (800701, '80 DAT 701')");
-            Talep(800701, 800701, 800701, 870001, 10000);
-            Talep(800702, 800701, 800701, 870002, 5000);
+            Talep(800701, 810701, 800701, 870001, 10000);
+            Talep(800702, 810701, 800701, 870002, 5000);
             Plan(800701, 800701);
             PlanSiparis(800701, 800701, 800701, 800701, 1, 4000);
 
@@ -273,7 +274,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         public void SeveDatSiparisAracGozLoadsADemandIntoACompartmentOnce()
         {
             Tanker(800851);
-            Talep(800851, 800851, 800851, 870851, 9000);
+            Talep(800851, 810851, 800851, 870851, 9000);
 
             COMPLEX_DAT_SIPARIS_ARAC_GOZ sonuc = Bl().SeveDatSiparisAracGoz(0, 800851, 800851, 1, 6000);
 
@@ -283,10 +284,16 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(3300, sonuc.ARAC.TOPLAM_YUKLEME_KG);
             Assert.Equal(6000, sonuc.TALEP_MUSTERI.YUKLENEN_MIKTAR);
             Assert.Equal("80 K 800851", Scalar("SELECT plaka FROM po_db.sefer_bayi_talepleri WHERE id = 800851"));
+            Assert.Equal(810851, Scalar("SELECT e_order_talep_id FROM po_db.sefer_planlanan_siparisler WHERE talep_id = 800851"));
 
             Assert.Equal("Seçtiğiniz sipariş daha önce bir araça yüklenmiş !!!", Bl().SeveDatSiparisAracGoz(899999, 800851, 800851, 2, 1000).VALIDATION_MESSAGE);
             Assert.Null(Bl().SeveDatSiparisAracGoz(0, 899999, 800851, 2, 1000));
             Assert.Equal(1, Scalar("SELECT count(*) FROM po_db.sefer_planlanan_siparisler WHERE talep_id = 800851"));
+
+            // the compartment it loaded is emptied again, with the vehicle and the customer in the answer
+            COMPLEX_DAT_SIPARIS_ARAC_GOZ bosaltilan = Bl().DeleteDatAracGozTalepler(sonuc.ARAC.PLAN_ID.Value, Gun, 800851, 1);
+            Assert.Equal(0, bosaltilan.ARAC.TOPLAM_YUKLEME_LT);
+            Assert.Equal(0, bosaltilan.TALEP_MUSTERI.YUKLENEN_MIKTAR);
         }
 
         [Fact]

@@ -84,6 +84,12 @@ namespace NorveTor.SiparisYonetimi.Tests
                 Q(@"SELECT string_agg(p.istasyonun_adi || ' ' || p.miktar || ' ' || p.odeme_kosulu || ' ' || p.ekleme || ' ' || p.operasyon_id || ' | ' || e.crea_statu || ' ' || e.erp_statu || ' ' || e.bayi_kodu || ' ' || e.sevk_yeri_kodu
                 || ' ' || to_char(e.plan_yukleme_tarihi, 'YYYY-MM-DD') || ' ' || e.odeme_kosulu || ' ' || e.miktar || ' ' || e.terminal_kodu || ' ' || e.terminal_id || ' ' || e.sistem || ' ' || e.teslimat, ',' ORDER BY p.id)
                 FROM po_db.sefer_planlanan_siparisler p JOIN po_db.soldalor_entegrasyon_siparis e ON e.p_siparis_id = p.id AND e.ls_firma_id = 405 WHERE p.ls_firma_id = 405"));
+            // once SAP has answered with its order number, cancelling the order queues SAP's cancellation
+            int siparis = Convert.ToInt32(Q("SELECT min(p_siparis_id) FROM po_db.soldalor_entegrasyon_siparis WHERE ls_firma_id = 405"));
+            ISoldalorSapServisleriBL sap = (ISoldalorSapServisleriBL)Program.CreateClass("SoldalorSapServisleriBL", new LsSession { LS_FIRMA_ID = 96, KULLANICI_ID = 4001 });
+            Assert.True(sap.SaveSiparis(new CUSTOM_SOLDALOR_SAP_SIPARIS_LIST { ID = Convert.ToInt32(Q($"SELECT id FROM po_db.soldalor_entegrasyon_siparis WHERE p_siparis_id = {siparis}")), SAP_ORDER_NR = "7405", ERP_STATU = 1 }));
+            Assert.True(Bl(405).planBayiIptal(siparis, 1, "BAYI ISTEMEDI"));
+            Assert.Equal("3 7405", Q($"SELECT crea_statu || ' ' || order_number FROM po_db.soldalor_entegrasyon_siparis WHERE p_siparis_id = {siparis} AND crea_statu = 3"));
         }
 
         [Fact]

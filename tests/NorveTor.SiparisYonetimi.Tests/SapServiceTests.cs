@@ -97,11 +97,11 @@ namespace NorveTor.SiparisYonetimi.Tests
             Sql(@"INSERT INTO po_db.soldalor_entegrasyon_siparis_urunler (entegrasyon_siparis_id, sira_no, miktar, urun_kodu, goz_no) VALUES
                 (3400001, 1, 10000, 'LPG-D', 1), (3400001, 2, 6000, 'LPG-D', 2)");
             ISoldalorSapServisleriBL bl = Bl();
-            CUSTOM_SOLDALOR_SAP_SIPARIS_LIST lpg = Assert.Single(bl.GetSiparisler("LPG", "E"), s => s.ID > 3400000 && s.ID < 3400100);
+            CUSTOM_SOLDALOR_SAP_SIPARIS_LIST lpg = Assert.Single(bl.GetSiparisler("LPG", "E"), s => s.ID > 3400000 && s.ID < 3400010);
             Assert.Equal("3400001 400201 7001 D 12345678901 06 H4 01 16000 1/10000 2/6000", $"{lpg.ID} {lpg.SIPARIS_ID} {lpg.SAP_ORDER_NR} {lpg.ODEME_TIPI} {lpg.SURUCU_TCKN2} {lpg.C_PLAKA} {lpg.MIKTAR} "
                 + string.Join(" ", lpg.SIPARISLER.Select(u => u.GOZ_NO + "/" + u.MIKTAR)));
-            Assert.Empty(bl.GetSiparisler("LPG", "H").Where(s => s.ID > 3400000 && s.ID < 3400100));
-            Assert.Equal("3400004 P", string.Join(",", bl.GetSiparisler("DAT", "E").Where(s => s.ID > 3400000 && s.ID < 3400100).Select(s => s.ID + " " + s.ODEME_TIPI)));
+            Assert.Empty(bl.GetSiparisler("LPG", "H").Where(s => s.ID > 3400000 && s.ID < 3400010));
+            Assert.Equal("3400004 P", string.Join(",", bl.GetSiparisler("DAT", "E").Where(s => s.ID > 3400000 && s.ID < 3400010).Select(s => s.ID + " " + s.ODEME_TIPI)));
         }
 
         [Fact]

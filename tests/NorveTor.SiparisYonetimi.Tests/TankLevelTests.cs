@@ -57,6 +57,11 @@ namespace NorveTor.SiparisYonetimi.Tests
         {
             Assert.True(Bl().SaveBayiSeviyeler("950601$1$x$42.5#950601$2$x$38"));
             Assert.Equal("1 42.5 951;2 38 951", TestDatabase.Scalar("SELECT string_agg(tank_no || ' ' || seviye || ' ' || ls_firma_id, ';' ORDER BY tank_no) FROM po_db.bayi_tank_seviyeleri WHERE bayi_kodu = 950601"));
+            // the readings show in the dealer's chart
+            Sql("INSERT INTO po_db.musteriler (id, bayi_kodu, istasyon_no, ls_firma_id) VALUES (950002, 950002, 950601, 951)");
+            var grafik = Bl().GetBayiTankSeviyeriGrafigi(950002);
+            Assert.Equal(new[] { 42.5 }, grafik.TANK1);
+            Assert.Equal(new[] { 38d }, grafik.TANK2);
             Assert.IsType<CreaException>(Record.Exception(() => Bl().SaveBayiSeviyeler("950602$1$x$10#950602$2")));
             Assert.Equal(1, Convert.ToInt32(TestDatabase.Scalar("SELECT count(*) FROM po_db.bayi_tank_seviyeleri WHERE bayi_kodu = 950602")));
         }

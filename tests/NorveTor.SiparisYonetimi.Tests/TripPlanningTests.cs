@@ -172,12 +172,14 @@ INSERT INTO dradarix.sefer_siparisler (sefer_id, musteri_id) VALUES (500161, 500
         {
             TestDatabase.Execute("INSERT INTO po_db.sefer (id, ls_firma_id) VALUES (500261, 501)");
             Plan(500261, 500261);
+            TestDatabase.Execute("UPDATE po_db.sefer_planlanan_arac SET yukleme_tarihi = '2026-12-11' WHERE id = 500261");
             COMPLEX_SEFER_PLAN_ARAC_BAYILER bayi = Bl().InsertSeferPlanAracBayi(500261, 0, Bayi1, 0, 4500, 3, 500261, 0);
             Assert.Equal(Bayi1, bayi.BAYI_KODU);
             Assert.Equal(3, bayi.SIRA);
             Assert.Equal("H5 BAYI BIR", TestDatabase.Scalar("SELECT istasyonun_adi FROM po_db.sefer_planlanan_siparisler WHERE id = " + bayi.PLAN_ID));
             Assert.Equal("DBS", TestDatabase.Scalar("SELECT odeme_kosulu FROM po_db.sefer_planlanan_siparisler WHERE id = " + bayi.PLAN_ID));
             Assert.Equal(4500d, TestDatabase.Scalar("SELECT planlanan_tahliye_miktar FROM po_db.sefer_siparisler WHERE sefer_id = 500261"));
+            Assert.Contains(Bl().GetSeferPlanBayiler(Bolge, "11.12.2026").BAYILER, b => b.ID == bayi.PLAN_ID);
             // the same plan order a second time is refused
             Assert.Equal("Bayi Daha Önce Araca Atılmış !!!", Bl().InsertSeferPlanAracBayi(500261, bayi.PLAN_ID ?? 0, Bayi1, 0, 4500, 3, 500261, 0).VALIDATION_MESSAGE);
         }

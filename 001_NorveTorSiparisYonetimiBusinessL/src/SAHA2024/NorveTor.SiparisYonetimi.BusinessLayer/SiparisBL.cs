@@ -68,7 +68,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         BOLGE_ID = 0,
                         DOLUM_TESIS = getBayiTalep[0].DOLUM_TERMINALI,
                         DURUMU = 0,
-                        E_ORDER_TALEP_ID = Convert.ToInt32(getBayiTalep[0].ID),
+                        E_ORDER_TALEP_ID = Convert.ToInt32(getBayiTalep[0].E_ORDER_SIPARIS_NO),
                         ID = 0,
                         IPTAL = 0,
                         EKLEME = 0,
