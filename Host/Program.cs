@@ -90,26 +90,11 @@ namespace NorveTor.SiparisYonetimi.Host
         public static object Call(string className, string methodName, string[] arguments)
         {
             object instance = CreateClass(className, CreateSession());
-            MethodInfo[] methods = classes[className].Item2.GetMethods()
-                .Where(m => m.Name == methodName && m.GetParameters().Length == arguments.Length).ToArray();
-            if (methods.Length == 0)
+            MethodInfo method = classes[className].Item2.GetMethods()
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == arguments.Length);
+            if (method == null)
                 throw new ArgumentException(className + " has no method " + methodName + " with " + arguments.Length + " argument(s)");
-            Exception conversionError = null;
-            foreach (MethodInfo method in methods)
-            {
-                object[] values;
-                try
-                {
-                    values = method.GetParameters().Select((p, i) => Convert(arguments[i], p.ParameterType, p.Name)).ToArray();
-                }
-                catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is JsonException || ex is OverflowException)
-                {
-                    conversionError = ex;
-                    continue;
-                }
-                return method.Invoke(instance, values);
-            }
-            throw conversionError;
+            return method.Invoke(instance, method.GetParameters().Select((p, i) => Convert(arguments[i], p.ParameterType, p.Name)).ToArray());
         }
 
         private static object Convert(string text, Type type, string name)

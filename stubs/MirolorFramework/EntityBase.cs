@@ -16,14 +16,12 @@ namespace MirolorFramework.EntityBase
         public enum DataSourceSelection { OnlineDb }
 
         public string TableName { get; }
-        public bool IsCustom { get; }
         /// <summary>Custom entity: its SQL script. Entity: the database that holds the table (PO_DB if empty).</summary>
         public string Script { get; }
 
         public CreaEntity(string tableName, string type, string script)
         {
             TableName = tableName;
-            IsCustom = type == "CUSTOM_ENTITY";
             Script = script;
         }
         public CreaEntity(string tableName, string type, string script, int cacheMinutes) : this(tableName, type, script) { }

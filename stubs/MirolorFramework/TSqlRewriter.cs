@@ -1,5 +1,5 @@
-// Part of the SQL Server stand-in (see MirolorDatabase): rewrites one T-SQL statement into PostgreSQL, by the rules of
-// the SQL reference (R1-R16): names, TOP, functions, conversions, string aliases, FOR XML PATH, table hints, DDL types.
+// Part of the SQL Server stand-in (see MirolorDatabase): rewrites one T-SQL statement into PostgreSQL: names, TOP,
+// functions, conversions, string aliases, FOR XML PATH, table hints, DDL types.
 // Functions that PostgreSQL lacks are called in schema tsql (stubs/MirolorFramework/tsql.sql).
 using System;
 using System.Collections.Generic;
@@ -15,14 +15,7 @@ namespace MirolorFramework.IDatabase
         {
             s = TSqlLexer.Trim(s);
             if (s.Count == 0) return "";
-            int into = s.FindIndex(n => n.IsWord("INTO"));
             if (s[0].IsWord("CREATE") && Word(s, TSqlLexer.Next(s, 0), "TABLE")) CreateTable(s);
-            else if (s[0].IsWord("SELECT") && into > 0 && At(s, TSqlLexer.Next(s, into))?.Text.StartsWith("#") == true) s.Insert(into + 1, Node.Raw(" TEMP"));
-            // what would run on PostgreSQL with another meaning is refused
-            if (s[0].IsWord("SELECT") && At(s, TSqlLexer.Next(s, 0))?.Kind == NodeKind.Variable && At(s, TSqlLexer.Next(s, TSqlLexer.Next(s, 0)))?.IsOp("=") == true)
-                throw new NotSupportedException("T-SQL: SELECT @variable = ...");
-            if (s[0].IsWord("UPDATE") && s.Any(n => n.IsWord("FROM")))
-                throw new NotSupportedException("T-SQL: UPDATE ... FROM");
             s = Rewrite(s);
             int first = TSqlLexer.Next(s, -1);
             int second = TSqlLexer.Next(s, first);
@@ -58,7 +51,7 @@ namespace MirolorFramework.IDatabase
 
         private static Node At(List<Node> s, int i) => i >= 0 && i < s.Count ? s[i] : null;
 
-        /// <summary>R2, R15: DB.dbo.X and DB..X -> db.X (PO -> po_db), dbo.X -> X, #temp -> temp.</summary>
+        /// <summary>DB.dbo.X and DB..X -> db.X (PO -> po_db), dbo.X -> X, #temp -> temp.</summary>
         internal static void Names(List<Node> s)
         {
             for (int i = 0; i < s.Count; i++)
@@ -85,7 +78,7 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        /// <summary>R10: WITH (NOLOCK) and COLLATE x are dropped.</summary>
+        /// <summary>WITH (NOLOCK) and COLLATE x are dropped.</summary>
         private static void Hints(List<Node> s)
         {
             for (int i = 0; i < s.Count; i++)
@@ -100,7 +93,7 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        /// <summary>Function calls (R4-R9, R11), CROSS APPLY, and the groups of this level, each rewritten in turn.</summary>
+        /// <summary>Function calls, CROSS APPLY, and the groups of this level, each rewritten in turn.</summary>
         private static void Functions(List<Node> s)
         {
             for (int i = 0; i < s.Count; i++)
@@ -118,7 +111,7 @@ namespace MirolorFramework.IDatabase
                     s.Insert(i, Node.Raw("CROSS JOIN LATERAL"));
                     continue;
                 }
-                // geography::Parse(x).Lat / .Long (R11)
+                // geography::Parse(x).Lat / .Long
                 if (n.IsWord("geography") && i + 5 < s.Count && s[i + 1].IsOp("::") && s[i + 2].IsWord("Parse") && s[i + 3].Kind == NodeKind.Group
                     && s[i + 4].IsOp(".") && s[i + 5].IsWord("Lat", "Long"))
                 {
@@ -149,14 +142,12 @@ namespace MirolorFramework.IDatabase
             switch (name)
             {
                 case "CONVERT":
-                case "TRY_CONVERT":
                     {
                         List<List<Node>> a = TSqlLexer.SplitCommas(group);
                         string style = a.Count > 2 ? Text(a[2]) : null;
                         return Conversion(TSqlType.Parse(a[0]), Text(a[1]), style);
                     }
                 case "CAST":
-                case "TRY_CAST":
                     {
                         int asAt = group.FindLastIndex(x => x.IsWord("AS"));
                         return Conversion(TSqlType.Parse(group.Skip(asAt + 1).ToList()), Text(group.Take(asAt).ToList()), null);
@@ -166,16 +157,13 @@ namespace MirolorFramework.IDatabase
             switch (name)
             {
                 case "GETDATE": return "LOCALTIMESTAMP(3)";
-                case "SYSDATETIME": return "LOCALTIMESTAMP";
-                case "GETUTCDATE": return "CAST(CURRENT_TIMESTAMP AT TIME ZONE 'UTC' AS timestamp(3))";
                 case "ISNULL": case "LEN": case "CHARINDEX": case "STR": case "FORMAT": case "ROUND": case "DAY": case "MONTH": case "YEAR":
                 case "NEWID": case "SUBSTRING":
                     return "tsql." + name.ToLowerInvariant() + "(" + string.Join(", ", args) + ")";
                 case "DATEADD": case "DATEDIFF": case "DATEPART": case "DATENAME":
                     return "tsql." + name.ToLowerInvariant() + "('" + DatePart(args[0]) + "', " + string.Join(", ", args.Skip(1)) + ")";
-                case "CHAR": case "NCHAR": return "chr(" + args[0] + ")";
+                case "CHAR": return "chr(" + args[0] + ")";
                 case "STUFF": return "overlay(" + args[0] + " placing " + args[3] + " from " + args[1] + " for " + args[2] + ")";
-                case "IIF": return "CASE WHEN " + args[0] + " THEN " + args[1] + " ELSE " + args[2] + " END";
                 case "STRING_SPLIT": return "string_to_table(" + string.Join(", ", args) + ")";
             }
             return null;
@@ -183,19 +171,18 @@ namespace MirolorFramework.IDatabase
 
         private static readonly HashSet<string> Rewritten = new HashSet<string>
         {
-            "CONVERT", "TRY_CONVERT", "CAST", "TRY_CAST", "GETDATE", "SYSDATETIME", "GETUTCDATE", "ISNULL", "LEN", "CHARINDEX", "STR", "FORMAT",
-            "ROUND", "DAY", "NEWID", "SUBSTRING", "DATEADD", "DATEDIFF", "DATEPART", "DATENAME", "MONTH", "YEAR", "CHAR", "NCHAR", "STUFF", "IIF",
-            "STRING_SPLIT"
+            "CONVERT", "CAST", "GETDATE", "ISNULL", "LEN", "CHARINDEX", "STR", "FORMAT", "ROUND", "DAY", "NEWID", "SUBSTRING", "DATEADD",
+            "DATEDIFF", "DATEPART", "DATENAME", "MONTH", "YEAR", "CHAR", "STUFF", "STRING_SPLIT"
         };
 
         private static string Text(List<Node> s) => TSqlLexer.Render(TSqlLexer.Trim(Rewrite(s)));
 
-        /// <summary>R6, R7: CONVERT(type, x[, style]) and CAST(x AS type), with SQL Server's conversion rules.</summary>
+        /// <summary>CONVERT(type, x[, style]) and CAST(x AS type), with SQL Server's conversion rules.</summary>
         private static string Conversion(TSqlType type, string x, string style)
         {
             switch (type.Name)
             {
-                case "NVARCHAR": case "VARCHAR": case "NCHAR": case "CHAR":
+                case "NVARCHAR": case "VARCHAR":
                     {
                         bool max = string.Equals(type.Arg, "max", StringComparison.OrdinalIgnoreCase);
                         string length = max ? "0" : type.Arg ?? "30";
@@ -204,7 +191,7 @@ namespace MirolorFramework.IDatabase
                     }
                 case "INT": case "INTEGER":
                     return "tsql.to_int(" + x + ")";
-                case "DATETIME": case "SMALLDATETIME": case "DATETIME2":
+                case "DATETIME":
                     return "tsql.to_datetime(" + x + (style == null ? "" : ", " + style) + ")";
                 case "DATE":
                     return style == null ? "CAST(" + x + " AS date)" : "CAST(tsql.to_datetime(" + x + ", " + style + ") AS date)";
@@ -212,25 +199,11 @@ namespace MirolorFramework.IDatabase
             return "CAST(" + x + " AS " + type.ToPostgres(30) + ")";
         }
 
-        /// <summary>A T-SQL datepart (DAY, dd, dw, ...) by its full name, as tsql.dateadd/datediff/datepart/datename take it.</summary>
+        /// <summary>A T-SQL datepart (DAY, DW, ...) by its full name, as tsql.dateadd/datediff/datepart/datename take it.</summary>
         private static string DatePart(string part)
         {
-            switch (part.Trim().Trim('\'').ToLowerInvariant())
-            {
-                case "yy": case "yyyy": case "year": return "year";
-                case "qq": case "q": case "quarter": return "quarter";
-                case "mm": case "m": case "month": return "month";
-                case "dy": case "y": case "dayofyear": return "dayofyear";
-                case "dd": case "d": case "day": return "day";
-                case "wk": case "ww": case "week": return "week";
-                case "dw": case "w": case "weekday": return "weekday";
-                case "hh": case "hour": return "hour";
-                case "mi": case "n": case "minute": return "minute";
-                case "ss": case "s": case "second": return "second";
-                case "ms": case "millisecond": return "millisecond";
-                case "isowk": case "isoww": case "iso_week": return "iso_week";
-            }
-            throw new NotSupportedException("T-SQL datepart '" + part + "'");
+            string name = part.Trim().Trim('\'').ToLowerInvariant();
+            return name == "dw" ? "weekday" : name;
         }
 
         /// <summary>A set-returning function in FROM gets a column name for its values: f(..) [AS] a -> f(..) AS a(value).</summary>
@@ -296,7 +269,7 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        /// <summary>R3: SELECT [DISTINCT] TOP n ... -> SELECT ... LIMIT n at the end of the same query block;
+        /// <summary>SELECT [DISTINCT] TOP n ... -> SELECT ... LIMIT n at the end of the same query block;
         /// a block that is one branch of a UNION is put in parentheses.</summary>
         private static void Top(List<Node> s)
         {
@@ -314,7 +287,6 @@ namespace MirolorFramework.IDatabase
                 if (!Word(s, top, "TOP")) continue;
                 int count = TSqlLexer.Next(s, top);
                 string n = s[count].Kind == NodeKind.Group ? TSqlLexer.Render(s[count].Items).Trim() : s[count].Text;
-                if (Word(s, TSqlLexer.Next(s, count), "PERCENT", "WITH")) throw new NotSupportedException("T-SQL: TOP PERCENT / WITH TIES");
                 int last = TSqlLexer.Prev(s, end);
                 s.Insert(last + 1, Node.Raw(" LIMIT " + n));
                 s.RemoveRange(top, count - top + 1);
@@ -328,7 +300,7 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        /// <summary>R10: AS 'alias' -> AS alias.</summary>
+        /// <summary>AS 'alias' -> AS alias.</summary>
         private static void Aliases(List<Node> s)
         {
             for (int i = 0; i < s.Count; i++)
@@ -408,7 +380,7 @@ namespace MirolorFramework.IDatabase
             }
         }
 
-        /// <summary>R12: UPDATE T SET T.c = ... -> SET c = ....</summary>
+        /// <summary>UPDATE T SET T.c = ... -> SET c = ....</summary>
         private static void UnqualifySetTargets(List<Node> s)
         {
             int set = s.FindIndex(n => n.IsWord("SET"));
@@ -500,23 +472,10 @@ namespace MirolorFramework.IDatabase
             bool max = string.Equals(Arg, "max", StringComparison.OrdinalIgnoreCase);
             switch (Name)
             {
-                case "INT": case "INTEGER": case "BIT": return "integer";
-                case "BIGINT": return "bigint";
-                case "SMALLINT": case "TINYINT": return "smallint";
+                case "INT": return "integer";
                 case "FLOAT": return "double precision";
-                case "REAL": return "real";
-                case "DECIMAL": case "NUMERIC": return "numeric(" + (Arg ?? "18,0") + ")";
-                case "MONEY": return "numeric(19,4)";
                 case "NVARCHAR": case "VARCHAR": return max ? "text" : "varchar(" + (Arg ?? defaultLength.ToString(CultureInfo.InvariantCulture)) + ")";
-                case "NCHAR": case "CHAR": return "char(" + (Arg ?? defaultLength.ToString(CultureInfo.InvariantCulture)) + ")";
-                case "NTEXT": case "TEXT": case "SYSNAME": return "text";
                 case "DATETIME": return "timestamp(3)";
-                case "SMALLDATETIME": return "timestamp(0)";
-                case "DATETIME2": return "timestamp" + (Arg == null ? "" : "(" + Math.Min(6, int.Parse(Arg, CultureInfo.InvariantCulture)) + ")");
-                case "DATE": return "date";
-                case "TIME": return "time";
-                case "UNIQUEIDENTIFIER": return "uuid";
-                case "VARBINARY": case "BINARY": case "IMAGE": return "bytea";
             }
             return Name.ToLowerInvariant() + (Arg == null ? "" : "(" + Arg + ")");
         }

@@ -64,7 +64,7 @@ namespace MirolorFramework.IDatabase
                 VariableStep next = i + 1 < Steps.Count ? Steps[i + 1] as VariableStep : null;
                 if (step != null && step.ReturnsIdentity && next != null && next.ScopeIdentity && next.Type == null)
                 {
-                    // R13: INSERT ... SET @O_ID = SCOPE_IDENTITY() -> INSERT ... RETURNING ID AS O_ID
+                    // INSERT ... SET @O_ID = SCOPE_IDENTITY() -> INSERT ... RETURNING ID AS O_ID
                     sql.Add(step.Sql + " RETURNING ID AS " + next.Name);
                     i++;
                 }
@@ -91,7 +91,7 @@ namespace MirolorFramework.IDatabase
         {
             TSqlScript script = new TSqlScript();
             int first = TSqlLexer.Next(s, -1);
-            if (first >= 0 && (s[first].IsWord("CREATE", "ALTER")) && s.Skip(first + 1).FirstOrDefault(n => !n.IsSpace && !n.IsWord("OR", "ALTER"))?.IsWord("FUNCTION") == true)
+            if (first >= 0 && s[first].IsWord("CREATE") && s.Skip(first + 1).FirstOrDefault(n => !n.IsSpace)?.IsWord("FUNCTION") == true)
             {
                 script.Steps.Add(new SqlStep { Sql = TSqlFunction.Translate(s) });
                 return script;
@@ -126,8 +126,6 @@ namespace MirolorFramework.IDatabase
         {
             Node n = Current;
             int next = TSqlLexer.Next(s, i);
-            if (n.IsWord("COMMIT", "ROLLBACK", "SAVE") || (n.IsWord("BEGIN") && next >= 0 && s[next].IsWord("TRAN", "TRANSACTION")))
-                throw new NotSupportedException("T-SQL: transaction control in a batch (MirolorDatabase.BeginTransaction does it)");
             if (n.IsWord("BEGIN"))
             {
                 i++;
@@ -157,8 +155,6 @@ namespace MirolorFramework.IDatabase
                     List<Node> d = TSqlLexer.Trim(declaration);
                     int eq = d.FindIndex(x => x.IsOp("="));
                     List<Node> typeNodes = d.GetRange(1, (eq < 0 ? d.Count : eq) - 1).Where(x => !x.IsWord("AS")).ToList();
-                    if (d[0].Kind != NodeKind.Variable || typeNodes.Any(x => x.IsWord("TABLE", "CURSOR")))
-                        throw new NotSupportedException("T-SQL: DECLARE " + TSqlLexer.Render(d));
                     VariableStep step = new VariableStep { Name = d[0].Text.Substring(1), Type = TSqlType.Parse(typeNodes) };
                     declared[step.Name] = step.Type;
                     if (eq >= 0) step.Value = TSqlRewriter.Select(TSqlLexer.Render(d.Skip(eq + 1)), TSqlLexer.Render(typeNodes));
@@ -193,9 +189,6 @@ namespace MirolorFramework.IDatabase
                 string option = s[next].Upper;
                 string value = TSqlLexer.Render(s.GetRange(TSqlLexer.Next(s, next), end - TSqlLexer.Next(s, next))).Trim().ToLowerInvariant();
                 if (option == "LANGUAGE") steps.Add(new SqlStep { Sql = "SET tsql.datefirst = '" + (value == "us_english" || value == "english" ? 7 : 1) + "'" });
-                else if (option == "DATEFIRST") steps.Add(new SqlStep { Sql = "SET tsql.datefirst = '" + value + "'" });
-                else if (!new[] { "NOCOUNT", "ANSI_NULLS", "ANSI_WARNINGS", "ANSI_PADDING", "ARITHABORT", "QUOTED_IDENTIFIER", "XACT_ABORT", "CONCAT_NULL_YIELDS_NULL", "TRANSACTION" }.Contains(option))
-                    throw new NotSupportedException("T-SQL: SET " + option);
                 i = end;
             }
             else if (n.IsWord("USE"))
@@ -204,8 +197,6 @@ namespace MirolorFramework.IDatabase
                 steps.Add(new SqlStep { Sql = "SET search_path = " + database + ", tsql, pg_catalog, public" });
                 i = next + 1;
             }
-            else if (n.IsWord("ELSE", "END", "WHILE", "RETURN", "EXEC", "EXECUTE", "GOTO", "PRINT", "RAISERROR", "THROW", "BREAK", "CONTINUE"))
-                throw new NotSupportedException("T-SQL: " + n.Upper + " in a batch");
             else
             {
                 int end = End(i);
@@ -246,9 +237,8 @@ namespace MirolorFramework.IDatabase
                         case "SET":
                             if (head == "UPDATE" && !set) { set = true; break; }
                             return j;
-                        case "INSERT": case "UPDATE": case "DELETE": case "DECLARE": case "IF": case "ELSE": case "BEGIN": case "END": case "WHILE":
-                        case "RETURN": case "DROP": case "CREATE": case "ALTER": case "TRUNCATE": case "EXEC": case "EXECUTE": case "PRINT": case "USE":
-                        case "GOTO": case "RAISERROR": case "THROW": case "COMMIT": case "ROLLBACK":
+                        case "INSERT": case "UPDATE": case "DELETE": case "DECLARE": case "IF": case "ELSE": case "BEGIN": case "END":
+                        case "RETURN": case "DROP": case "CREATE": case "USE":
                             return j;
                     }
                 }

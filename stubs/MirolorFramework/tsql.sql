@@ -1,6 +1,6 @@
 -- Compatibility layer of the SQL Server stand-in (PostgreSQL 15 in place of SQL Server).
--- TSqlTranslator.cs rewrites the code's T-SQL into PostgreSQL that calls the objects below (schema tsql);
--- see /work/shared/reference/SQL.md §2. Load it first, into an empty database:
+-- TSqlTranslator.cs rewrites the code's T-SQL into PostgreSQL that calls the objects below (schema tsql).
+-- Load it first, into an empty database:
 --   psql -v ON_ERROR_STOP=1 -d <db> -f tsql.sql
 -- It creates one schema per SQL Server database plus tsql, and sets the database's search_path to
 -- po_db, tsql, pg_catalog, public, so unprefixed names are PO_DB's and the tsql aggregates
@@ -22,14 +22,6 @@ DO $$ BEGIN
 END $$;
 SET search_path = po_db, tsql, pg_catalog, public;
 
--- Turkish case-insensitive collation (Turkish_CI_AS stand-in, §2.1), for whoever wants to use it.
-DO $$ BEGIN
-  IF NOT EXISTS (SELECT 1 FROM pg_collation c JOIN pg_namespace n ON n.oid = c.collnamespace
-                 WHERE n.nspname = 'tsql' AND c.collname = 'tr_ci') THEN
-    CREATE COLLATION tsql.tr_ci (provider = icu, locale = 'tr-TR-u-ks-level2', deterministic = false);
-  END IF;
-END $$;
-
 -- ---------------------------------------------------------------- SET DATEFIRST / LANGUAGE
 -- GUC tsql.datefirst: 7 = us_english (Sunday = 1, default), 1 = turkish (SET LANGUAGE turkish).
 CREATE OR REPLACE FUNCTION tsql.datefirst() RETURNS int LANGUAGE sql STABLE AS
@@ -42,10 +34,6 @@ CREATE OR REPLACE FUNCTION tsql.ts_plus_days(timestamp, int) RETURNS timestamp L
 $$ SELECT $1 + $2 * interval '1 day' $$;
 CREATE OR REPLACE FUNCTION tsql.ts_minus_days(timestamp, int) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT $1 - $2 * interval '1 day' $$;
-CREATE OR REPLACE FUNCTION tsql.bool_eq_int(boolean, int) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
-$$ SELECT $1::int = $2 $$;
-CREATE OR REPLACE FUNCTION tsql.int_eq_bool(int, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
-$$ SELECT $1 = $2::int $$;
 -- nvarchar = int: SQL Server converts the string to int (int ranks higher)
 CREATE OR REPLACE FUNCTION tsql.text_eq_int(text, int) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT $1::int = $2 $$;
@@ -60,12 +48,6 @@ DO $$ BEGIN
   END IF;
   IF to_regoperator('tsql.-(timestamp,integer)') IS NULL THEN
     CREATE OPERATOR tsql.- (LEFTARG = timestamp, RIGHTARG = int, FUNCTION = tsql.ts_minus_days);
-  END IF;
-  IF to_regoperator('tsql.=(boolean,integer)') IS NULL THEN
-    CREATE OPERATOR tsql.= (LEFTARG = boolean, RIGHTARG = int, FUNCTION = tsql.bool_eq_int,
-                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
-    CREATE OPERATOR tsql.= (LEFTARG = int, RIGHTARG = boolean, FUNCTION = tsql.int_eq_bool,
-                            COMMUTATOR = OPERATOR(tsql.=), RESTRICT = eqsel, JOIN = eqjoinsel);
   END IF;
   IF to_regoperator('tsql.=(text,integer)') IS NULL THEN
     CREATE OPERATOR tsql.= (LEFTARG = text, RIGHTARG = int, FUNCTION = tsql.text_eq_int,
@@ -164,8 +146,6 @@ CREATE OR REPLACE FUNCTION tsql.to_varchar(x timestamp, n int DEFAULT 30) RETURN
 $$ SELECT tsql.to_varchar(tsql.style_text(x, 0), n) $$;
 CREATE OR REPLACE FUNCTION tsql.to_varchar(x date, n int DEFAULT 30) RETURNS text LANGUAGE sql IMMUTABLE AS
 $$ SELECT tsql.to_varchar(to_char(x, 'YYYY-MM-DD'), n) $$;
-CREATE OR REPLACE FUNCTION tsql.to_varchar(x boolean, n int DEFAULT 30) RETURNS text LANGUAGE sql IMMUTABLE AS
-$$ SELECT x::int::text $$;
 
 -- CONVERT(int, x): truncates toward zero ('' -> 0)
 CREATE OR REPLACE FUNCTION tsql.to_int(float8) RETURNS int LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT trunc($1)::int $$;
@@ -174,7 +154,6 @@ CREATE OR REPLACE FUNCTION tsql.to_int(text) RETURNS int LANGUAGE sql IMMUTABLE 
 $$ SELECT coalesce(nullif(btrim($1), ''), '0')::int $$;
 CREATE OR REPLACE FUNCTION tsql.to_int(int) RETURNS int LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 $$;
 CREATE OR REPLACE FUNCTION tsql.to_int(bigint) RETURNS int LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::int $$;
-CREATE OR REPLACE FUNCTION tsql.to_int(boolean) RETURNS int LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::int $$;
 
 -- CONVERT(datetime, x[, style]): '' -> 1900-01-01; numbers are days since 1900-01-01
 CREATE OR REPLACE FUNCTION tsql.to_datetime(x text, style int DEFAULT 0) RETURNS timestamp LANGUAGE sql STABLE AS $$

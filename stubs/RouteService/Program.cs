@@ -16,50 +16,17 @@ namespace RouteService
 {
     public static class Program
     {
-        private static TcpListener listener;
-        private static volatile bool stopping;
-
-        public static int Main(string[] args)
+        public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 55480;
-            listener = new TcpListener(IPAddress.Loopback, port);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; Stop(); };
-            WatchUnixSignals();
             Console.WriteLine("RouteService listening on 127.0.0.1:" + port);
-            while (!stopping)
+            while (true)
             {
-                try
-                {
-                    TcpClient client = listener.AcceptTcpClient();
-                    ThreadPool.QueueUserWorkItem(_ => Handle(client));
-                }
-                catch (Exception) when (stopping)
-                {
-                }
+                TcpClient client = listener.AcceptTcpClient();
+                ThreadPool.QueueUserWorkItem(_ => Handle(client));
             }
-            Console.WriteLine("RouteService stopped");
-            return 0;
-        }
-
-        private static void Stop()
-        {
-            stopping = true;
-            listener.Stop();
-        }
-
-        // Under Mono, SIGTERM (and SIGINT) are caught through Mono.Posix's UnixSignal, looked up by reflection.
-        private static void WatchUnixSignals()
-        {
-            Type signal = Type.GetType("Mono.Unix.UnixSignal, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
-            Type signum = Type.GetType("Mono.Unix.Native.Signum, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
-            if (signal == null || signum == null) return;
-            Array signals = Array.CreateInstance(signal, 2);
-            signals.SetValue(Activator.CreateInstance(signal, Enum.Parse(signum, "SIGTERM")), 0);
-            signals.SetValue(Activator.CreateInstance(signal, Enum.Parse(signum, "SIGINT")), 1);
-            Thread watcher = new Thread(() => { signal.GetMethod("WaitAny", new[] { signals.GetType() }).Invoke(null, new object[] { signals }); Stop(); });
-            watcher.IsBackground = true;
-            watcher.Start();
         }
 
         private static void Handle(TcpClient client)
@@ -75,16 +42,12 @@ namespace RouteService
                     NetworkStream stream = client.GetStream();
                     StreamReader reader = new StreamReader(stream, Encoding.ASCII);
                     line = reader.ReadLine() ?? "";
-                    string host = null;
-                    for (string h = reader.ReadLine(); !string.IsNullOrEmpty(h); h = reader.ReadLine())
-                    {
-                        if (h.StartsWith("Host:", StringComparison.OrdinalIgnoreCase)) host = h.Substring(5).Trim();
-                    }
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { } // the headers
                     string[] parts = line.Split(' ');
                     status = 404;
                     body = "{\"error\":\"not found\"}";
                     Uri uri;
-                    if (parts.Length == 3 && parts[0] == "GET" && Uri.TryCreate(parts[1].StartsWith("/") ? "http://" + host + parts[1] : parts[1], UriKind.Absolute, out uri)
+                    if (parts.Length == 3 && parts[0] == "GET" && Uri.TryCreate(parts[1], UriKind.Absolute, out uri)
                         && uri.Scheme == "http" && uri.Host.Equals("dev.virtualearth.net", StringComparison.OrdinalIgnoreCase)
                         && uri.AbsolutePath.TrimEnd('/').Equals("/REST/V1/Routes/Driving", StringComparison.OrdinalIgnoreCase))
                     {
