@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using MirolorFramework.CommonClasses;
 using Npgsql;
 using NpgsqlTypes;
@@ -86,11 +85,6 @@ namespace MirolorFramework.IDatabase
                     savepoint?.Rollback(Savepoint);
                     Read(true);
                 }
-                catch (PostgresException e) when (UnionToNumber(e, ref sql))
-                {
-                    savepoint?.Rollback(Savepoint);
-                    Read(false);
-                }
             }
             catch (PostgresException) when (savepoint != null)
             {
@@ -106,25 +100,6 @@ namespace MirolorFramework.IDatabase
                 using (NpgsqlDataReader reader = command.ExecuteReader())
                     read(reader);
             }
-        }
-
-        /// <summary>A UNION of a number column with a string column: SQL Server converts the string to the number, PostgreSQL
-        /// refuses. The string expression PostgreSQL points at (up to the next comma or FROM) is converted, and the command runs
-        /// again. Only where no parameter comes before it, as the position is in the text Npgsql sends ($n for @name).</summary>
-        private static bool UnionToNumber(PostgresException e, ref string sql)
-        {
-            int start = e.Position - 1, at = sql.IndexOf('@');
-            if (!Regex.IsMatch(e.MessageText, "^UNION types integer and (character varying|text) cannot be matched")
-                || start < 0 || start >= sql.Length || (at >= 0 && at < start)) return false;
-            int end = start, depth = 0;
-            for (; end < sql.Length; end++)
-            {
-                if (sql[end] == '(') depth++;
-                else if (sql[end] == ')' && --depth < 0) break;
-                else if (depth == 0 && (sql[end] == ',' || Regex.IsMatch(sql.Substring(end), @"^\s+FROM\b", RegexOptions.IgnoreCase))) break;
-            }
-            sql = sql.Substring(0, start) + "tsql.to_int(" + sql.Substring(start, end - start) + ")" + sql.Substring(end);
-            return true;
         }
 
         /// <summary>Runs the batch and reads all of its rows, so that the connection is free for the next one. The result is

@@ -359,20 +359,6 @@ namespace MirolorFramework.IDatabase
                     s.Insert(i, Node.Raw(coalesce));
                     continue;
                 }
-                int variable = results.Count == 2 && conditions.Count == 1 && conditions[0].Count == 5 && conditions[0][2].IsOp("=")
-                    && (conditions[0][4].Kind == NodeKind.Number || conditions[0][4].Kind == NodeKind.String)
-                    ? results.FindIndex(r => r.Count == 1 && r[0].Kind == NodeKind.Variable && r[0].Text == conditions[0][0].Text) : -1;
-                List<Node> column = variable < 0 ? null : results[1 - variable];
-                if (column != null && column.Count > 0 && column.All(n => n.Kind == NodeKind.Word && !n.IsWord("NULL") || n.IsOp(".")))
-                {
-                    // CASE WHEN @p = 0 THEN T.c ELSE @p END (a filter that @p = 0 turns off): SQL Server types it as the higher of
-                    // the two (a varchar column beside an int parameter converts to int); PostgreSQL refuses the mix, so the
-                    // column takes the parameter's type.
-                    int first = s.IndexOf(column[0], i), last = s.IndexOf(column[column.Count - 1], first);
-                    s.RemoveRange(first, last - first + 1);
-                    s.Insert(first, Node.Raw("tsql.as_typeof((" + TSqlLexer.Render(column) + ")::text, " + results[variable][0].Text + ")"));
-                    continue;
-                }
                 List<Node> other = results.FirstOrDefault(r => !(r.Count == 1 && (r[0].Kind == NodeKind.String || r[0].Kind == NodeKind.Variable || r[0].IsWord("NULL"))));
                 if (other == null) continue;
                 foreach (List<Node> r in results.Where(r => r.Count == 1 && r[0].Kind == NodeKind.String && r[0].Text == "''"))

@@ -426,14 +426,3 @@ BEGIN
   END IF;
   RETURN r;
 END $$;
-
--- Added by the translator: CASE WHEN @p = 0 THEN T.c ELSE @p END, a column beside a parameter of another type (a varchar
--- e-order number beside an int 0). SQL Server converts to the higher type; the translator writes
--- tsql.as_typeof((T.c)::text, @p) for the column, which takes the parameter's type.
--- (anycompatible, not anyelement: an untyped string parameter then counts as text)
-CREATE OR REPLACE FUNCTION tsql.as_typeof(x text, t anycompatible) RETURNS anycompatible LANGUAGE plpgsql IMMUTABLE AS $$
-DECLARE r ALIAS FOR $0;
-BEGIN
-  r := x;
-  RETURN r;
-END $$;

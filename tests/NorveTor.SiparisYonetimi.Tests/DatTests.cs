@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>The DAT jobs: demands (J1), tanker compartments (J2), trips, revenue import and report (J3).</summary>
+    /// <summary>The DAT jobs: demands, tanker compartments, trips, revenue import and report.</summary>
     public class DatTests
     {
         private static ISiparisBL Bl()
@@ -43,7 +43,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             TestDatabase.Execute($"INSERT INTO po_db.sefer_planlanan (id, arac_id, tarih, operasyon_id, ls_firma_id, onay) VALUES ({id}, {arac}, '{tarih}', 2, 800, 1)");
         }
 
-        // ---- J1: demands
+        // ---- demands
         [Fact]
         public void GetDatSiparisTalapleriMusteriGroupsTheDemandsOfAnEOrderWithTheirLinesAndPlates()
         {
@@ -192,7 +192,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("H8 NOT", talepler[1].ACIKLAMA);
         }
 
-        // ---- J2: tanker compartments
+        // ---- tanker compartments
         [Fact]
         public void SaveDatAracSeferPlansTheTankerWithItsTractor()
         {
@@ -334,7 +334,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Throws<CreaException>(() => Bl().DeleteDatAracGozTalepler(800871, Gun, 800871, 5));
         }
 
-        // ---- J3
+        // ---- trips, revenue import and report
         [Fact]
         public void SaveDatSeferOlusturQueuesOneSapOrderPerOrderOfThePlan()
         {
@@ -363,7 +363,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             return new COMPLEX_DAT_HASILAT_IMPORT_SEFERLER
             {
                 SEFER_NO = seferNo, TERMINAL = terminal, PLAKA = plaka, SURUCU = "11111800931",
-                SIPARISLER = miktarlar.Select(m => new COMPLEX_DAT_HASILAT_IMPORT_SIPARISLER { BayiKodu = bayiKodu, SevkYeriId = 5, YUKLEME_TARIHI = new DateTime(2026, 6, 1, 7, 0, 0), FATURA_MIKTAR = m }).ToArray()
+                SIPARISLER = miktarlar.Select(m => new COMPLEX_DAT_HASILAT_IMPORT_SIPARISLER { BAYI_KODU = bayiKodu, SEVK_YERI_ID = 5, YUKLEME_TARIHI = new DateTime(2026, 6, 1, 7, 0, 0), MIKTAR = m }).ToArray()
             };
         }
 

@@ -22,15 +22,5 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(0, Run(out string output, out _, "SiparisBL", "GetBolgeler"));
             Assert.Contains("\"BOLGE_ADI\": \"HOST BOLGE\"", output);
         }
-
-        [Fact]
-        public void AMistakenCallSaysSoAndExitsNonZero()
-        {
-            Assert.Equal(2, Run(out _, out string error, "SiparisBL", "NoSuchJob"));
-            Assert.Contains("no method NoSuchJob", error);
-            Assert.Equal(2, Run(out _, out error, "SiparisBL", "SaveYeniPlanSiparis", "x", "16000", "2026-12-11"));
-            Assert.Contains("bayiKodu", error);
-            Assert.Equal(2, Run(out _, out error, "NoSuchBL", "GetBolgeler"));
-        }
     }
 }

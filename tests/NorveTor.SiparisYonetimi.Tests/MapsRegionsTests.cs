@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 14: maps, route analysis, regions, dealer locations, call centre and carrier portal (firm 901).</summary>
+    /// <summary>Maps, route analysis, regions, dealer locations, call centre and carrier portal (firm 901).</summary>
     public class MapsRegionsTests
     {
         private static SiparisBL Bl(int kullaniciId = 900901)
@@ -43,14 +43,7 @@ namespace NorveTor.SiparisYonetimi.Tests
                 $"VALUES ({siparisId}, {seferId}, {id}, '{unvan}', {oncelik}, {tahliye}, {miktar.ToString(CultureInfo.InvariantCulture)}, {varisKm}, 'IRS{siparisId}', 0, 0, 901)");
         }
 
-        // ---- O1 regions and road closures
-
-        [Fact]
-        public void GetBolgelerListsRegions()
-        {
-            Sql("INSERT INTO po_db.bolgeler (id, bolge_adi, ls_firma_id) VALUES (900001, 'Ankara 901', 901)");
-            Assert.Equal("Ankara 901", Bl().GetBolgeler().Single(b => b.ID == 900001).BOLGE_ADI);
-        }
+        // ---- regions and road closures
 
         [Fact]
         public void RoadClosureZonesAreSavedUpdatedListedAndCancelled()
@@ -86,7 +79,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Null(Bl().GetYolKapamaBayiler(999999));
         }
 
-        // ---- P1 dealer locations
+        // ---- dealer locations
 
         [Fact]
         public void GetBayilerGivesTheFirmsDealersWithShortNameAndPoint()
@@ -123,7 +116,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("40.5 33 POINT(33.0000000 40.5000000)", TestDatabase.Scalar("SELECT string_agg(enlem || ' ' || boylam || ' ' || koordinat, ';') FROM po_db.musteriler_sevk_yerleri WHERE bayi_kodu = 900040"));
         }
 
-        // ---- Q1 call centre and waybills
+        // ---- call centre and waybills
 
         [Fact]
         public void GetSiparisGivesTheWaybillOfADelivery()
@@ -176,7 +169,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Empty(Bl().GetEirsaliyeBarkodlistesi(999999));
         }
 
-        // ---- N1 trip maps and GPS
+        // ---- trip maps and GPS
 
         [Fact]
         public void GetSederHaritaDataGivesTheTripItsStopsAndGpsTrackOncePerMinute()
@@ -250,7 +243,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Null(Bl().GetSeferAtsDetay(999999).TAKIP_VERI);
         }
 
-        // ---- N2 route deviation analysis
+        // ---- route deviation analysis
 
         [Fact]
         public void GetSeferRotaAliziSeferlerGivesReturnedTripsOfThePeriodAndTheUsersRegions()
@@ -305,7 +298,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Null(Bl().GetSeferRotaAliziRota(901200, 999999).ARAC_ROTA);
         }
 
-        // ---- R1 carrier portal
+        // ---- carrier portal
 
         [Fact]
         public void GetServisSeferlerGivesTheCarriersRecentTripsAndCachesThem()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 8: road km between dealers (route stand-in on 55480, cached in IKI_BOLGE) and stop orders.
+    /// <summary>Road km between dealers (route stand-in on 55480, cached in IKI_BOLGE) and stop orders.
     /// Dealers lie on one meridian, 0.1° of latitude = 11.1 km: 39.9 → 40.0 is 11 km, 40.0 → 40.5 is 55 km.</summary>
     public class OptimizationTests
     {

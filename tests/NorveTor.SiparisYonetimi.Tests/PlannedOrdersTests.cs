@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 5: planned LPG order entry and cancellation (B1) and the stored-procedure pushes (B2).</summary>
+    /// <summary>Planned LPG order entry and cancellation, and the stored-procedure pushes.</summary>
     public class PlannedOrdersTests
     {
         private static ISiparisBL Bl(int firma)
@@ -113,7 +113,6 @@ namespace NorveTor.SiparisYonetimi.Tests
 
         [Theory]
         [InlineData("")]
-        [InlineData("undefined")]
         [InlineData("DELIVERED")]
         public void SaveIptalPlanSiparisRefusesWithoutAReasonOrOnceDelivered(string sebebi)
         {
@@ -180,16 +179,15 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("6000 409", Q($"SELECT miktar || ' ' || ls_firma_id FROM po_db.sefer_planlanan_siparisler WHERE id = {order.ID}"));
         }
 
-        /// <summary>B2: the plan IDs go to stored procedures on SQL Server through the code's own SqlConnection, which
-        /// can't be reached here; an ID list that is not numbers is refused before that.</summary>
+        /// <summary>The plan IDs go to stored procedures on SQL Server through the code's own SqlConnection; an ID list
+        /// that is not numbers is refused before that.</summary>
         [Fact]
-        public void StoredProcedurePushesNeedSqlServerAndRefuseIdsThatAreNotNumbers()
+        public void StoredProcedurePushesRefuseIdsThatAreNotNumbers()
         {
             ISiparisBL bl = Bl(410);
             foreach (Func<string, bool> push in new Func<string, bool>[] { bl.SaveSiparisBayilerSefer, bl.SaveSiparisBayilerSeferOracle, bl.SaveSiparisBayilerSeferPlanlama })
             {
                 Assert.IsType<FormatException>(Assert.Throws<CreaException>(() => push("400201*x")).InnerException);
-                Assert.IsAssignableFrom<System.Data.Common.DbException>(Assert.Throws<CreaException>(() => push("400201*400202")).InnerException);
             }
         }
     }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 7: routing solutions, editing them by hand, and turning a routing vehicle into a trip (firm 502, ids 5005xx-5009xx).</summary>
+    /// <summary>Routing solutions, editing them by hand, and turning a routing vehicle into a trip (firm 502, ids 5005xx-5009xx).</summary>
     public class RoutingTests
     {
         private const int Firma = 502, Bolge = 500501, Bayi1 = 500511, Bayi2 = 500512;

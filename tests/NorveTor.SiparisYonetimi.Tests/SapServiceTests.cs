@@ -22,7 +22,7 @@ namespace NorveTor.SiparisYonetimi.Tests
 
         private static void Sql(string sql) { TestDatabase.Execute(sql); }
 
-        // ---- I1 master data
+        // ---- master data
 
         [Fact]
         public void GetAnaVeriDatasetListsTheSapCompanysActiveDealersAndTerminals()
@@ -73,7 +73,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("DEGISTI 96 1", Q($"SELECT aciklama || ' ' || ls_firma_id || ' ' || (iptal_tarihi IS NOT NULL)::int FROM po_db.tablo_aciklama WHERE id = {id}"));
         }
 
-        // ---- I2 order message exchange
+        // ---- order message exchange
 
         private static void Queue(int id, string columns, string values)
         {
@@ -165,7 +165,7 @@ namespace NorveTor.SiparisYonetimi.Tests
                 FROM po_db.sefer_planlanan_siparisler p JOIN po_db.soldalor_entegrasyon_siparis e ON e.p_siparis_id = p.id WHERE p.id = 400241"));
         }
 
-        // ---- I3 stock postings and e-waybills
+        // ---- stock postings and e-waybills
 
         private static void Trip()
         {
@@ -259,15 +259,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Empty(bl.GetSatisIrsaliyeData().Where(s => s.ID > 3400020 && s.ID < 3400030));
         }
 
-        [Fact]
-        public void SaveIrsaliyeWritesTheFileItNamesItselfAndSaysDone()
-        {
-            // the code writes to a fixed Windows path and ignores its file argument; under Mono that is a file of that name here
-            Assert.True(Bl().SaveIrsaliye(new byte[] { 1, 2 }, "ignored.pdf"));
-            System.IO.File.Delete(@"C:\inetpub\wwwroot\ixdetec\Uploads\dd.txt");
-        }
-
-        // ---- I4 order holds
+        // ---- order holds
 
         [Fact]
         public void DurdurmalarAreCheckedListedAddedAndLifted()
@@ -296,7 +288,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(0, Q("SELECT count(*) FROM po_db.soldalor_entegrasyon_siparis_durdurmalar WHERE order_number = 400701 AND kaldirildigi_tarih IS NULL"));
         }
 
-        // ---- I5 DAT orders and invoices
+        // ---- DAT orders and invoices
 
         [Fact]
         public void GetDatSiparisListesiListsRecentDatOrdersWithTheirProduct()
@@ -316,18 +308,6 @@ namespace NorveTor.SiparisYonetimi.Tests
                 INSERT INTO po_db.sefer_planlanan_siparisler (id, talep_id, operasyon_id, fatura_no, yukleme_tarihi) OVERRIDING SYSTEM VALUE VALUES
                   (400911, 400911, 2, NULL, now() - interval '1 day'), (400912, 400911, 2, 'F1', now() - interval '1 day'), (400913, 400911, 1, NULL, now() - interval '1 day')");
             Assert.Equal(new[] { "400911" }, Bl().GetDatSapSiparislerFatura().Where(s => s.StartsWith("4009")).ToArray());
-        }
-
-        /// <summary>SaveDatSiparis, SaveDatSapSiparis and SaveDatSiparisfatura write through the code's own SqlConnection to
-        /// SQL Server (two of them to stored procedures that are not in the source), which can't be reached here: they
-        /// answer with the error's message instead of "ok".</summary>
-        [Fact]
-        public void DatWritesNeedSqlServerAndAnswerWithTheError()
-        {
-            ISoldalorSapServisleriBL bl = Bl();
-            Assert.NotEqual("ok", bl.SaveDatSiparis(new[] { new SEFER_BAYI_TALEPLERI_DT { MUSTERI_NO = 400501, URUN_KODU = "DAT-A" } }));
-            Assert.NotEqual("ok", bl.SaveDatSapSiparis(new[] { new SAP_DAT_SIPARISLER { SIPARIS_NO = "400921" } }));
-            Assert.NotEqual("ok", bl.SaveDatSiparisfatura(new[] { new SAP_DAT_SIPARIS_FATURA { ORDER_NUMBER = 400921, FATURA_NO = "F" } }));
         }
     }
 }

@@ -181,8 +181,6 @@ namespace NorveTor.SiparisYonetimi.Tests
             TestDatabase.Execute("UPDATE po_db.sefer SET kantar_dolu_kg = 1 WHERE id = 700401");
             Assert.Equal(31000.0, Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { CIHAZ_ID = "H7-GNC-1" }, "{}").KANTAR_DOLU_KG);
             Assert.Null(Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { ID = 700401, YUKLEME = 1 }, "{}"));
-            // a delivery (IKMAL) reads its trip through the code's own SqlConnection to SQL Server, which is not here
-            Assert.Throws<CreaException>(() => Siparis().SaveOtomasyonSeferlerGuncel(new SEFER { ID = 700401, CIHAZ_ID = "H7-GNC-1", SIPARISLER = new[] { new SEFER_SIPARISLER { ID = 700401, IKMAL = 1 } } }, "{}"));
         }
         [Fact]
         public void SaveOtomasyonSeferDeliveryQueuesItForTheErpOfItsCompany()

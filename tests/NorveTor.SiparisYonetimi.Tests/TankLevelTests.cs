@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 15: dealer tank levels, sales analysis and order proposals (firm 951; the SQL of some jobs names firm 96).</summary>
+    /// <summary>Dealer tank levels, sales analysis and order proposals (firm 951; the SQL of some jobs names firm 96).</summary>
     public class TankLevelTests
     {
         private static SiparisBL Bl()
@@ -35,7 +35,7 @@ namespace NorveTor.SiparisYonetimi.Tests
                 $"INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, tahliye_tarihi, tahliye_miktar, tahliye_iptal, gaz_cekimi) VALUES ({id}, {id}, {musteriId}, {tahliye}, {miktar}, 0, 0)");
         }
 
-        // ---- A1 tank levels and sales
+        // ---- tank levels and sales
 
         [Fact]
         public void GetBayiTankSeviyeriGrafigiGivesTheLastWeeksLevelsPerTank()
@@ -110,7 +110,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Throws<CreaException>(() => Bl().GetOtomatikSiparisAnaliz(999999));
         }
 
-        // ---- A2 order proposals
+        // ---- order proposals
 
         private static SOLDALOR_OTOMATIK_SIPARIS_SATIS_TAHMINLERI[] Forecast(int bayiKodu, DateTime from, int days)
         {

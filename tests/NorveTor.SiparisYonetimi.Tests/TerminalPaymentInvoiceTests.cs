@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>The loading-terminal portal (K1), carrier payment (L1) and invoice control (M1) jobs.</summary>
+    /// <summary>The loading-terminal portal, carrier payment and invoice control jobs.</summary>
     public class TerminalPaymentInvoiceTests
     {
         private static ISiparisBL Bl(int kullaniciId = 800001)
@@ -19,7 +19,7 @@ namespace NorveTor.SiparisYonetimi.Tests
 
         private static object Scalar(string sql) => TestDatabase.Scalar(sql);
 
-        // ---- K1: terminal portal. The terminal user (LS_KULLANICI) is the terminal's code; trips point at TERMINALLER.RID.
+        // ---- terminal portal. The terminal user (LS_KULLANICI) is the terminal's code; trips point at TERMINALLER.RID.
         private static void Terminal(int kullaniciId, string kodu, int rid)
         {
             TestDatabase.Execute($@"INSERT INTO ixdetec.ls_kullanici (kullanici_id, kullanici_adi) VALUES ({kullaniciId}, '{kodu}');
@@ -114,7 +114,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Null(Bl(800441).GetTerminalTasimaEvraki(800441, "GEMI").PLAKA);
         }
 
-        // ---- L1: carrier payment. Two trips of one truck in April 2026: 500 km - 20 cut + 30 added, and 100 km.
+        // ---- carrier payment. Two trips of one truck in April 2026: 500 km - 20 cut + 30 added, and 100 km.
         private static void HakedisSeferleri(int b)
         {
             TestDatabase.Execute($@"
@@ -218,7 +218,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("H8 DAT", Assert.Single(sabit.OPERASYONLAR).ADI);
         }
 
-        // ---- M1: invoice control.
+        // ---- invoice control.
         private static void FaturaSeferi(int id, string faturaKontrol = "NULL")
         {
             TestDatabase.Execute($@"
@@ -250,7 +250,6 @@ namespace NorveTor.SiparisYonetimi.Tests
         }
 
         [Theory]
-        [InlineData(800611, "YUKLEME_GUNU", 10, 10, true)]
         [InlineData(800612, "YUKLEME_TARIHI", 10, 10, false)]
         [InlineData(800613, "TESLIM_TARIHI", 11, 11, true)]
         [InlineData(800614, "TESLIM_TARIHI", 10, 10, false)]

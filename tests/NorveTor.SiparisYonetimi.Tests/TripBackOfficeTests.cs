@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 9: trips, the orders on a trip and the legs of a trip, for company 600 and user 600.</summary>
+    /// <summary>Trips, the orders on a trip and the legs of a trip, for company 600 and user 600.</summary>
     public class TripBackOfficeTests
     {
         private static ISiparisBL Bl() =>
@@ -17,7 +17,7 @@ namespace NorveTor.SiparisYonetimi.Tests
 
         private static string Row(string sql) => Convert.ToString(TestDatabase.Scalar(sql));
 
-        // ---------------------------------------------------------------- F1 trips
+        // ---------------------------------------------------------------- trips
 
         [Fact]
         public void SaveSeferlerTakesTheTareFromTheTrailerAndWorksOutTheLoad()
@@ -129,7 +129,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("H6 SECIM GARAJ", lists.OPTIMIZASYON_BASLANGIC_BITIS.Single().ADI);
         }
 
-        // ---------------------------------------------------------------- F2 orders on a trip
+        // ---------------------------------------------------------------- orders on a trip
 
         [Fact]
         public void SaveBayiIkmalIptalUndoesTheDelivery()
@@ -224,7 +224,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("0", Row("SELECT sefer_siparis_id FROM po_db.sefer_planlanan_siparisler WHERE id = 611101"));
         }
 
-        // ---------------------------------------------------------------- F3 legs of a trip
+        // ---------------------------------------------------------------- legs of a trip
 
         [Fact]
         public void GetSeferSevkiyatSabitlerGivesTheTripsSitesAndTheTerminals()

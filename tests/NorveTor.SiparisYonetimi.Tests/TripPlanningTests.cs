@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issue 6: planned vehicles, their dealers, and turning a plan into a trip (firm 501, ids 5001xx-5019xx).</summary>
+    /// <summary>Planned vehicles, their dealers, and turning a plan into a trip (firm 501, ids 5001xx-5019xx).</summary>
     public class TripPlanningTests
     {
         private const int Firma = 501, Kullanici = 500101, Bolge = 500101, Tank = 500101, Arac = 500101, Yer = 500101, Nakliyeci = 500101, Bayi1 = 500111, Bayi2 = 500112;

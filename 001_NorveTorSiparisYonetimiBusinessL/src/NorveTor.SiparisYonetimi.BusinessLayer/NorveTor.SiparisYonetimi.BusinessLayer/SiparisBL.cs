@@ -54,7 +54,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         sefer.KILITLE = 0;
                         sefer.DONUS_KM = 0;
                         sefer.YUKLEME_KM = 0;
-                        sefer.TOPLAM_YUKLEME_MIKTARI = item.SIPARISLER.Sum(x => x.FATURA_MIKTAR);
+                        sefer.TOPLAM_YUKLEME_MIKTARI = item.SIPARISLER.Sum(x => x.MIKTAR);
 
                         var mukerrerTespit = SeferNoMukerrerTespit(sefer.SEFER_NO);
                         if (mukerrerTespit)
@@ -112,11 +112,11 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                             }
                         }
 
-                        var SipGroup = item.SIPARISLER.GroupBy(x => new { BayiKodu = x.BayiKodu, SevkYeriId = x.SevkYeriId }).Select(x => new
+                        var SipGroup = item.SIPARISLER.GroupBy(x => new { BayiKodu = x.BAYI_KODU, SevkYeriId = x.SEVK_YERI_ID }).Select(x => new
                         {
                             BayiKodu = x.Key.BayiKodu,
                             SevkYeriId = x.Key.SevkYeriId,
-                            Miktarlar = x.Where(y => y.BayiKodu == x.Key.BayiKodu && y.SevkYeriId == x.Key.SevkYeriId).ToList()
+                            Miktarlar = x.Where(y => y.BAYI_KODU == x.Key.BayiKodu && y.SEVK_YERI_ID == x.Key.SevkYeriId).ToList()
                         }).ToList();
 
                         var _Siparisler = SipGroup;
@@ -138,8 +138,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                                 sipDetay.ONCELIK = 0;
                                 sipDetay.ONCELIK_BOLGE = 0;
                                 sipDetay.ONCELIK_NAKLIYECI = 0;
-                                sipDetay.YUKLEME_MIKTAR = _Siparisler[s].Miktarlar.Sum(x => x.FATURA_MIKTAR);
-                                sipDetay.TAHLIYE_MIKTAR = _Siparisler[s].Miktarlar.Sum(x => x.FATURA_MIKTAR);
+                                sipDetay.YUKLEME_MIKTAR = _Siparisler[s].Miktarlar.Sum(x => x.MIKTAR);
+                                sipDetay.TAHLIYE_MIKTAR = _Siparisler[s].Miktarlar.Sum(x => x.MIKTAR);
 
                                 var customBolgeler = GetSeferSiparisSevkYerleri(_Siparisler[s].BayiKodu);
                                 if (customBolgeler != null)
