@@ -175,50 +175,19 @@ $$ SELECT (timestamp '1900-01-01' + x * interval '1 day')::timestamp(3) $$;
 
 -- ---------------------------------------------------------------- dates
 CREATE OR REPLACE FUNCTION tsql.dateadd(part text, n float8, d timestamp) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$
-  SELECT d + trunc(n)::bigint * CASE lower(part)
-    WHEN 'year' THEN interval '1 year' WHEN 'yy' THEN interval '1 year' WHEN 'yyyy' THEN interval '1 year'
-    WHEN 'quarter' THEN interval '3 months' WHEN 'qq' THEN interval '3 months' WHEN 'q' THEN interval '3 months'
-    WHEN 'month' THEN interval '1 month' WHEN 'mm' THEN interval '1 month' WHEN 'm' THEN interval '1 month'
-    WHEN 'week' THEN interval '7 days' WHEN 'wk' THEN interval '7 days' WHEN 'ww' THEN interval '7 days'
-    WHEN 'hour' THEN interval '1 hour' WHEN 'hh' THEN interval '1 hour'
-    WHEN 'minute' THEN interval '1 minute' WHEN 'mi' THEN interval '1 minute' WHEN 'n' THEN interval '1 minute'
-    WHEN 'second' THEN interval '1 second' WHEN 'ss' THEN interval '1 second' WHEN 's' THEN interval '1 second'
-    WHEN 'millisecond' THEN interval '1 millisecond' WHEN 'ms' THEN interval '1 millisecond'
-    WHEN 'day' THEN interval '1 day' WHEN 'dd' THEN interval '1 day' WHEN 'd' THEN interval '1 day'
-    WHEN 'dayofyear' THEN interval '1 day' WHEN 'dy' THEN interval '1 day' WHEN 'y' THEN interval '1 day'
-    WHEN 'weekday' THEN interval '1 day' WHEN 'dw' THEN interval '1 day' WHEN 'w' THEN interval '1 day'
-    END
+  SELECT d + trunc(n)::bigint * CASE part
+    WHEN 'day' THEN interval '1 day' WHEN 'hour' THEN interval '1 hour' WHEN 'second' THEN interval '1 second' END
 $$;
 CREATE OR REPLACE FUNCTION tsql.dateadd(part text, n float8, d date) RETURNS date LANGUAGE sql IMMUTABLE AS
 $$ SELECT tsql.dateadd(part, n, d::timestamp)::date $$;
 CREATE OR REPLACE FUNCTION tsql.dateadd(part text, n float8, d text) RETURNS timestamp LANGUAGE sql STABLE AS
 $$ SELECT tsql.dateadd(part, n, tsql.to_datetime(d)) $$;
 
--- DATEDIFF counts crossed boundaries (week boundaries are Sundays regardless of DATEFIRST)
+-- DATEDIFF counts crossed boundaries
 CREATE OR REPLACE FUNCTION tsql.datediff(part text, a timestamp, b timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$
-  SELECT (CASE lower(part)
-    WHEN 'year' THEN yb - ya WHEN 'yy' THEN yb - ya WHEN 'yyyy' THEN yb - ya
-    WHEN 'quarter' THEN (yb * 4 + extract(quarter FROM b)) - (ya * 4 + extract(quarter FROM a))
-    WHEN 'qq' THEN (yb * 4 + extract(quarter FROM b)) - (ya * 4 + extract(quarter FROM a))
-    WHEN 'q' THEN (yb * 4 + extract(quarter FROM b)) - (ya * 4 + extract(quarter FROM a))
-    WHEN 'month' THEN (yb * 12 + extract(month FROM b)) - (ya * 12 + extract(month FROM a))
-    WHEN 'mm' THEN (yb * 12 + extract(month FROM b)) - (ya * 12 + extract(month FROM a))
-    WHEN 'm' THEN (yb * 12 + extract(month FROM b)) - (ya * 12 + extract(month FROM a))
-    WHEN 'week' THEN floor((b::date - date '1900-01-07') / 7.0) - floor((a::date - date '1900-01-07') / 7.0)
-    WHEN 'wk' THEN floor((b::date - date '1900-01-07') / 7.0) - floor((a::date - date '1900-01-07') / 7.0)
-    WHEN 'ww' THEN floor((b::date - date '1900-01-07') / 7.0) - floor((a::date - date '1900-01-07') / 7.0)
+  SELECT (CASE part
     WHEN 'hour' THEN extract(epoch FROM date_trunc('hour', b) - date_trunc('hour', a)) / 3600
-    WHEN 'hh' THEN extract(epoch FROM date_trunc('hour', b) - date_trunc('hour', a)) / 3600
-    WHEN 'minute' THEN extract(epoch FROM date_trunc('minute', b) - date_trunc('minute', a)) / 60
-    WHEN 'mi' THEN extract(epoch FROM date_trunc('minute', b) - date_trunc('minute', a)) / 60
-    WHEN 'n' THEN extract(epoch FROM date_trunc('minute', b) - date_trunc('minute', a)) / 60
-    WHEN 'second' THEN extract(epoch FROM date_trunc('second', b) - date_trunc('second', a))
-    WHEN 'ss' THEN extract(epoch FROM date_trunc('second', b) - date_trunc('second', a))
-    WHEN 's' THEN extract(epoch FROM date_trunc('second', b) - date_trunc('second', a))
-    WHEN 'millisecond' THEN extract(epoch FROM date_trunc('milliseconds', b) - date_trunc('milliseconds', a)) * 1000
-    WHEN 'ms' THEN extract(epoch FROM date_trunc('milliseconds', b) - date_trunc('milliseconds', a)) * 1000
-    ELSE b::date - a::date END)::int   -- day, dd, d, dayofyear, dy, y, weekday, dw, w
-  FROM (SELECT extract(year FROM a) AS ya, extract(year FROM b) AS yb) y
+    ELSE b::date - a::date END)::int   -- day
 $$;
 CREATE OR REPLACE FUNCTION tsql.datediff(part text, a text, b text) RETURNS int LANGUAGE sql STABLE AS
 $$ SELECT tsql.datediff(part, tsql.to_datetime(a), tsql.to_datetime(b)) $$;
@@ -229,20 +198,8 @@ $$ SELECT tsql.datediff(part, a, tsql.to_datetime(b)) $$;
 
 -- DATEPART; dw/weekday and week honour tsql.datefirst (week 1 is the week holding Jan 1)
 CREATE OR REPLACE FUNCTION tsql.datepart(part text, d timestamp) RETURNS int LANGUAGE sql STABLE AS $$
-  SELECT (CASE lower(part)
-    WHEN 'year' THEN extract(year FROM d) WHEN 'yy' THEN extract(year FROM d) WHEN 'yyyy' THEN extract(year FROM d)
-    WHEN 'quarter' THEN extract(quarter FROM d) WHEN 'qq' THEN extract(quarter FROM d) WHEN 'q' THEN extract(quarter FROM d)
-    WHEN 'month' THEN extract(month FROM d) WHEN 'mm' THEN extract(month FROM d) WHEN 'm' THEN extract(month FROM d)
-    WHEN 'dayofyear' THEN extract(doy FROM d) WHEN 'dy' THEN extract(doy FROM d) WHEN 'y' THEN extract(doy FROM d)
-    WHEN 'day' THEN extract(day FROM d) WHEN 'dd' THEN extract(day FROM d) WHEN 'd' THEN extract(day FROM d)
-    WHEN 'weekday' THEN dw WHEN 'dw' THEN dw WHEN 'w' THEN dw
-    WHEN 'week' THEN wk WHEN 'wk' THEN wk WHEN 'ww' THEN wk
-    WHEN 'iso_week' THEN extract(week FROM d) WHEN 'isowk' THEN extract(week FROM d) WHEN 'isoww' THEN extract(week FROM d)
-    WHEN 'hour' THEN extract(hour FROM d) WHEN 'hh' THEN extract(hour FROM d)
-    WHEN 'minute' THEN extract(minute FROM d) WHEN 'mi' THEN extract(minute FROM d) WHEN 'n' THEN extract(minute FROM d)
-    WHEN 'second' THEN floor(extract(second FROM d)) WHEN 'ss' THEN floor(extract(second FROM d))
-    WHEN 's' THEN floor(extract(second FROM d))
-    WHEN 'millisecond' THEN floor(extract(milliseconds FROM d)) % 1000 WHEN 'ms' THEN floor(extract(milliseconds FROM d)) % 1000
+  SELECT (CASE part
+    WHEN 'year' THEN extract(year FROM d) WHEN 'month' THEN extract(month FROM d) WHEN 'weekday' THEN dw WHEN 'week' THEN wk
     END)::int
   FROM (SELECT (extract(isodow FROM d)::int - df + 7) % 7 + 1 AS dw,
                (extract(doy FROM d)::int + (extract(isodow FROM date_trunc('year', d))::int - df + 7) % 7 - 1) / 7 + 1 AS wk
@@ -255,10 +212,10 @@ $$ SELECT tsql.datepart(part, tsql.to_datetime(d)) $$;
 CREATE OR REPLACE FUNCTION tsql.datename(part text, d timestamp) RETURNS text LANGUAGE sql STABLE AS $$
   SELECT CASE
     WHEN d IS NULL THEN NULL
-    WHEN lower(part) IN ('month', 'mm', 'm') THEN CASE WHEN tsql.datefirst() = 1
+    WHEN part = 'month' THEN CASE WHEN tsql.datefirst() = 1
       THEN (ARRAY['Ocak','Şubat','Mart','Nisan','Mayıs','Haziran','Temmuz','Ağustos','Eylül','Ekim','Kasım','Aralık'])[extract(month FROM d)::int]
       ELSE to_char(d, 'FMMonth') END
-    WHEN lower(part) IN ('weekday', 'dw', 'w') THEN CASE WHEN tsql.datefirst() = 1
+    WHEN part = 'weekday' THEN CASE WHEN tsql.datefirst() = 1
       THEN (ARRAY['Pazartesi','Salı','Çarşamba','Perşembe','Cuma','Cumartesi','Pazar'])[extract(isodow FROM d)::int]
       ELSE to_char(d, 'FMDay') END
     ELSE tsql.datepart(part, d)::text END
