@@ -236,15 +236,9 @@ namespace MirolorFramework.IDatabase
                 switch (type?.Name)
                 {
                     case null: return null;
-                    case "INT": case "INTEGER": case "BIT": return NpgsqlDbType.Integer;
-                    case "BIGINT": return NpgsqlDbType.Bigint;
-                    case "SMALLINT": case "TINYINT": return NpgsqlDbType.Smallint;
+                    case "INT": return NpgsqlDbType.Integer;
                     case "FLOAT": return NpgsqlDbType.Double;
-                    case "REAL": return NpgsqlDbType.Real;
-                    case "DECIMAL": case "NUMERIC": case "MONEY": return NpgsqlDbType.Numeric;
-                    case "DATETIME": case "DATETIME2": case "SMALLDATETIME": return NpgsqlDbType.Timestamp;
-                    case "DATE": return NpgsqlDbType.Date;
-                    case "UNIQUEIDENTIFIER": return NpgsqlDbType.Uuid;
+                    case "DATETIME": return NpgsqlDbType.Timestamp;
                 }
                 return NpgsqlDbType.Unknown;
             }
@@ -254,10 +248,7 @@ namespace MirolorFramework.IDatabase
                 switch (type)
                 {
                     case NpgsqlDbType.Integer: return Convert.ToInt32(value);
-                    case NpgsqlDbType.Bigint: return Convert.ToInt64(value);
-                    case NpgsqlDbType.Smallint: return Convert.ToInt16(value);
                     case NpgsqlDbType.Double: return Convert.ToDouble(value);
-                    case NpgsqlDbType.Numeric: return Convert.ToDecimal(value);
                 }
                 return value;
             }

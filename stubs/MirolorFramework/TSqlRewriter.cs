@@ -189,7 +189,7 @@ namespace MirolorFramework.IDatabase
                         if (style == null) return "tsql.to_varchar(" + x + ", " + length + ")";
                         return max ? "tsql.style_text(" + x + ", " + style + ")" : "left(tsql.style_text(" + x + ", " + style + "), " + length + ")";
                     }
-                case "INT": case "INTEGER":
+                case "INT":
                     return "tsql.to_int(" + x + ")";
                 case "DATETIME":
                     return "tsql.to_datetime(" + x + (style == null ? "" : ", " + style) + ")";

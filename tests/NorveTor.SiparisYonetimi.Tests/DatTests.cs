@@ -34,7 +34,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         private static void PlanSiparis(int id, int plan, int arac, int talep, int goz, double miktar)
         {
             TestDatabase.Execute($@"INSERT INTO po_db.sefer_planlanan_siparisler (id, sefer_planlanan_id, arac_id, talep_id, e_order_talep_id, arac_goz_no, miktar, yukleme_tarihi,
-                ls_firma_id, istasyon_no, istasyonun_adi, urun_cinsi, urun_kesafet, operasyon_id) VALUES ({id}, {plan}, {arac}, {talep}, (SELECT e_order_siparis_no::int FROM po_db.sefer_bayi_talepleri WHERE id = {talep}), {goz}, {miktar}, '2026-06-01',
+                ls_firma_id, istasyon_no, istasyonun_adi, urun_cinsi, urun_kesafet, operasyon_id) VALUES ({id}, {plan}, {arac}, {talep}, (SELECT e_order_siparis_no FROM po_db.sefer_bayi_talepleri WHERE id = {talep}), {goz}, {miktar}, '2026-06-01',
                 800, {talep}, 'H8 ISTASYON {talep}', 'LPG', 0.55, 2)");
         }
 
