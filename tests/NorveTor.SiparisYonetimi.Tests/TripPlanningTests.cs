@@ -172,7 +172,6 @@ INSERT INTO dradarix.sefer_siparisler (sefer_id, musteri_id) VALUES (500161, 500
         {
             TestDatabase.Execute("INSERT INTO po_db.sefer (id, ls_firma_id) VALUES (500261, 501)");
             Plan(500261, 500261);
-            TestDatabase.Execute("UPDATE po_db.sefer_planlanan_arac SET yukleme_tarihi = '2026-12-11' WHERE id = 500261");
             COMPLEX_SEFER_PLAN_ARAC_BAYILER bayi = Bl().InsertSeferPlanAracBayi(500261, 0, Bayi1, 0, 4500, 3, 500261, 0);
             Assert.Equal(Bayi1, bayi.BAYI_KODU);
             Assert.Equal(3, bayi.SIRA);
