@@ -37,7 +37,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         }
 
         [Theory]
-        [InlineData("10.12.2026 08:00$2$400101;16000;11.12.2026 10:00;11.12.2026 14:00", 401, "2026-12-10", 1, 5)]
+        [InlineData("10.12.2026 08:00$2$400101;16000;11.12.2026 10:00;11.12.2026 14:00", 401, "2026-12-11", 1, 5)]
         [InlineData("10.12.2026 08:00$1$[{\"BAYI_KODU\":\"400101\",\"MIKTAR\":\"16000\",\"IKMAL_BASLANGIC\":\"11.12.2026 09:00\",\"IKMAL_BITIS\":\"11.12.2026 17:00\"}]", 403, "2026-12-11", 0, 8)]
         public void SaveSiparisBayilerPlansTheDealersOrdersAndLogsThem(string data, int firma, string tarih, int ilk, int son)
         {

@@ -58,7 +58,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
 
                             COMPLEX_SIPARIS_BAYILER temp = new COMPLEX_SIPARIS_BAYILER();
-                            temp.TARIH = date;
+                            temp.TARIH = date.AddDays(1);
                             temp.BAYI_KODU = Convert.ToInt32(thirdSplit[0]);
                             temp.MIKTAR = Convert.ToDouble(thirdSplit[1]);
                             temp.ILK_TARIH = Convert.ToInt32(start.TotalHours);
