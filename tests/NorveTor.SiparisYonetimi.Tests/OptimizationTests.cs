@@ -32,7 +32,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             IOptimizasyonBL bl = Create<IOptimizasyonBL>("OptimizasyonBL");
 
             Assert.Equal(11, bl.GetBolgelerArasiKmBul(600001, 600002, 0));
-            Assert.Equal(11, TestDatabase.Scalar("SELECT route_km FROM po_db.iki_bolge WHERE varis_bolge = 600002 AND ls_firma_id = 600"));
+            Assert.Equal(11, TestDatabase.Scalar("SELECT route_km FROM po_db.iki_bolge WHERE cikis_bolge = 600001 AND varis_bolge = 600002"));
         }
 
         [Fact]
@@ -68,6 +68,14 @@ namespace NorveTor.SiparisYonetimi.Tests
             // the names are the first 14 letters of the title (SUBSTRING(UNVAN, 0, 15))
             Assert.Equal("OPTIMIZASYON B", steps[0].CIKIS_BOLGE_ADI);
             Assert.Equal("OPTIMIZASYON Y", steps[0].VARIS_BOLGE_ADI);
+            // a dealer whose distance can't be found (no coordinates) comes last, not first
+            TestDatabase.Execute("INSERT INTO po_db.musteriler_sevk_yerleri (bayi_kodu, sevk_yeri_kodu) VALUES (600014, 650014)");
+            steps = bl.GetOptimizasyon(new COPLEX_OPTIMIZASYON_YUK_TAH
+            {
+                BASLANGIC = new COMPLEX_OPTIMIZASYON_BOLGE { BOLGE_ID = 600011 },
+                TAHLIYELER = new[] { new COMPLEX_OPTIMIZASYON_BOLGE { BOLGE_ID = 600014 }, new COMPLEX_OPTIMIZASYON_BOLGE { BOLGE_ID = 600012 } },
+            }).OPTIMIZASYON;
+            Assert.Equal(new[] { "600011>600012 11", "600012>600014 -1" }, steps.Select(s => $"{s.CIKIS_BOLGE_ID}>{s.VARIS_BOLGE_ID} {s.KM}"));
 
             CreaException error = Assert.Throws<CreaException>(() => bl.GetOptimizasyon(new COPLEX_OPTIMIZASYON_YUK_TAH
             {

@@ -162,9 +162,9 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                             VARIS_BOYLAM, ROUTE_DATA, ROUTE_KM, LS_FIRMA_ID)
                             VALUES(GETDATE(), @CIKIS_BOLGE, @CIKIS_ENLEM, @CIKIS_BOYLAM, @VARIS_BOLGE, @VARIS_ENLEM, 
                             @VARIS_BOYLAM, @ROUTE_DATA, @ROUTE_KM, @LS_FIRMA_ID)",
-                                                                                   new CreaParameter("CIKIS_BOLGE", 0),
-                                                                                   new CreaParameter("CIKIS_ENLEM", 0),
-                                                                                   new CreaParameter("CIKIS_BOYLAM", 0),
+                                                                                   new CreaParameter("CIKIS_BOLGE", bolge.BAYI_KODU),
+                                                                                   new CreaParameter("CIKIS_ENLEM", bolge.ENLEM),
+                                                                                   new CreaParameter("CIKIS_BOYLAM", bolge.BOYLAM),
                                                                                    new CreaParameter("VARIS_BOLGE", bolge2.BAYI_KODU),
                                                                                    new CreaParameter("VARIS_ENLEM", bolge2.ENLEM),
                                                                                    new CreaParameter("VARIS_BOYLAM", bolge2.BOYLAM),
@@ -242,7 +242,7 @@ WHERE MSY.IPTAL_TARIHI IS NULL AND MSY.BAYI_KODU = @BAYI_KODU", new CreaParamete
                     sonuc.Add(res);
                 }
 
-                var _ilkBolge = sonuc.OrderBy(x => x.MESAFE).ToList();
+                var _ilkBolge = sonuc.OrderBy(x => x.MESAFE == -1 ? int.MaxValue : x.MESAFE).ToList();
 
                 COMPLEX_OPTIMIZASYON optimizasyonSonuc = new COMPLEX_OPTIMIZASYON();
 
