@@ -106,7 +106,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new[] { 151, 301 }, analiz.HAFTA_ICI_HAFTA_SONU.SERIES[0].data.OrderBy(d => d));
             Assert.Equal("Pazartesi | Salı | Cumartesi / 2025:100,203,301 | 2026:400", chart(analiz.HAFTANIN_GUNLERI));
             Assert.Equal("Özel 950901 / 2025:301", chart(analiz.OZEL_GUNLER));
-            Assert.Equal("01.06.2017 | 06.01.2025 | 07.01.2025 | 11.01.2025 | 02.02.2026 / 2017:999 | 2025:100,203,301 | 2026:400", chart(analiz.TUM_SATISLAR));
+            Assert.Equal("01.06.2017 | 06.01.2025 | 07.01.2025 | 11.01.2025 | 02.02.2026 / 2017:999 | 2025:0,100,203,301 | 2026:0,0,0,0,400", chart(analiz.TUM_SATISLAR));
             Assert.Throws<CreaException>(() => Bl().GetOtomatikSiparisAnaliz(999999));
         }
 

@@ -371,6 +371,9 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
                     var tumsatisgnlr = tumsatislar.Where(a => a.YIL == item.yil);
 
+                    var ilkTarih = tumsatisgnlr.First().TARIH;
+                    tumsatislarSeriesLitre.AddRange(Enumerable.Repeat(0, tumsatislarkategorilerList.TakeWhile(k => k.Kategori != ilkTarih).Count()));
+
                     foreach (var gnltumsat in tumsatisgnlr)
                     {
                         tumsatislarSeriesLitre.Add(gnltumsat.TOPLAM_SATIS.Value);
