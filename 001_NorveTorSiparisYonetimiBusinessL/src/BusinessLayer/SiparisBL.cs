@@ -51,6 +51,8 @@ WHERE SIP.ID = @SIPARIS_ID
                     _return.SEVK_TARIHI = dr["SEVK_TARIHI"] == DBNull.Value ? "" : Convert.ToDateTime(dr["SEVK_TARIHI"]).ToString("dd.MM.yyyy HH:mm");
                     _return.VERILEN_MIKTAR = dr["VERILEN_MIKTAR"] == DBNull.Value ? "" : dr["VERILEN_MIKTAR"].ToString();
                 }
+                dr.Close();
+                Db.CloseConnection();
 
                 return _return;
             }
