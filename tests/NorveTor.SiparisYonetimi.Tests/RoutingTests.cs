@@ -280,11 +280,11 @@ INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, ls_firma_id) VALUE
         {
             Cozum(500701, 0, 500700, 500701, (500701, Bayi1, 1, 5000), (500702, Bayi2, 2, 3000), (500703, null, 3, 0));
             int seferId = Bl().SaveSefereDonustur(Bolge, 500701, 0, Tarih);
-            Assert.Equal("H5 ROTA", Scalar("SELECT bolge_adi FROM po_db.sefer WHERE id = " + seferId));
+            Assert.Equal($"H5 ROTA {Firma}", Scalar("SELECT bolge_adi || ' ' || ls_firma_id FROM po_db.sefer WHERE id = " + seferId));
             Assert.Equal(8000d, Scalar("SELECT sum(planlanan_tahliye_miktar) FROM po_db.sefer_siparisler WHERE sefer_id = " + seferId));
             Assert.Equal(seferId, Convert.ToInt32(Scalar("SELECT sefer_id FROM po_db.rotalama_araclar WHERE id = 500701")));
             Assert.NotNull(Scalar("SELECT sefer_siparis_id FROM po_db.sefer_planlanan_siparisler WHERE id = 500702 AND sefer_siparis_id > 0"));
-            TestDatabase.Execute($"DELETE FROM po_db.sefer_siparisler WHERE sefer_id = {seferId}; DELETE FROM po_db.sefer WHERE id = {seferId}");   // written as firm 96
+            TestDatabase.Execute($"DELETE FROM po_db.sefer_siparisler WHERE sefer_id = {seferId}; DELETE FROM po_db.sefer WHERE id = {seferId}");
         }
     }
 }

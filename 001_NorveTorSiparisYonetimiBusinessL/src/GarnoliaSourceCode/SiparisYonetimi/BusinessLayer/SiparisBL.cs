@@ -239,7 +239,7 @@ values
 @BOLGE_ID
 ,(select b.BOLGE_ADI from PO_DB.dbo.BOLGELER b where b.ID = @BOLGE_ID and b.IPTAL_TARIHI is null)
 ,1
-,96
+,@LS_FIRMA_ID
 ,@YUKLEME_TARIHI
 ) SET @O_ID = SCOPE_IDENTITY()";
 
@@ -271,7 +271,7 @@ values
 ,0
 ,0
 ,0
-,96
+,@LS_FIRMA_ID
 ,null
 ,null
 ,null
@@ -291,7 +291,8 @@ update PO_DB.dbo.SOLDALOR_ENTEGRASYON_SIPARIS set SEFER_ID = @SEFER_ID, SIPARIS_
                     CreaParameter paraO_ID = new CreaParameter("@O_ID", 0);
                     paraO_ID.Direction = System.Data.ParameterDirection.Output;
                     Db.ExecuteScaler(sql_insert_sefer, new CreaParameter("BOLGE_ID", bolgeID),
-                                         new CreaParameter("YUKLEME_TARIHI", yuklemeTarihi), paraO_ID);
+                                         new CreaParameter("YUKLEME_TARIHI", yuklemeTarihi),
+                                         new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID), paraO_ID);
                     seferId = Convert.ToInt32(paraO_ID.Value);
                 }
 
@@ -306,7 +307,8 @@ update PO_DB.dbo.SOLDALOR_ENTEGRASYON_SIPARIS set SEFER_ID = @SEFER_ID, SIPARIS_
                         new CreaParameter("BAYI_KODU", siparisler[i].BAYI_KODU),
                         new CreaParameter("PLANLANAN_TAHLIYE_MIKTAR", siparisler[i].SIPARIS_MIKTARI),
                         new CreaParameter("ONCELIK", siparisler[i].IKMAL_SIRA_NO),
-                        new CreaParameter("PSIP_ID", siparisler[i].PSIP_ID));
+                        new CreaParameter("PSIP_ID", siparisler[i].PSIP_ID),
+                        new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID));
 
                 }
 
