@@ -124,7 +124,14 @@ namespace MirolorFramework.IDatabase
             if (!script.IsPlain)
             {
                 Batch batch = new Batch(this, parameters);
-                batch.Run(script.Steps);
+                int depth = transactionDepth;
+                try { batch.Run(script.Steps); }
+                catch when (transactionDepth > depth)
+                {
+                    // an error inside the batch's BEGIN TRAN rolls the transaction back, as SET XACT_ABORT ON does
+                    RollbackTransaction();
+                    throw;
+                }
                 affected = batch.Affected;
                 foreach (CreaParameter output in Outputs(parameters))
                     if (batch.Variables.TryGetValue(output.Name.TrimStart('@'), out NpgsqlParameter variable)) output.Value = variable.Value;
@@ -193,6 +200,7 @@ namespace MirolorFramework.IDatabase
                 foreach (TSqlStep step in steps)
                 {
                     if (step is SqlStep statement) Execute(statement);
+                    else if (step is TransactionStep tran) { if (tran.Begin) db.BeginTransaction(); else db.CommitTransaction(); }
                     else if (step is IfStep branch) Run(Convert.ToInt32(Scalar(branch.Condition)) == 1 ? branch.Then : branch.Else);
                     else if (step is VariableStep variable)
                     {

@@ -1,6 +1,6 @@
 // Part of the SQL Server stand-in (see MirolorDatabase): translates the T-SQL that the code sends into PostgreSQL.
 // A batch is split into its statements (T-SQL needs no ';'), each rewritten by TSqlRewriter. Batches with variables
-// (DECLARE, SET @v), IF ... BEGIN ... END or a SCOPE_IDENTITY() become steps that MirolorDatabase runs one by one,
+// (DECLARE, SET @v), IF ... BEGIN ... END, BEGIN TRAN or a SCOPE_IDENTITY() become steps that MirolorDatabase runs one by one,
 // keeping the variables on the client side as parameters.
 using System;
 using System.Collections.Concurrent;
@@ -46,6 +46,12 @@ namespace MirolorFramework.IDatabase
         public string Condition;
         public List<TSqlStep> Then = new List<TSqlStep>();
         public List<TSqlStep> Else = new List<TSqlStep>();
+    }
+
+    /// <summary>BEGIN TRAN or COMMIT TRAN: MirolorDatabase's counted transaction, as @@TRANCOUNT.</summary>
+    internal sealed class TransactionStep : TSqlStep
+    {
+        public bool Begin;
     }
 
     internal sealed class TSqlScript
@@ -126,7 +132,12 @@ namespace MirolorFramework.IDatabase
         {
             Node n = Current;
             int next = TSqlLexer.Next(s, i);
-            if (n.IsWord("BEGIN"))
+            if (n.IsWord("BEGIN", "COMMIT") && next >= 0 && s[next].IsWord("TRAN", "TRANSACTION"))
+            {
+                steps.Add(new TransactionStep { Begin = n.IsWord("BEGIN") });
+                i = next + 1;
+            }
+            else if (n.IsWord("BEGIN"))
             {
                 i++;
                 steps.AddRange(Block(true));
@@ -238,7 +249,7 @@ namespace MirolorFramework.IDatabase
                             if (head == "UPDATE" && !set) { set = true; break; }
                             return j;
                         case "INSERT": case "UPDATE": case "DELETE": case "DECLARE": case "IF": case "ELSE": case "BEGIN": case "END":
-                        case "RETURN": case "DROP": case "CREATE": case "USE":
+                        case "RETURN": case "DROP": case "CREATE": case "USE": case "COMMIT":
                             return j;
                     }
                 }

@@ -29,6 +29,9 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 				if(k)
 				{
 					string sqlText = @"
+                    SET XACT_ABORT ON
+                    BEGIN TRAN
+
                     update PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER set E_IRSALIYE_STATU = 1 where SEFER_SIPARIS_ID = @SIPARIS_ID
 
                     INSERT INTO [dbo].[SOLDALOR_ENTEGRASYON_SIPARIS]
@@ -92,6 +95,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     ,(select convert(int,par.DEGER) from PO_DB.dbo.PARAMETRELER par where par.IPTAL_TARIHI is null and par.LS_FIRMA_ID = (SELECT TOP 1 S.LS_FIRMA_ID FROM PO_DB.dbo.SEFER AS S WHERE S.ID = @SEFER_ID) and par.KODU = 'E_IRSALIYE')
                     ,(SELECT format(SUR.TCKN,'') FROM PO_DB.dbo.SURUCULER AS SUR WHERE exists(SELECT TOP 1 S.YUKLEME_TARIHI FROM PO_DB.dbo.SEFER AS S WHERE S.ID = @SEFER_ID and SUR.ID = S.SURUCU_ID))
                     ,1)
+
+                    COMMIT TRAN
                 ";
 					Db.ExecuteNonQuery(sqlText,
 						new CreaParameter("SIPARIS_ID", siparis.ID),
