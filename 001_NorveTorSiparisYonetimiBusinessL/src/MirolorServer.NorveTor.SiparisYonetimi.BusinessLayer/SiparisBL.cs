@@ -105,7 +105,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 						new CreaParameter("DOLUM_TERMINALI","null"),
 						new CreaParameter("E_ORDER_SIPARIS_NO", talep[0].E_ORDER_SIPARIS_NO)
 					);
-				for(var i = 0; i < digerTalep.Length; i++) {
+				for(var i = 0; digerTalep != null && i < digerTalep.Length; i++) {
 					digerTalep[i].BAYI_TALEPLERI = GetDatSiparisTalapleri(talep[0].SEVKIYAT_TARIHI.Value, digerTalep[i].MUSTERI_NO.Value, digerTalep[i].E_ORDER_SIPARIS_NO);
 					
 					if(digerTalep != null && digerTalep.Length > 0) 
@@ -147,10 +147,11 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 							
 						}
 					}
+					break;
 				}
-					result.TALEP = talepList[0];
-					result.ARAC = aracList[0];
-					result.TALEP_MUSTERI = digerTalep[0];
+					result.TALEP = talepList != null && talepList.Length > 0 ? talepList[0] : null;
+					result.ARAC = aracList != null && aracList.Length > 0 ? aracList[0] : null;
+					result.TALEP_MUSTERI = digerTalep != null && digerTalep.Length > 0 ? digerTalep[0] : null;
 				return result;
 				}
 				
