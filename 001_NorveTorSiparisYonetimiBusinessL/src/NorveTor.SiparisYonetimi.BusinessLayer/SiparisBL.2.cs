@@ -411,6 +411,9 @@ SELECT * FROM TMP_BAYI_YUKLEME_ANALIZI_BAYILER
                     list.Add(item);
                 }
 
+                reader.Close();
+                Db.CloseConnection();
+
                 return list.ToArray();
 
             }
