@@ -133,7 +133,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             // the night hours sell 10 kg an hour
             Assert.Equal(new[] { 10, 100 }, new[] { data.ANALIZ.Single(a => a.TARIH == "06.01.2026 03:00").SATIS_HIZI, data.ANALIZ.Single(a => a.TARIH == "06.01.2026 07:00").SATIS_HIZI });
             var siparis = Assert.Single(data.SIPARISLER);
-            Assert.Equal(new object[] { "06-01-2026 00:00", "08-01-2026 23:59", 4000d }, new object[] { siparis.IKMAL_BASLANGIC, siparis.IKMAL_BITIS, siparis.MIKTAR });
+            Assert.Equal(new object[] { "06.01.2026 10:00", "06.01.2026 11:00", 4000d }, new object[] { siparis.IKMAL_BASLANGIC, siparis.IKMAL_BITIS, siparis.MIKTAR });
             Assert.Equal("#72d0ff", data.ANALIZ.Single(a => a.TARIH == "06.01.2026 11:00").RENK);
             // without a forecast for a day of the simulation
             Assert.Equal("SATIS_TAHMINI_YOK", Bl().GetOtomatikSiparisDataAlt(data, tarih, plan, Forecast(950020, tarih, 2).ToList()));

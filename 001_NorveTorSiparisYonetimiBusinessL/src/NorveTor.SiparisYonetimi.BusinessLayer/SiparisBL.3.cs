@@ -198,8 +198,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer {
 
                                     oluslar.Add(new SOLDALOR_OTOMATIK_SIPARIS_OLUSANLAR
                                     {
-                                        IKMAL_BASLANGIC = tarih.AddDays(1).ToString("dd-MM-yyyy") + " 00:00",
-                                        IKMAL_BITIS = tarih.AddDays(3).ToString("dd-MM-yyyy") + " 23:59",
+                                        IKMAL_BASLANGIC = baslangic,
+                                        IKMAL_BITIS = bitis,
                                         MIKTAR = (miktar >= data.MAX_DOLUM_MIKTARI_KG && data.MAX_DOLUM_MIKTARI_KG != 0) ? (double)data.MAX_DOLUM_MIKTARI_KG : miktar
                                     });
 
