@@ -174,7 +174,7 @@ when d.TAHLIYE_KOD1 = @TERMINAL_KODU then d.TAHLIYE_DOLU_KANTAR_KG else 1 end) =
                 case when d.YUKLEME_KOD1 = @TERMINAL_KODU then d.YUKLEME_DOLU_KANTAR_KG else d.TAHLIYE_DOLU_KANTAR_KG end KANTAR_DOLU_KG,
                 case when d.YUKLEME_KOD1 = @TERMINAL_KODU then d.YUKLEME_BOS_KANTAR_KG else d.TAHLIYE_BOS_KANTAR_KG end KANTAR_BOS_KG,
                 d.TERMINAL_IRSALIYE_NO,
-				4 PAR_E_IRSALIYE,
+				case when d.YUKLEME_KOD1 = @TERMINAL_KODU then 4 else 5 end PAR_E_IRSALIYE,
                 (select top 1 stk.UUID from PO_DB.dbo.SOLDALOR_ENTEGRASYON_STOK stk where stk.IPTAL_TARIHI is null and stk.SEFER_ID = d.ID 
                 and stk.TAMAMLANDI = 1 and ((stk.PAR_E_IRSALIYE = 4 and stk.TERMINAL_KODU = @TERMINAL_KODU) or (stk.PAR_E_IRSALIYE = 5 and stk.TERMINAL_KODU = @TERMINAL_KODU))
                 ) UUID,
@@ -237,7 +237,7 @@ select
 *
 from
 (
-select top 10
+select * from (select top 10
 s.ID,
 s.YUKLEME_TARIHI,
 (select a.PLAKA from PO_DB.dbo.ARACLAR a where a.ID = s.KAMYON_CEKICI_ID) PLAKA,
@@ -263,11 +263,11 @@ and s.YUKLEME_TARIHI is not null
 and s.KAMYON_CEKICI_ID is not null
 and s.YUKLEME_TARIHI > '2020-01-01'
 and s.TERMINAL_IRSALIYE_NO is not null
-order by s.YUKLEME_TARIHI desc
+order by s.YUKLEME_TARIHI desc) a
 
 union
 
-select top 10
+select * from (select top 10
 d.ID,
 d.YUKLEME_TARIHI,
 (select a.PLAKA from PO_DB.dbo.ARACLAR a where a.ID = d.KAMYON_CEKICI_ID) PLAKA,
@@ -293,7 +293,7 @@ and (
 when d.YUKLEME_KOD1 = @TERMINAL_KODU then d.YUKLEME_DOLU_KANTAR_KG
 when d.TAHLIYE_KOD1 = @TERMINAL_KODU then d.TAHLIYE_DOLU_KANTAR_KG else 1 end) > 0)
 and d.YUKLEME_TERMINAL_KANTAR_GIRIS_TARIHI is not null
-order by d.YUKLEME_TARIHI desc
+order by d.YUKLEME_TARIHI desc) b
 ) w
                 ", new CreaParameter("LS_FIRMA_ID", base.LsSession.LS_FIRMA_ID), new CreaParameter("TERMINAL_KODU", terminal_kodu));
                 while (rdr2.Read())
