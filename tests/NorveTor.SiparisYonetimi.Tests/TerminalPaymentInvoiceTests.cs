@@ -128,7 +128,8 @@ namespace NorveTor.SiparisYonetimi.Tests
                 INSERT INTO po_db.sefer_siparisler (id, sefer_id, duzeltme_km) VALUES ({b}, {b}, 20);
                 INSERT INTO po_db.sefer_ilave_km (sefer_baslangic, sefer_bitis, km) VALUES ({b}, {b}, 30);
                 INSERT INTO po_db.birim_fiyatlar (bolge_id, nakliyeci_id, operasyon_id, tank_hacmi, tur, fiyat, baslangic_tarih, bitis_tarih) VALUES
-                    ({b}, {b}, 1, 20, 'NAVLUN', 2.5, '2026-04-01', '2026-04-30'), ({b}, {b}, 1, 20, 'KIRA', 1000, '2026-03-01', '2026-05-31');
+                    ({b}, {b}, 1, 20, 'NAVLUN', 2.5, '2026-04-01', '2026-04-30'), ({b}, {b}, 1, 20, 'KIRA', 1000, '2026-04-01', '2026-05-31'),
+                    ({b}, {b}, 2, 20, 'KIRA', 9999, '2026-03-01', '2026-05-31');
                 INSERT INTO po_db.arac_durum_tanimlari (id, kira) VALUES ({b}, 0);
                 INSERT INTO po_db.gunluk_arac_durumlari (arac_id, durum_id, tarih) VALUES ({b}, {b}, '2026-04-05'), ({b}, {b}, '2026-04-06')");
         }
