@@ -501,8 +501,7 @@ order by w.ONCELIK
             catch (Exception exc)
             {
                 Db.CloseConnection();
-                CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferDolum", true);
-                return null;
+                throw CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferDolum", true);
             }
         }
 
@@ -537,8 +536,7 @@ order by w.ONCELIK
             catch (Exception exc)
             {
                 Db.CloseConnection();
-                CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferDonus", true);
-                return null;
+                throw CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferDonus", true);
             }
         }
 
@@ -643,7 +641,7 @@ new CreaParameter("SIPARIS_ID", siparisId));
                     ,0
                     ,'E'
                     ,(select psip.ISTASYON_NO from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID)
-                    ,(select s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
+                    ,(select top 1 s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
                     ,(SELECT TOP 1 S.YUKLEME_TARIHI FROM PO_DB.dbo.SEFER AS S WHERE S.ID = @SEFER_ID)
                     ,(SELECT TOP 1 PSIP.ODEME_KOSULU FROM PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER AS PSIP WHERE PSIP.SEFER_SIPARIS_ID = @SIPARIS_ID)
                     ,(SELECT TOP 1 SIP.TAHLIYE_TARIHI FROM PO_DB.dbo.SEFER_SIPARISLER AS SIP WHERE SIP.ID = @SIPARIS_ID)
@@ -685,8 +683,7 @@ new CreaParameter("SIPARIS_ID", siparisId));
             {
                 Db.CloseConnection();
 
-                CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferSiparis", true);
-                return null;
+                throw CreateException(exc, EHataTipi.Admin_Hatalari, "SaveOtomasyonSeferSiparis", true);
             }
         }
 
