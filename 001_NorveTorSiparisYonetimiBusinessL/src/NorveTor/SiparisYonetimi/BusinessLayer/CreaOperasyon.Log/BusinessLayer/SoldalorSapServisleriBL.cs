@@ -796,7 +796,7 @@ where exists(select 1 from PO_DB.dbo.SOLDALOR_ENTEGRASYON_SIPARIS p where p.SIPA
             catch (Exception e)
             {
                 CreateException(e, EHataTipi.Uyari, "SaveIrsaliye");
-                return true;
+                return false;
             }
         }
         public DURDURMA_KONTROL[] GetDurdurmaKontrol()
