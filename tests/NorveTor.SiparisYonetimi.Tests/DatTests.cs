@@ -183,6 +183,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Talep(800781, 800781, 800781, 870081, 9000, -1);
             Talep(800782, 800782, 800781, 870082, 9000, 1, ", iptal_tarihi", ", '2026-05-30'");
             Talep(800783, 800783, 800781, 870083, 9000, 8, ", aciklama", ", 'H8 NOT'");
+            TestDatabase.Execute("INSERT INTO po_db.soldalor_entegrasyon_siparis_durdurmalar (order_number, sevkiyat, konuldugu_tarih, durdurma_kodu) VALUES (870081, 1, '2026-05-31 09:00', 'KREDI')");
 
             CUSTOM_SEFER_BAYI_TALEPLER_ISLEM[] talepler = Bl().GetDatTalepler(Gun).Where(t => t.MUSTERI_NO == 800781).OrderBy(t => t.ID).ToArray();
 
@@ -190,6 +191,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal("H8 OTOGAZ", talepler[0].URUN_KODU);
             Assert.Equal(9000, talepler[0].MIKTAR);
             Assert.Equal("H8 NOT", talepler[1].ACIKLAMA);
+            Assert.Equal("31.05.2026 09:00", Assert.Single(talepler[0].DURDURMALAR)._KONULDUGU_TARIH);
         }
 
         // ---- tanker compartments

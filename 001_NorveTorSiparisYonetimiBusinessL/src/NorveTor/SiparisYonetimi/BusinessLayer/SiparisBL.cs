@@ -281,7 +281,7 @@ WHERE SB.IPTAL_TARIHI IS NULL AND SB.SEVKIYAT_TARIHI = @TARIH
                         {
                             if (list[i].ORDER_NUMBER != null)
                             {
-                                SOLDALOR_ENTEGRASYON_SIPARIS_DURDURMALAR[] durdurmalar = GetEntities<SOLDALOR_ENTEGRASYON_SIPARIS_DURDURMALAR>("ORDER_NUMBER = @ORDER_NUMBER and KALDIRILDIGI_TARIH is null", new CreaParameter("ORDER_NUMBER", list[i].E_ORDER_SIPARIS_NO));
+                                SOLDALOR_ENTEGRASYON_SIPARIS_DURDURMALAR[] durdurmalar = GetEntities<SOLDALOR_ENTEGRASYON_SIPARIS_DURDURMALAR>("ORDER_NUMBER = @ORDER_NUMBER and KALDIRILDIGI_TARIH is null", new CreaParameter("ORDER_NUMBER", list[i].ORDER_NUMBER));
 
                                 if (durdurmalar != null)
                                 {
@@ -386,6 +386,7 @@ WHERE SB.IPTAL_TARIHI IS NULL AND SB.SEVKIYAT_TARIHI = @TARIH
         {
             try
             {
+                Db.BeginTransaction();
                 SEFER_PLANLANAN[] planlananSefer = GetEntities<SEFER_PLANLANAN>("ARAC_ID=@ARAC_ID AND TARIH=@TARIH",
                     new CreaParameter("ARAC_ID", aracId),
                     new CreaParameter("TARIH", tarih));
@@ -420,10 +421,12 @@ WHERE SB.IPTAL_TARIHI IS NULL AND SB.SEVKIYAT_TARIHI = @TARIH
 
                 }
 
+                Db.CommitTransaction();
                 return true;
             }
             catch (Exception ex)
             {
+                Db.RollbackTransaction();
                 throw CreateException(ex, EHataTipi.Bilinmiyor, "DeleteDatArac", true);
             }
         }
