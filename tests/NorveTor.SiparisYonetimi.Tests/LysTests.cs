@@ -58,8 +58,9 @@ namespace NorveTor.SiparisYonetimi.Tests
             var eylem = Lys().SaveSiparisEylem(0, 700010, 700001);
             Assert.True(eylem.ID > 0);
             Assert.Equal(700001, TestDatabase.Scalar($"SELECT eylem_id FROM ixdetec_lys.siparis_eylemler WHERE id = {eylem.ID} AND siparis_id = 700010 AND ls_firma_id = 701"));
+            TestDatabase.Execute($"UPDATE ixdetec_lys.siparis_eylemler SET sira = 5 WHERE id = {eylem.ID}");
             Assert.Null(Lys().SaveSiparisEylem(eylem.ID, 700010, 700002).VALIDATION_MESSAGE);
-            Assert.Equal(700002, TestDatabase.Scalar($"SELECT eylem_id FROM ixdetec_lys.siparis_eylemler WHERE id = {eylem.ID}"));
+            Assert.Equal("700002 5", TestDatabase.Scalar($"SELECT eylem_id || ' ' || sira FROM ixdetec_lys.siparis_eylemler WHERE id = {eylem.ID}"));
             // an unknown order, or an unknown action row, is refused
             Assert.Equal("Sipariş Bulunamadı !", Lys().SaveSiparisEylem(0, 799999, 700001).VALIDATION_MESSAGE);
             Assert.Equal("Sipariş Bulunamadı !", Lys().SaveSiparisEylem(799999, 700010, 700001).VALIDATION_MESSAGE);
@@ -95,6 +96,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new long[] { 700030, 700031 }, hepsi.Select(s => s.ID).OrderBy(i => i));
             Assert.Equal(700007, hepsi.First(s => s.ID == 700030).EYLEMLER.Single().EYLEM_ID);
             Assert.Equal(700031, Assert.Single(Lys(96).GetSiparisHavuzu(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), "700008")).ID);
+            Assert.Equal(new long[] { 700030, 700031 }, Lys(96).GetSiparisHavuzu(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), "700007,700008").Select(s => s.ID).OrderBy(i => i));
             Assert.Equal("Sipariş Bulunamadı !", Assert.Single(Lys(96).GetSiparisHavuzu(new DateTime(2026, 4, 1), new DateTime(2026, 4, 30), "null")).VALIDATION_MESSAGE);
         }
 

@@ -257,9 +257,10 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                 {
                     return new SIPARIS_EYLEMLER { VALIDATION_MESSAGE = "Sipariş Bulunamadı !" };
                 }
+                SIPARIS_EYLEMLER[] lstMevcut = null;
                 if (id != 0)
                 {
-                    var lstMevcut = this.GetEntities<SIPARIS_EYLEMLER>("ID=@ID and LS_FIRMA_ID=@LS_FIRMA_ID",
+                    lstMevcut = this.GetEntities<SIPARIS_EYLEMLER>("ID=@ID and LS_FIRMA_ID=@LS_FIRMA_ID",
                         new CreaParameter("ID", id),
                         new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID));
                     if (lstMevcut == null || lstMevcut.Length == 0)
@@ -273,6 +274,10 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                 entity.EYLEM_ID = eylemId;
                 entity.SIPARIS_ID = siparisId;
                 entity.LS_FIRMA_ID = LsSession.LS_FIRMA_ID;
+                if (lstMevcut != null)
+                {
+                    entity.SIRA = lstMevcut[0].SIRA;
+                }
 
                 return this.SaveEntity(entity);
             }
@@ -359,12 +364,22 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                 }
                 else
                 {
-                    var lstSiparis = this.GetEntities<SIPARIS>(@"SIPARIS_TARIHI>=@ILK_TARIH and SIPARIS_TARIHI<=@SON_TARIH and LS_FIRMA_ID=@LS_FIRMA_ID and
-                    exists(select 1 from SIPARIS_EYLEMLER se where se.EYLEM_ID in (@EYLEMLER) and se.SIPARIS_ID = SIPARIS.ID)",
+                    var arrEylemler = eylemler.Split(',');
+                    var parametreler = new List<CreaParameter>
+                    {
                         new CreaParameter("ILK_TARIH", ilkTarih),
                         new CreaParameter("SON_TARIH", sonTarih),
-                        new CreaParameter("EYLEMLER", eylemler),
                         new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID)
+                    };
+                    var eylemParametreleri = new List<string>();
+                    for (int j = 0; j < arrEylemler.Length; j++)
+                    {
+                        eylemParametreleri.Add("@EYLEM" + j);
+                        parametreler.Add(new CreaParameter("EYLEM" + j, int.Parse(arrEylemler[j].Trim())));
+                    }
+                    var lstSiparis = this.GetEntities<SIPARIS>(@"SIPARIS_TARIHI>=@ILK_TARIH and SIPARIS_TARIHI<=@SON_TARIH and LS_FIRMA_ID=@LS_FIRMA_ID and
+                    exists(select 1 from SIPARIS_EYLEMLER se where se.EYLEM_ID in (" + string.Join(",", eylemParametreleri) + @") and se.SIPARIS_ID = SIPARIS.ID)",
+                        parametreler.ToArray()
                         );
                     if (lstSiparis != null && lstSiparis.Length > 0)
                     {
