@@ -91,6 +91,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
                 for (int i = 0; i < _siparisler.Length; i++)
                 {
+                    _revizyon = 0;
                     string[] _data2 = _siparisler[i].Split(',');
                     int _zaman1 = _data2[1] == "0" ? 0 : Convert.ToInt32(_data2[1]) * 60;
                     int _zaman2 = _data2[2] == "0" ? 0 : Convert.ToInt32(_data2[2]) * 60;
@@ -133,7 +134,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     _bayiKodlari += _data2[0] + ",";
                     _siparisMiktarlari += _data2[3] + ",";
                     _siparisIdleri += _data2[4] + ",";
-                    _siparisMiktarKisitlama += _aracIzinleri2.Find(x => x.BAYI_KODU == Convert.ToInt32(_data2[0])).ARAC_KAPASITE.ToString() + ",";
+                    _siparisMiktarKisitlama += _aracIzinleri2.Where(x => x.BAYI_KODU == Convert.ToInt32(_data2[0])).Select(x => x.ARAC_KAPASITE.ToString()).DefaultIfEmpty("0").First() + ",";
                     _toplamMiktar += Convert.ToInt32(_data2[3]);
 
                     Db.ExecuteNonQuery("update SEFER_PLANLANAN_SIPARISLER set ROTALAMA=1, ROTALAMA_ZAMAN_REVIZYON = @ROTALAMA_ZAMAN_REVIZYON where ID=@ID",
