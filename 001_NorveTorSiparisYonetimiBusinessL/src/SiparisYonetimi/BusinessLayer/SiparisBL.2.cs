@@ -14,8 +14,11 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
     {
         // DESC: Tablet otomasyonda sefer uc noktaları için eklendi
 
+        private static readonly object _otomasyonSeferKilit = new object();
+
         public CUSTOM_OTOMASYON_SEFER SaveOtomasyonSefer(int yenile, string vs, int seferId, string cihazId, DateTime guncellemeTarihi, string data)
         {
+            bool kontrolAlindi = false;
             try
             {
                 if (data != "null")
@@ -24,26 +27,30 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
                     CUSTOM_OTOMASYON_SEFER oSefer = JsonConvert.DeserializeObject<CUSTOM_OTOMASYON_SEFER>(data);
 
-                    COMPLEX_YENI_TABLET_GUNCELLE_KONTROL sipIslemKontrol = GetsiparisIslemKontrol(seferId);
-                    if (sipIslemKontrol != null && sipIslemKontrol.KONTROL == 1)
+                    lock (_otomasyonSeferKilit)
                     {
-                        oSefer.TABLET = 0;
-                        oSefer.HATA = "HATA_YOK";
-                        oSefer.MSJ_TIPI = 2;
-                        oSefer.MSJ = "Aynı anda birden fazla sorgulama yapamazsınız !!!";
-                        return oSefer;
-                    }
-                    else if (sipIslemKontrol == null)
-                    {
-                        COMPLEX_YENI_TABLET_GUNCELLE_KONTROL yeniTGK = new COMPLEX_YENI_TABLET_GUNCELLE_KONTROL();
-                        yeniTGK.SEFER_ID = seferId;
-                        yeniTGK.ZAMAN = DateTime.Now;
-                        yeniTGK.KONTROL = 1;
-                        _siparisIslemListesi.Add(yeniTGK);
-                    }
-                    else
-                    {
-                        sipIslemKontrol.KONTROL = 1;
+                        COMPLEX_YENI_TABLET_GUNCELLE_KONTROL sipIslemKontrol = GetsiparisIslemKontrol(seferId);
+                        if (sipIslemKontrol != null && sipIslemKontrol.KONTROL == 1)
+                        {
+                            oSefer.TABLET = 0;
+                            oSefer.HATA = "HATA_YOK";
+                            oSefer.MSJ_TIPI = 2;
+                            oSefer.MSJ = "Aynı anda birden fazla sorgulama yapamazsınız !!!";
+                            return oSefer;
+                        }
+                        else if (sipIslemKontrol == null)
+                        {
+                            COMPLEX_YENI_TABLET_GUNCELLE_KONTROL yeniTGK = new COMPLEX_YENI_TABLET_GUNCELLE_KONTROL();
+                            yeniTGK.SEFER_ID = seferId;
+                            yeniTGK.ZAMAN = DateTime.Now;
+                            yeniTGK.KONTROL = 1;
+                            _siparisIslemListesi.Add(yeniTGK);
+                        }
+                        else
+                        {
+                            sipIslemKontrol.KONTROL = 1;
+                        }
+                        kontrolAlindi = true;
                     }
 
                     if (oSefer.YUKLEME == 1)
@@ -181,10 +188,16 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
             }
             finally
             {
-                COMPLEX_YENI_TABLET_GUNCELLE_KONTROL otomasyonListKontrol = GetsiparisIslemKontrol(seferId);
-                if (otomasyonListKontrol != null)
+                if (kontrolAlindi)
                 {
-                    otomasyonListKontrol.KONTROL = 0;
+                    lock (_otomasyonSeferKilit)
+                    {
+                        COMPLEX_YENI_TABLET_GUNCELLE_KONTROL otomasyonListKontrol = GetsiparisIslemKontrol(seferId);
+                        if (otomasyonListKontrol != null)
+                        {
+                            otomasyonListKontrol.KONTROL = 0;
+                        }
+                    }
                 }
             }
         }
