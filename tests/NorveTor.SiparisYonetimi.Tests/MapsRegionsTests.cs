@@ -230,7 +230,7 @@ namespace NorveTor.SiparisYonetimi.Tests
         public void GetSeferAtsDetayFindsStopsAndSlowdownsAndTheLoadingSite()
         {
             Sql("INSERT INTO fenberio_soft_db.map_bolge (id, adi, cinsi, data, ls_firma_id) VALUES (900120, 'Tesis 900120', 0, 'POINT(32.8 39.9)', 901)",
-                "INSERT INTO po_db.sefer_sevkiyatlar (id, sefer_id, cikis_tesis_id) VALUES (900130, 900900, 900120)",
+                "INSERT INTO po_db.sefer_sevkiyatlar (id, sefer_id, cikis_tesis_id) VALUES (900130, 900900, 900120), (900131, 900900, 900199)",
                 "INSERT INTO po_db.takip_veri (id, sefer_id, tarih, hiz, enlem, boylam, adres, km, plaka, surucu) VALUES " +
                 "(900140, 900900, '2026-01-10 09:00', 50, 39.0, 32.0, 'A', 1, 'P', 'S'), (900141, 900900, '2026-01-10 09:05', 0, 39.1, 32.1, 'B', 2, 'P', 'S'), " +
                 "(900142, 900900, '2026-01-10 09:10', 0, 39.2, 32.2, 'C', 3, 'P', 'S'), (900143, 900900, '2026-01-10 09:25', 0, 39.3, 32.3, 'D', 4, 'P', 'S'), " +

@@ -44,7 +44,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     for(int i=0; i<sevkiyatList.Length; i++)
                     {
                         COMPLEX_DURAKLAMA tesis = new COMPLEX_DURAKLAMA();
-                        CUSTOM_OPTIMIZASYON_BOLGE tesisBilgisi = GetCustomEntities<CUSTOM_OPTIMIZASYON_BOLGE>(new CreaParameter[] { new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID), new CreaParameter("ID", sevkiyatList[i].CIKIS_TESIS_ID) })[0];
+                        CUSTOM_OPTIMIZASYON_BOLGE tesisBilgisi = GetCustomEntities<CUSTOM_OPTIMIZASYON_BOLGE>(new CreaParameter[] { new CreaParameter("LS_FIRMA_ID", LsSession.LS_FIRMA_ID), new CreaParameter("ID", sevkiyatList[i].CIKIS_TESIS_ID) })?.FirstOrDefault();
                         if (tesisBilgisi != null)
                         {
                             tesis.ADI = tesisBilgisi.ADI;
