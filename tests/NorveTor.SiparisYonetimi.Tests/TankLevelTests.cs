@@ -178,6 +178,9 @@ namespace NorveTor.SiparisYonetimi.Tests
                 "(950053, 950053, 'Lisanssız', 'İzmir', 950004, 951, NULL, 50, 70, 0, 10000, 0, 0.2, 0.1, 60, 8000, 0.85, 0, 0)",
                 "INSERT INTO po_db.musteri_izleme_listesi (bayi_kodu) VALUES (950052)");
             Delivery(950061, 950051, "'2026-01-10 10:00'", 5000, 950803);
+            // an order planned for the day of the list
+            Sql($"INSERT INTO po_db.sefer_planlanan (id, tarih) VALUES (950091, '{nowHour.AddHours(8):yyyy-MM-dd}')",
+                "INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, sefer_planlanan_id) VALUES (950091, 950051, 950091)");
             var rows = Bl().GetSiparisBayiler(nowHour.AddHours(-2));
             Assert.Equal(new int?[] { 950051, 950052 }, rows.Select(r => r.BAYI_KODU));
             var analiz = rows[0];
@@ -186,6 +189,7 @@ namespace NorveTor.SiparisYonetimi.Tests
                                analiz.VARIS_SURESINE_GORE_KALACAK_SEVIYE, analiz.VARIS_SURESINE_GORE_KALACAK_KG, analiz.SIPARIS_MIKTARI, analiz.TERMINAL_KODU,
                                analiz.SON_IKMAL_TARIHI, analiz.SON_IKMAL_MIKTARI, analiz.YENI_BAYI, analiz.SIRA_NO });
             Assert.Equal(new[] { "DBS", "Peşin", "Havale" }, analiz.ODEME_KOSULLARI);
+            Assert.Equal(new[] { "#1e992a", "#ffffff" }, rows.Select(r => r.RENK));
             // no sales speed: no forecast; no delivery yet: a new dealer
             var durgun = rows[1];
             Assert.Equal(new object[] { -0.01, "", 0d, 0d, true, true }, new object[] { durgun.SEVIYE_DUSUS_HIZI, durgun.KRITIK_SEVIYEYE_GELME_SURESI, durgun.VARIS_SURESINE_GORE_KALACAK_KG, durgun.SIPARIS_MIKTARI, durgun.YENI_BAYI, durgun.KARA_LISTE_BAYI });
