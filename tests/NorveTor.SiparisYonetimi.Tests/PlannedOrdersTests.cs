@@ -164,7 +164,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new double?[] { 5000, 7000 }, Array.ConvertAll(orders, o => o.MIKTAR));
 
             SEFER_PLANLANAN unknown = new SEFER_PLANLANAN { TARIH = new DateTime(2026, 12, 11), BOLGE_ADI = "H4 YOK", LS_FIRMA_ID = 408 };
-            Assert.False(bl.SaveSeferPlanlanan(new[] { unknown }));
+            SEFER_PLANLANAN known = new SEFER_PLANLANAN { TARIH = new DateTime(2026, 12, 11), BOLGE_ADI = "H4 BOLGE 2", LS_FIRMA_ID = 408 };
+            Assert.False(bl.SaveSeferPlanlanan(new[] { known, unknown }));
             Assert.Equal(0, Q("SELECT count(*) FROM po_db.sefer_planlanan WHERE ls_firma_id = 408"));
         }
 

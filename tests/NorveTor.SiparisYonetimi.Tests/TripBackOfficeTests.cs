@@ -51,6 +51,10 @@ namespace NorveTor.SiparisYonetimi.Tests
 
             Assert.NotEqual(0, saved.ID);
             Assert.Equal("12000 17500 18000 600 0", Row($"SELECT concat_ws(' ', arac_dara, toplam_yukleme_miktari, irsaliye_miktar, ls_firma_id, hakedis_id) FROM po_db.sefer WHERE id = {saved.ID}"));
+            // saved again after its payment, the trip keeps its payment
+            saved.HAKEDIS_ID = 610001;
+            Bl().SaveSefer(saved);
+            Assert.Equal(610001, TestDatabase.Scalar($"SELECT hakedis_id FROM po_db.sefer WHERE id = {saved.ID}"));
             // a vehicle that is not there
             CreaException error = Assert.Throws<CreaException>(() => Bl().SaveSefer(new SEFER { SEFER_NO = "H6-S-B", ROMORK_ID = 610199 }));
             Assert.Equal(EHataTipi.Hata, error.HataTipi);

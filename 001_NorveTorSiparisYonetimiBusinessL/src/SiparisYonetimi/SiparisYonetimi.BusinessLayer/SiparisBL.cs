@@ -42,7 +42,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     BOLGELER[] bolgeler = GetEntities<BOLGELER>("BOLGE_ADI = @BOLGE_ADI", new MirolorFramework.CommonClasses.CreaParameter("BOLGE_ADI", sefer[i].BOLGE_ADI));
                     if (bolgeler == null)
                     {
-                        Db.CommitTransaction();
+                        Db.RollbackTransaction();
                         return false;
                     }
                     else
@@ -211,8 +211,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
                     for (int i = 0; i < naklicilerArac.Length; i++)
                     {   
-                        aracListesi.AddRange( GetEntities<ARACLAR>("OPERATOR_FIRMA = @OPERATOR_FIRMA", new MirolorFramework.CommonClasses.CreaParameter("OPERATOR_FIRMA", naklicilerArac[i].NAKLIYECI_ID)));
-                        suruculerListesi.AddRange(GetEntities<SURUCULER>("OPERATOR_FIRMA = @OPERATOR_FIRMA", new MirolorFramework.CommonClasses.CreaParameter("OPERATOR_FIRMA", naklicilerArac[i].NAKLIYECI_ID)));
+                        aracListesi.AddRange( GetEntities<ARACLAR>("OPERATOR_FIRMA = @OPERATOR_FIRMA", new MirolorFramework.CommonClasses.CreaParameter("OPERATOR_FIRMA", naklicilerArac[i].NAKLIYECI_ID)) ?? Enumerable.Empty<ARACLAR>());
+                        suruculerListesi.AddRange(GetEntities<SURUCULER>("OPERATOR_FIRMA = @OPERATOR_FIRMA", new MirolorFramework.CommonClasses.CreaParameter("OPERATOR_FIRMA", naklicilerArac[i].NAKLIYECI_ID)) ?? Enumerable.Empty<SURUCULER>());
                     }
 
                     if(aracListesi != null && aracListesi.Count > 0)
@@ -261,7 +261,10 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
             {
                 sefer.GID = Guid.NewGuid().ToString();
                 sefer.LS_FIRMA_ID = LsSession.LS_FIRMA_ID;
-                sefer.HAKEDIS_ID = 0;
+                if (sefer.ID == 0)
+                {
+                    sefer.HAKEDIS_ID = 0;
+                }
 
                 if (sefer.ROMORK_ID != null)
                 {
