@@ -206,12 +206,15 @@ namespace NorveTor.SiparisYonetimi.Tests
                 "(950071, 951, 0, 2, 1, 0, 0, 0, 0, 0), (950072, 951, 40, 2, 1, 0, 0, 0, 0, 0), (950073, 951, 60, 0, 0, 0, 0, 0, 0, 0)");
             double[] miktarlar = { 9000, 1200, 1800, 2600, 2400, 2200 };
             for (int i = 0; i < miktarlar.Length; i++) Delivery(950081 + i, 950071, $"'2026-01-0{i + 1} 10:00'", miktarlar[i], 0, 950004);
+            Delivery(950087, 950073, "'2026-01-02 10:00'", 14200, 0, 950004);
             var pazartesi = Bl().GetMusteriSipariPlanlama(new DateTime(2026, 1, 5)).Where(p => p.BAYI_KODU >= 950071 && p.BAYI_KODU <= 950073).OrderBy(p => p.BAYI_KODU).ToArray();
             Assert.Equal(new[] { "950071 2", "950073 1" }, pazartesi.Select(p => p.BAYI_KODU + " " + p.SIPARIS_ADET));
             var bir = pazartesi[0];
             Assert.Equal(new object[] { "Plan Bir", 50d, 2600d, 3000d, 2200d, "06.01.2026", 950004, 0d },
                 new object[] { bir.BAYI_UNVAN, bir.ORTALAMA_TANK_SEVIYE, bir.SON_5_MAX_MIKTAR, bir.MIKTAR, bir.SON_TAHLIYE_MIKTARI, bir.SON_TAHLIYE_TARIHI, bir.BOLGE_ID, bir.TANIMLI_SEVIYE });
             Assert.Equal(new[] { "Havale", "Peşin" }, bir.ODEME_KOSULLARI);
+            // above the last step of 13000 the amount is still rounded up to the next 500
+            Assert.Equal(14500d, pazartesi[1].MIKTAR);
             Assert.Equal(new[] { "950071 1" }, Bl().GetMusteriSipariPlanlama(new DateTime(2026, 1, 6)).Where(p => p.BAYI_KODU == 950071 || p.BAYI_KODU == 950072).Select(p => p.BAYI_KODU + " " + p.SIPARIS_ADET));
         }
     }

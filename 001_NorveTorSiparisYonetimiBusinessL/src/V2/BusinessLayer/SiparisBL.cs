@@ -274,6 +274,11 @@ WHERE W.SIPARIS_ADET > 0
 
                         p.MIKTAR = 13000;
 
+                    } else if (p.SON_5_MAX_MIKTAR >= 13000)
+                    {
+
+                        p.MIKTAR = ((int)Math.Floor(p.SON_5_MAX_MIKTAR / 500) + 1) * 500;
+
                     }
                     p.SON_TAHLIYE_TARIHI = reader["SON_TAHLIYE_TARIHI"] == DBNull.Value ? "" : ((DateTime)reader["SON_TAHLIYE_TARIHI"]).ToString("dd.MM.yyyy");
                     p.SIRA_NO = i;
