@@ -146,7 +146,7 @@ namespace NorveTor.SiparisYonetimi.Tests
             DateTime tarih = new DateTime(2026, 1, 5, 10, 0, 0);
             Sql("INSERT INTO po_db.musteriler (id, bayi_kodu, unvan, ls_firma_id, tank1, tank1_kapesite, tank2_kapesite, terminale_uzaklik_km, tank_update_tarih, dts, dbs, pasif) VALUES " +
                 "(950031, 950031, 'Öneri', 96, 46, 10000, 0, 90, now(), 1, 0, 0), (950032, 950032, 'Pasif', 96, 46, 10000, 0, 90, now(), 0, 0, 1), " +
-                "(950033, 950033, 'Yeni', 96, 46, 10000, 0, 90, now(), 0, 1, 0), (950034, 950034, 'Eski Seviye', 96, 46, 10000, 0, 90, now() - interval '3 hour', 0, 0, 0)",
+                "(950033, 950033, 'Yeni', 96, 46, 10000, 0, 90, now(), 0, 1, 0), (950034, 950034, 'Eski Seviye', 96, 5, 10000, 0, 90, now() - interval '3 hour', 0, 0, 0)",
                 "INSERT INTO po_db.musteri_izleme_listesi (bayi_kodu) VALUES (950032)",
                 "INSERT INTO po_db.musteri_gunluk_satis_ortalamalari (bayi_kodu, tarih, gunduz_satis, gece_satis) VALUES " +
                 "(950031, '2026-01-05', 1800, 60), (950031, '2026-01-06', 1800, 60), (950031, '2026-01-07', 1800, 60), (950031, '2026-01-08', 1800, 60)");
@@ -163,6 +163,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             Assert.Equal(new[] { "DTS", "Peşin", "Havale" }, oneri.ODEME_KOSULLARI);
             Assert.Equal("EVET", rows[1].KARA_LISTE_BAYI);
             Assert.Equal(new[] { "DBS", "Peşin", "Havale" }, rows[2].ODEME_KOSULLARI);
+            // a tank below its stock-out level has nothing left to sell
+            Assert.Equal(0d, rows[3].ANLIK_KG);
         }
 
         [Fact]
