@@ -65,7 +65,7 @@ INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, miktar, yukleme_t
         public void GetPlanBayilerGivesTheRegionsDealersWhileOrdersWaitForRouting()
         {
             TestDatabase.Execute("INSERT INTO po_db.sefer_planlanan_siparisler (id, istasyon_no, durumu, rotalama, ls_firma_id) VALUES (500521, 500511, 0, 0, 502)");
-            Assert.Equal(new[] { "500511 H5 ROTA BIR", "500512 H5 ROTA IKI" }, Bl().GetPlanBayiler(Bolge).Select(b => b.BAYI_UNVAN).OrderBy(u => u));
+            Assert.Equal("500511 H5 ROTA BIR", Assert.Single(Bl().GetPlanBayiler(Bolge)).BAYI_UNVAN);
             Assert.Null(Bl().GetPlanBayiler(Bolge + 1));
         }
 
