@@ -93,6 +93,8 @@ namespace NorveTor.SiparisYonetimi.Tests
             TestDatabase.Execute("INSERT INTO talmerix_db.map_bolge (id, adi, data, cinsi, ls_firma_id) OVERRIDING SYSTEM VALUE VALUES (600701, 'OPT TERMINAL', 'POINT(32.8 39.9)', 0, 600)");
             TestDatabase.Execute("INSERT INTO po_db.sefer (id, terminal_id, ls_firma_id) OVERRIDING SYSTEM VALUE VALUES (600601, 600701, 600), (600602, 600701, 600)");
             TestDatabase.Execute("INSERT INTO po_db.sefer_siparisler (id, sefer_id, musteri_id, ls_firma_id) OVERRIDING SYSTEM VALUE VALUES (600611, 600601, 600021, 600), (600612, 600601, 600022, 600)");
+            // a cancelled ship-to point of the near dealer is not used
+            TestDatabase.Execute("INSERT INTO po_db.musteriler_sevk_yerleri (bayi_kodu, sevk_yeri_kodu, enlem, boylam, iptal_tarihi) VALUES (600022, 650098, 41.0, 32.8, now())");
             IOptimizasyonBL bl = Create<IOptimizasyonBL>("OptimizasyonBL");
 
             CUSTOM_OPTIMIZASYON_SEFER[] stops = bl.GetOptimizasyonSefer(600601);
