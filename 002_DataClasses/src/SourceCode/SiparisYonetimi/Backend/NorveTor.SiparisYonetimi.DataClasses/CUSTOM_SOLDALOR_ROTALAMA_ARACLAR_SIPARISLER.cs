@@ -10,7 +10,7 @@ namespace NorveTor.SiparisYonetimi.DataClasses
 
 select
 w.*,
-isnull((select round((w.BAYI_TANK_KAPASITE_LT * 0.56) * (case when m.STOK_OUT_SEVIYE > w.BAYI_SEVIYE then w.BAYI_SEVIYE else  w.BAYI_SEVIYE - m.STOK_OUT_SEVIYE end),0) from PO_DB.dbo.MUSTERILER as m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null),0) AS ANLIK_KG
+isnull((select round((w.BAYI_TANK_KAPASITE_LT * 0.56) * (case when m.STOK_OUT_SEVIYE > w.BAYI_SEVIYE then 0 else  w.BAYI_SEVIYE - m.STOK_OUT_SEVIYE end),0) from PO_DB.dbo.MUSTERILER as m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null),0) AS ANLIK_KG
 from
 (
 select
