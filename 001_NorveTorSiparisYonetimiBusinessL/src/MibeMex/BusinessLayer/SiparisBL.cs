@@ -73,7 +73,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     ,0
                     ,'E'
                     ,(select psip.ISTASYON_NO from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID)
-                    ,(select s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
+                    ,(select top 1 s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
                     ,(SELECT TOP 1 S.YUKLEME_TARIHI FROM PO_DB.dbo.SEFER AS S WHERE S.ID = @SEFER_ID)
                     ,(SELECT TOP 1 PSIP.ODEME_KOSULU FROM PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER AS PSIP WHERE PSIP.SEFER_SIPARIS_ID = @SIPARIS_ID)
                     ,(SELECT TOP 1 SIP.TAHLIYE_TARIHI FROM PO_DB.dbo.SEFER_SIPARISLER AS SIP WHERE SIP.ID = @SIPARIS_ID)
@@ -163,7 +163,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     ,0
                     ,'E'
                     ,(select psip.ISTASYON_NO from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID)
-                    ,(select s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
+                    ,(select top 1 s.SEVK_YERI_KODU from PO_DB.dbo.MUSTERILER s where s.IPTAL_TARIHI is null and exists(select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER psip where psip.SEFER_SIPARIS_ID = @SIPARIS_ID and psip.ISTASYON_NO  =s.BAYI_KODU))
                     ,(SELECT TOP 1 S.YUKLEME_TARIHI FROM PO_DB.dbo.SEFER AS S WHERE S.ID = @SEFER_ID)
                     ,(SELECT TOP 1 PSIP.ODEME_KOSULU FROM PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER AS PSIP WHERE PSIP.SEFER_SIPARIS_ID = @SIPARIS_ID)
                     ,(SELECT TOP 1 SIP.TAHLIYE_TARIHI FROM PO_DB.dbo.SEFER_SIPARISLER AS SIP WHERE SIP.ID = @SIPARIS_ID)

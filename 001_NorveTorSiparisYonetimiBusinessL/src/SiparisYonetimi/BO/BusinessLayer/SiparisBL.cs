@@ -79,8 +79,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                 sql = @"
                     select
                     w.*,
-                    (select m.UNVAN from PO_DB.dbo.MUSTERILER m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null) BAYI_UNVAN,
-                    (select m.VERGI_KODU from PO_DB.dbo.MUSTERILER m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null) BAYI_VERGI_KODU
+                    (select top 1 m.UNVAN from PO_DB.dbo.MUSTERILER m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null order by m.ID) BAYI_UNVAN,
+                    (select top 1 m.VERGI_KODU from PO_DB.dbo.MUSTERILER m where m.BAYI_KODU = w.BAYI_KODU and m.IPTAL_TARIHI is null order by m.ID) BAYI_VERGI_KODU
                     from
                     (
                     select
