@@ -1,3 +1,5 @@
+using System;
+
 namespace NorveTor.SiparisYonetimi.DataClasses
 {
     public class COMPLEX_BAYI_TANK_SEVIYE_LINE
