@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorveTor.SiparisYonetimi.Tests
 {
-    /// <summary>Issues 5 and 11: the SAP service (SoldalorSapServisleriBL). It works on the SAP company, LS_FIRMA_ID 96,
+    /// <summary>The SAP service (SoldalorSapServisleriBL). It works on the SAP company, LS_FIRMA_ID 96,
     /// written into its SQL; these tests tell their rows apart by ID. The queue rows that GetSiparisler, GetSiparislerH
     /// and GetSatisIrsaliyeData read must be above the ID floors in their SQL (3158941, 3185613): 34000xx.</summary>
     public class SapServiceTests
