@@ -31,7 +31,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     for (int j = 0; j < excelData.Length; j++)
                     {
                         TimeSpan start = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime(excelData[j].IKMAL_BASLANGIC) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
-                        TimeSpan end = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime(excelData[j].IKMAL_BITIS) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00"); ;
+                        TimeSpan end = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime(excelData[j].IKMAL_BITIS) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
 
 
                         COMPLEX_SIPARIS_BAYILER temp = new COMPLEX_SIPARIS_BAYILER();
@@ -53,8 +53,8 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         {
                             string[] thirdSplit = secondSplit[t].Split(';');
 
-                            TimeSpan start = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime((string)thirdSplit[2]) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
-                            TimeSpan end = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime((string)thirdSplit[3]) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
+                            TimeSpan start = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime(thirdSplit[2]) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
+                            TimeSpan end = MirolorFramework.BLBase.ServerToolkit.Araclar.GetDateTime(thirdSplit[3]) - DateTime.Parse(date.AddDays(1).Year + "-" + date.AddDays(1).Month + "-" + date.AddDays(1).Day + " 09:00");
 
 
                             COMPLEX_SIPARIS_BAYILER temp = new COMPLEX_SIPARIS_BAYILER();
@@ -74,8 +74,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                     int plan_id = 0;
                     if (plan_id == 0)
                     {
-                        int planId1 = 0;
-                        var o_idPlan = new CreaParameter("@O_ID", planId1);
+                        var o_idPlan = new CreaParameter("@O_ID", 0);
                         o_idPlan.Direction = System.Data.ParameterDirection.Output;
 
                         Db.ExecuteNonQuery(@"
@@ -112,7 +111,7 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
                         durum = -2;
                     }
 
-                    var o_id = new CreaParameter("@O_ID", Convert.ToInt32(0));
+                    var o_id = new CreaParameter("@O_ID", 0);
                     o_id.Direction = System.Data.ParameterDirection.Output;
                     Db.ExecuteNonQuery(@"
                     INSERT INTO [dbo].[SEFER_PLANLANAN_SIPARISLER]
