@@ -94,22 +94,22 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
         {
             try
             {
-                COMPLEX_SEFER_SIPARIS_SABITLER sStabitler = new COMPLEX_SEFER_SIPARIS_SABITLER();
+                COMPLEX_SEFER_SIPARIS_SABITLER sSabitler = new COMPLEX_SEFER_SIPARIS_SABITLER();
 
                 MUSTERILER[] musteriler = this.GetEntities<MUSTERILER>(null);
-                sStabitler.MUSTERILER = musteriler == null ? null :musteriler.OrderBy(x => x.UNVAN).ToArray();
+                sSabitler.MUSTERILER = musteriler == null ? null :musteriler.OrderBy(x => x.UNVAN).ToArray();
                 SEFER_PLANLANAN_SIPARISLER[] seferPlanlanan = this.GetEntities<SEFER_PLANLANAN_SIPARISLER>("SEFER_SIPARIS_ID = 0 AND IPTAL = 0 AND EXISTS(SELECT 1 FROM SEFER_PLANLANAN AS P WHERE P.ID = SEFER_PLANLANAN_ID AND P.IPTAL_TARIHI IS NULL AND P.BOLGE_ID = @BOLGE_ID)",
                     new CreaParameter("BOLGE_ID", bolgeID));
-                sStabitler.PLANLANAN_SIPARISLER = seferPlanlanan;
+                sSabitler.PLANLANAN_SIPARISLER = seferPlanlanan;
                 SEFER_PLANLANAN_SIPARISLER[] seferPlanlananIptal = this.GetEntities<SEFER_PLANLANAN_SIPARISLER>("SEFER_SIPARIS_ID = 0 AND IPTAL = 1 AND EXISTS(SELECT 1 FROM SEFER_PLANLANAN AS P WHERE P.ID = SEFER_PLANLANAN_ID AND P.IPTAL_TARIHI IS NULL AND P.BOLGE_ID = @BOLGE_ID)",
                    new CreaParameter("BOLGE_ID", bolgeID));
-                sStabitler.PLANLANAN_SIPARISLER_IPTAL = seferPlanlananIptal;
+                sSabitler.PLANLANAN_SIPARISLER_IPTAL = seferPlanlananIptal;
 
 
                 TABLO_ACIKLAMA[] Aciklamalar = this.GetEntities<TABLO_ACIKLAMA>(null);
-                sStabitler.ACIKLAMALAR = Aciklamalar == null ? null : Aciklamalar.Where(x => x.TABLO == "SIPARIS_IPTAL").ToArray(); ;
+                sSabitler.ACIKLAMALAR = Aciklamalar == null ? null : Aciklamalar.Where(x => x.TABLO == "SIPARIS_IPTAL").ToArray();
 
-                return sStabitler;
+                return sSabitler;
             }
             catch (Exception e)
             {
@@ -121,15 +121,15 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
         {
             try
             {
-                COMPLEX_SEFER_SIPARIS_SABITLER sStabitler = new COMPLEX_SEFER_SIPARIS_SABITLER();
+                COMPLEX_SEFER_SIPARIS_SABITLER sSabitler = new COMPLEX_SEFER_SIPARIS_SABITLER();
                 SEFER_PLANLANAN_SIPARISLER[] seferPlanlanan = this.GetEntities<SEFER_PLANLANAN_SIPARISLER>("SEFER_SIPARIS_ID = 0 AND IPTAL = 0 AND EXISTS(SELECT 1 FROM SEFER_PLANLANAN AS P WHERE P.ID = SEFER_PLANLANAN_ID AND P.IPTAL_TARIHI IS NULL AND P.BOLGE_ID = @BOLGE_ID)",
                     new CreaParameter("BOLGE_ID", bolgeID));
-                sStabitler.PLANLANAN_SIPARISLER = seferPlanlanan;
+                sSabitler.PLANLANAN_SIPARISLER = seferPlanlanan;
                 SEFER_PLANLANAN_SIPARISLER[] seferPlanlananIptal = this.GetEntities<SEFER_PLANLANAN_SIPARISLER>("SEFER_SIPARIS_ID = 0 AND IPTAL = 1 AND EXISTS(SELECT 1 FROM SEFER_PLANLANAN AS P WHERE P.ID = SEFER_PLANLANAN_ID AND P.IPTAL_TARIHI IS NULL AND P.BOLGE_ID = @BOLGE_ID)",
                    new CreaParameter("BOLGE_ID",bolgeID));
-                sStabitler.PLANLANAN_SIPARISLER_IPTAL = seferPlanlananIptal;
+                sSabitler.PLANLANAN_SIPARISLER_IPTAL = seferPlanlananIptal;
 
-                return sStabitler;
+                return sSabitler;
             }
             catch (Exception e)
             {
