@@ -15,18 +15,18 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 		{
 			try
 			{
-				bool k = true;
+				bool gonderilmemis = true;
 				var dr = Db.GetDataReader(@" 
                     select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER sip where sip.SEFER_SIPARIS_ID = @SIPARIS_ID and E_IRSALIYE_STATU > 0
                 ", new CreaParameter("SIPARIS_ID",siparis.ID));
 				if(dr.Read())
 				{
-					k = false;
+					gonderilmemis = false;
 				}
 				dr.Close();
 				Db.CloseConnection();
 
-				if(k)
+				if(gonderilmemis)
 				{
 					string sqlText = @"
                     SET XACT_ABORT ON
@@ -210,18 +210,18 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 		{
 			try
 			{
-				bool k = true;
+				bool gonderilmemis = true;
 				var dr = Db.GetDataReader(@" 
                     select 1 from PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER sip where sip.SEFER_SIPARIS_ID = @SIPARIS_ID and E_IRSALIYE_STATU > 0
                 ", new CreaParameter("SIPARIS_ID", siparis.ID));
 				if (dr.Read())
 				{
-					k = false;
+					gonderilmemis = false;
 				}
 				dr.Close();
 				Db.CloseConnection();
 
-				if (k)
+				if (gonderilmemis)
 				{
 					string sqlText = @"
                         INSERT INTO PO_DB.dbo.[SOLDALOR_ENTEGRASYON_SIPARIS]
@@ -276,19 +276,19 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 		{
 			try
 			{
-				bool k = true;
+				bool gonderilmemis = true;
 				
 				var dr = Db.GetDataReader(@" 
                     select 1 from PO_DB.dbo.TELDETIX_MD_DISPATCH_TRANSFER_020 where CRSEFERID = @CRSEFERID
                 ", new CreaParameter("CRSEFERID", sefer.ID));
 				if (dr.Read())
 				{
-					k = false;
+					gonderilmemis = false;
 				}
 				dr.Close();
 				Db.CloseConnection();
 
-				if(k)
+				if(gonderilmemis)
 				{
 					string sqlText = @"
 
