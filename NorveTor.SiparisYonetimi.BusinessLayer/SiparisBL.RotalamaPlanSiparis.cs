@@ -19,10 +19,10 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
 
             try
             {
-                var a = GetEntities<ROTALAMA_ARACLAR_SIPARISLER>("ID=@ID", new CreaParameter("ID", id))[0];
+                var rotaSiparis = GetEntities<ROTALAMA_ARACLAR_SIPARISLER>("ID=@ID", new CreaParameter("ID", id))[0];
                 Db.ExecuteNonQuery(@"
                         update PO_DB.dbo.SEFER_PLANLANAN_SIPARISLER set ROTALAMA = 0
-                        where ID=@ID", new CreaParameter("ID", a.PSIP_ID));
+                        where ID=@ID", new CreaParameter("ID", rotaSiparis.PSIP_ID));
 
 
 
@@ -37,12 +37,11 @@ namespace NorveTor.SiparisYonetimi.BusinessLayer
             }
         }
 
-        private string GetRotalamaMatrix(string data, List<CUSTOM_BAYILER_ARASI> _listBayilerArasi)
+        private string GetRotalamaMatrix(string data, List<CUSTOM_BAYILER_ARASI> listBayilerArasi)
         {
             try
             {
                 List<int> p_list = new List<int>();
-                List<CUSTOM_BAYILER_ARASI> listBayilerArasi = _listBayilerArasi;
                 string[] dataSplit = data.Split(',');
                 List<int> dlist = new List<int>();
                 for (int i = 0; i < dataSplit.Length; i++)
