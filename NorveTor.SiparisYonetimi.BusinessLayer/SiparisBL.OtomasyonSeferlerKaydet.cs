@@ -318,7 +318,7 @@ ORDER BY M.UNVAN
                 mailgonderim.Body = msj;
                 mailgonderim.IsBodyHtml = true;
                 System.Net.Mail.SmtpClient client1 = new System.Net.Mail.SmtpClient("smtp.yandex.com.tr", 587);
-                client1.Credentials = new System.Net.NetworkCredential("info@mailer.example", "SMTP_PASSWORD_PLACEHOLDER");
+                client1.Credentials = new System.Net.NetworkCredential("info@mailer.example", System.Configuration.ConfigurationManager.AppSettings["SMTP_SIFRE"]);
                 client1.EnableSsl = true;
                 client1.Send(mailgonderim);
                 client1.Dispose();
